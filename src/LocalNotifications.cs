@@ -1,0 +1,137 @@
+using Prime31;
+
+/// <summary>
+/// Reads reminder text, action and enabled flag for each time slot from the "notifications" section
+/// of the remote "config".
+/// </summary>
+public static class LocalNotifications
+{
+	public enum LocalNotificationSlots
+	{
+		TwelveHours,
+		OneDay,
+		TwoDays,
+		ThreeDays,
+		SevenDays,
+		FourteenDays,
+		ThirtyDays,
+		NULL_VALUE
+	}
+
+	public static void enable()
+	{
+	}//enable
+	
+	public static void disable()
+	{
+
+	}//disable
+
+	private static Properties getTargetNotifcationConfig( LocalNotificationSlots slot )
+	{
+
+		Properties	config = RemoteConfig.instance.Get("config");
+		Properties	notifications = (Properties)config.GetProperties("notifications");
+		
+		// When the section is missing, an empty Properties is returned so callers can read from it
+		// without a null check.
+		if (notifications == null) { return new Properties(); }
+
+		string notificationKey = getKeyForSlot(slot);
+
+		if (notificationKey == null){ return new Properties(); }
+
+		// This can still return null when the slot key is absent, so message and action lookups
+		// would then fail on null.
+		return (Properties)notifications.GetProperties(notificationKey);
+		
+
+	}
+
+
+	public static string getMessageForSlot( LocalNotificationSlots slot )
+	{
+
+		
+		Properties targetNotification = getTargetNotifcationConfig(slot);
+
+		return targetNotification.GetString( "message" );
+		
+		
+	}
+
+	public static string getActionForSlot( LocalNotificationSlots slot )
+	{
+
+		
+		Properties targetNotification = getTargetNotifcationConfig(slot);
+
+		return targetNotification.GetString( "action" );
+		
+		
+	}
+
+	public static bool getEnabledForSlot( LocalNotificationSlots slot )
+	{
+		
+		Properties targetNotification = getTargetNotifcationConfig(slot);
+
+		if (targetNotification == null) { return false; }
+		if (!targetNotification.ContainsKey("enabled")) { return false; }
+
+		return targetNotification.GetBool("enabled");
+		
+		
+	}
+
+
+	public static bool slotIsEnabled( LocalNotificationSlots slot )
+	{
+
+		return LocalNotifications.getEnabledForSlot(slot);
+	}
+	
+	public static string getKeyForSlot( LocalNotificationSlots slot )
+	{
+		switch( slot )
+		{
+			case LocalNotificationSlots.TwelveHours:
+		
+				return "12-hours";			
+			
+			case LocalNotificationSlots.OneDay:
+		
+				return "1-day";			
+			
+			case LocalNotificationSlots.TwoDays:
+					
+				return "2-days";			
+			
+			case LocalNotificationSlots.ThreeDays:
+				
+				return "3-days";			
+	
+			case LocalNotificationSlots.SevenDays:
+				
+				return "7-days";			
+			
+			case LocalNotificationSlots.FourteenDays:
+				
+				return "14-days";			
+				
+			case LocalNotificationSlots.ThirtyDays:
+				
+				return "30-days";			
+			
+			// NULL_VALUE and any unknown slot map to null, which yields empty settings and a
+			// disabled slot.
+			case LocalNotificationSlots.NULL_VALUE:
+		
+			default:
+				
+				break;
+		}
+		
+		return null;
+	}
+}

@@ -1,0 +1,5 @@
+using UnityEngine;
+
+public class ScoreBoostCell : MonoBehaviour {
+	public GameObject icon, bg;
+}

@@ -1,0 +1,95 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// The nullable flags let each field be left unset; unset flags fall back to false for email or are
+/// omitted for requests.
+/// </summary>
+public class TellAFriendMessage
+{
+  public string to;
+  public string subject;
+  public string body;
+  public bool? isHTML;
+  public string link;
+  public string linkName;
+  public string linkToImage;
+  public string caption;
+  public bool? frictionless;
+  public Dictionary<string, string> options;
+
+  public TellAFriendMessage()
+  {
+    options = new Dictionary<string, string>();
+  }
+}
+
+[AddComponentMenu("Rallafen/Tell-a-Friend")]
+public static class TellAFriend
+{
+	public static void sendMessage( TellAFriendMethods method, TellAFriendMessage message )
+	{
+		if ( !methodIsAvailable( method ) )
+		{
+			return;
+		}
+		
+		Dictionary<string, object> dictionary;
+		Dictionary<string, string> dictionary2;
+
+		switch( method )
+		{
+		case TellAFriendMethods.EMail:
+			// The mail, text and post paths replace null fields with empty strings before handing
+			// them to the plugin.
+			string to = (message.to != null) ? message.to : String.Empty;
+			string subject = (message.subject != null) ? message.subject : String.Empty;
+			string body = (message.body != null) ? message.body : String.Empty;
+			bool isHTML = (message.isHTML.HasValue) ? message.isHTML.Value : false;
+
+			EtceteraAndroid.showEmailComposer( to, subject, body, isHTML );
+			break;
+
+		case TellAFriendMethods.SMS:
+			string body2 = (message.body != null) ? message.body : String.Empty;
+
+			EtceteraAndroid.showSMSComposer( body2 );
+			break;
+
+		case TellAFriendMethods.FacebookPost:
+			dictionary = new Dictionary<string, object>();
+			dictionary.Add( "link", (message.link != null) ? message.link : String.Empty );
+			dictionary.Add( "name", (message.linkName != null) ? message.linkName : String.Empty );
+			dictionary.Add( "picture", (message.linkToImage != null) ? message.linkToImage : String.Empty );
+			dictionary.Add( "caption", (message.caption != null) ? message.caption : String.Empty );
+			FacebookAndroid.showFacebookShareDialog( dictionary );
+			break;
+
+		case TellAFriendMethods.FacebookMessage:
+			dictionary2 = new Dictionary<string, string>();
+
+			if ( message.to != null )
+				dictionary2.Add( "to", message.to );
+			if ( message.body != null )
+				dictionary2.Add( "message", message.body );
+			if ( message.frictionless.HasValue )
+				dictionary2.Add( "frictionless", message.frictionless.ToString() );
+
+			// Extra options are added last; a key that repeats "to", "message" or "frictionless"
+			// throws on Add.
+			foreach( KeyValuePair<string, string> pair in message.options )
+			{
+				dictionary2.Add( pair.Key, pair.Value );
+			}
+
+			FacebookAndroid.showDialog( "apprequests", dictionary2 );
+			break;
+		}
+	}
+
+	public static bool methodIsAvailable( TellAFriendMethods method )
+	{
+		return true;
+	}
+}
