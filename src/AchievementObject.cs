@@ -1,3 +1,4 @@
+using UnityEngine;
 /// <summary>
 /// A mission that completes when a reported number passes its target; ascending means reaching or
 /// exceeding it.

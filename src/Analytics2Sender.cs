@@ -9,7 +9,7 @@ public class Analytics2Sender : MonoBehaviour {
 	public string eventName = string.Empty;
 	private float aggregateDelay = 1F;
 	private int queueCount = 0;
-	public EventTrigg eventTrigger;
+	public EventTrigger eventTrigger;
 	public int eventValue = 1;
 	string launchKey = "TimesLaunched";
 	

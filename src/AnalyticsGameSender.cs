@@ -10,22 +10,22 @@ public class AnalyticsGameSender : MonoBehaviour {
 	private float aggregateDelay = 1F;
 	private bool aggregateEvents = false;
 	private int queueCount = 0;
-	public EventTrigg eventTrigger;
+	public EventTrigger eventTrigger;
 	public int eventValue = 1;
 	
 	
 	void Start () {
-		if (eventTrigger == EventTrigg.OnStart)
+		if (eventTrigger == EventTrigger.OnStart)
 			LogEvent();
 	}
 	
 	void OnButtonClick () {
-		if (eventTrigger == EventTrigg.OnClick)
+		if (eventTrigger == EventTrigger.OnClick)
 			LogEvent();
 	}
 	
 	void OnButtonPress () {
-		if (eventTrigger == EventTrigg.OnPress)
+		if (eventTrigger == EventTrigger.OnPress)
 			LogEvent();
 	}
 	

@@ -14,7 +14,7 @@ public class AnalyticsSender : MonoBehaviour {
 	private float aggregateDelay = 1F;
 	private bool aggregateEvents = false;
 	private int queueCount = 0;
-	public EventTrigg eventTrigger;
+	public EventTrigger eventTrigger;
 	public int eventValue = 1;
 	public bool firstTime = true;
 	string launchKey = "TimesLaunched";

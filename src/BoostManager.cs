@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using P31;
 
 /// <summary>
 /// Pre-game boost screen. Holds one Boost per BoostTypes, equips them into activeBoostsManager
@@ -253,7 +252,7 @@ public class BoostManager : MonoBehaviour, GameScreen {
 			store.MakeSureInventoryLoaded();
 			// Example: cost 3,000 with 1,200 coins suggests a SKU for 1,800.
 			int coinsNeeded = totalCost - currentCoins;
-			P31.Properties properties = store.SuggestSkuForCoinDifference(coinsNeeded);
+			Properties properties = store.SuggestSkuForCoinDifference(coinsNeeded);
 			_suggestIAPScreen.launchWithSKU(properties, store, this, coinsNeeded);
 
 		}
@@ -303,7 +302,7 @@ public class BoostManager : MonoBehaviour, GameScreen {
 
 		// First session or launch flow with nothing stored equips the remote-config starting
 		// boost, defaulting to START_LONG_CHAINS.
-		if(	PlayerData.instance.playCount <= 1 ||  flowManager.currentFlow == FlowManager.Flow.Launch)
+		if(	PlayerData.instance.playCount <= 1 ||  flowManager.currentFlow == FlowManagerFlows.NewUser)
 		{
 
 			if( !userHadBoostsEquipped() )

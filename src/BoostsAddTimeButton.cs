@@ -63,7 +63,7 @@ public class BoostsAddTimeButton : MonoBehaviour
 	}
 
 	public void UpdateRemoteConfigParams() {
-		P31.Properties ltval = RemoteConfig.config.GetProperties("extra_time");
+		Properties ltval = RemoteConfig.config.GetProperties("extra_time");
 		testGroup			= ltval.GetString("test_group", "none");
 		baseCost 			= ltval.GetInt("base_cost", 1500);
 		linearCostIncrease	= ltval.GetInt("linear_cost", 1500);

@@ -324,7 +324,7 @@ public class CompletionMenu : MonoBehaviour, GameScreen
 		  GameCenterLeaderboardTimeScope timeScope = GameCenterLeaderboardTimeScope.AllTime;
 		  string leaderboardId;
 		  SpectrumMode gameMode = PlayerData.instance.GetGameMode();
-		  if (gameMode != SpectrumMode.ARCADE)
+		  if (gameMode != SpectrumMode.Arcade)
 		  {
 		    leaderboardId = "aquapop.leaderboard.coins_collected";
 		  }

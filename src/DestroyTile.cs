@@ -122,10 +122,10 @@ public class DestroyTile : BehaviorTile
 		if(tile != null) {
 			if(tile.targeted || tile.highlighted) {
 				switch(tile.type) {
-				case Tile.TileType.DestroyNeighbors:
-				case Tile.TileType.DestroyColumn:
-				case Tile.TileType.DestroyRow:
-				case Tile.TileType.DestroyFourWay:
+				case TileType.DestroyNeighbors:
+				case TileType.DestroyColumn:
+				case TileType.DestroyRow:
+				case TileType.DestroyFourWay:
 					tile.ClearTileSelection();
 					break;
 				default:

@@ -610,12 +610,12 @@ public class FacebookTournament : MonoBehaviour, GameScreen
 			// only want one entry for self, so it has to be set here.
 			if (FacebookHighscores.instance != null && (string)userData["id"] == FacebookHighscores.instance.currentUserID)
 			{
-				friendUser.fbUserType = USER_TYPE.kFB_USER_SELF;
+				friendUser.fbUserType = USER_TYPE.kFB_USER_LOCAL;
 				friendUser.score = FacebookHighscores.thisWeekHighScore;
 			}
 			else
 			{
-				friendUser.fbUserType = USER_TYPE.kFB_USER_REAL;
+				friendUser.fbUserType = USER_TYPE.kFB_USER_REMOTE;
 				
 				if (dataEntry.ContainsKey("score"))
 				{
@@ -682,7 +682,7 @@ public class FacebookTournament : MonoBehaviour, GameScreen
 			
 			itemData.tournament = this;
 			
-			if (user.fbUserType == USER_TYPE.kFB_USER_FAKE)
+			if (user.fbUserType == USER_TYPE.kRANDOM_USER_CPU)
 			{
 				itemData.icon.renderer.material.mainTexture = user.texture;
 			}
@@ -690,7 +690,7 @@ public class FacebookTournament : MonoBehaviour, GameScreen
 			{
 				StartCoroutine(loadImage(itemData, user.texturePath));
 				
-				if (user.fbUserType == USER_TYPE.kFB_USER_SELF)
+				if (user.fbUserType == USER_TYPE.kFB_USER_LOCAL)
 				{
 					// position was already incremented, so the zero-based row index is position
 					// minus one.

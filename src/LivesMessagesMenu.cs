@@ -73,10 +73,10 @@ public class LivesMessagesMenu : MonoBehaviour, GameScreen
 			LivesMessageListItem message = messageObject.GetComponent<LivesMessageListItem>();
 			message.livesMessagesMenu = this;
 			message.id = LivesMessageManager.instance.messageId(i);
-			message.description = messageType == LivesMessageType.Request ?
+			message.description = messageType == LivesMessageType.LifeRequest ?
 				RequestText(senderName) :
 				LifeText(senderName);
-			message.isRequest = (messageType == LivesMessageType.Request);
+			message.isRequest = (messageType == LivesMessageType.LifeRequest);
 			message.isEnabled = LivesMessageManager.instance.messageEnabled(i);
 			UIListItemContainer item = messageObject.GetComponent<UIListItemContainer>();
 			messagesList.AddItem(item);

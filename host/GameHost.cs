@@ -1,0 +1,144 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+
+/// <summary>
+/// Plays Unity's part: loads a scene through the registered builders, runs frames,
+/// delivers the input of each command and prints the screen.
+/// </summary>
+public class GameHost
+{
+	public const int FramesPerSecond = 30;
+	public const string FirstScene = "Preloader";
+
+	readonly TextWriter _out;
+
+	public GameHost(string dataPath, int seed, TextWriter output = null)
+	{
+		_out = output ?? Console.Out;
+		EngineHost.Output = _out;
+		EngineHost.Reset(dataPath, seed);
+		Scenes.Register();
+	}
+
+	public void Start(string scene)
+	{
+		EngineHost.LoadScene(scene ?? FirstScene);
+		EngineHost.Frame();
+	}
+
+	public bool Finished { get { return EngineHost.QuitRequested; } }
+
+	public void RunFrames(int count)
+	{
+		for (int i = 0; i < count && !Finished; i++)
+			EngineHost.Frame();
+	}
+
+	/// <summary>Runs commands, one a line, until quit or the end of the input.</summary>
+	public void Run(TextReader input)
+	{
+		string line;
+		while (!Finished && (line = input.ReadLine()) != null)
+			Execute(line);
+	}
+
+	public void Execute(string line)
+	{
+		string[] words = line.Trim().Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
+		if (words.Length == 0 || words[0].StartsWith("#"))
+			return;
+		switch (words[0])
+		{
+		case "wait":
+			RunFrames((int)Math.Round(Number(words[1]) * FramesPerSecond));
+			break;
+		case "tap":
+			Drag(new[] { new Vector2(Number(words[1]), Number(words[2])) });
+			break;
+		case "drag":
+			var points = new List<Vector2>();
+			for (int i = 1; i + 1 < words.Length; i += 2)
+				points.Add(new Vector2(Number(words[i]), Number(words[i + 1])));
+			Drag(points);
+			break;
+		case "press":
+			Control(words, go => EZGUIHost.Press(go));
+			break;
+		case "type":
+			Control(words, go => EZGUIHost.Type(go, string.Join(" ", words.Skip(2))));
+			break;
+		case "key":
+			EngineHost.SetKeyDown(words[1]);
+			RunFrames(1);
+			break;
+		case "pause":
+		case "resume":
+			foreach (GameObject go in EngineHost.SceneObjects().Where(o => o != null && o.transform.parent == null).ToList())
+				go.BroadcastMessage("OnApplicationPause", words[0] == "pause", SendMessageOptions.DontRequireReceiver);
+			RunFrames(1);
+			break;
+		case "show":
+			Show();
+			break;
+		case "quit":
+			EngineHost.Quit();
+			break;
+		default:
+			_out.WriteLine("unknown command: " + words[0]);
+			break;
+		}
+	}
+
+	void Control(string[] words, Func<GameObject, bool> act)
+	{
+		string name = words.Length > 1 ? words[1] : "";
+		GameObject go = GameObject.Find(name);
+		if (go == null || !act(go))
+			_out.WriteLine("no control named " + name);
+		RunFrames(1);
+	}
+
+	void Drag(IList<Vector2> points)
+	{
+		EngineHost.SetPointer(points[0].x, points[0].y, true);
+		RunFrames(2);
+		for (int i = 1; i < points.Count; i++)
+		{
+			const int steps = 3;
+			for (int s = 1; s <= steps; s++)
+			{
+				Vector2 a = points[i - 1], b = points[i];
+				float t = s / (float)steps;
+				EngineHost.SetPointer(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t, true);
+				RunFrames(1);
+			}
+		}
+		Vector2 last = points[points.Count - 1];
+		EngineHost.SetPointer(last.x, last.y, false);
+		RunFrames(2);
+	}
+
+	/// <summary>Prints the loaded scene, the top panel, every visible text and the board.</summary>
+	public void Show()
+	{
+		_out.WriteLine("== scene: " + EngineHost.LoadedScene);
+		_out.WriteLine("== panel: " + (EZGUIHost.TopPanel() ?? "-"));
+		foreach (SpriteText text in EZGUIHost.VisibleTexts())
+			_out.WriteLine("text " + text.gameObject.name + ": " + text.Text.Replace("\n", "\\n"));
+		foreach (Tile tile in EngineHost.SceneObjects().Where(o => o != null && o.activeInHierarchy).Select(o => o.GetComponent<Tile>()).Where(t => t != null))
+		{
+			Vector3 p = tile.screenPosition;
+			_out.WriteLine(string.Format(CultureInfo.InvariantCulture, "tile {0} {1:0} {2:0}", tile.type, p.x, p.y));
+		}
+		_out.WriteLine("== end");
+	}
+
+	static float Number(string word)
+	{
+		return float.Parse(word, CultureInfo.InvariantCulture);
+	}
+}

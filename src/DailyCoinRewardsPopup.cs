@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// Popup that shows the daily coin reward.
+/// </summary>
+public class DailyCoinRewardsPopup : MonoBehaviour
+{
+	// TODO(#13)
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Build flags.
+/// </summary>
+public static class Development
+{
+	public static bool DEBUG = false;
+}

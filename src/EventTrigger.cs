@@ -1,0 +1,9 @@
+/// <summary>
+/// When an analytics sender component sends its event.
+/// </summary>
+public enum EventTrigger
+{
+	OnStart,
+	OnClick,
+	OnPress
+}

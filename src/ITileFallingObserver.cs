@@ -1,0 +1,7 @@
+/// <summary>
+/// Called every frame while its tile falls.
+/// </summary>
+public interface ITileFallingObserver
+{
+	void updateFalling();
+}

@@ -1,0 +1,11 @@
+/// <summary>
+/// HTTP verb of a SafeHTTP request.
+/// </summary>
+public enum SafeHTTPMethod
+{
+	GET,
+	POST,
+	PUT,
+	DELETE,
+	OPTIONS
+}

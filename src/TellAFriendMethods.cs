@@ -1,0 +1,10 @@
+/// <summary>
+/// Channel used by TellAFriend.sendMessage.
+/// </summary>
+public enum TellAFriendMethods
+{
+	EMail,
+	SMS,
+	FacebookMessage,
+	FacebookPost
+}

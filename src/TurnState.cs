@@ -1,0 +1,10 @@
+/// <summary>
+/// Phase of the current turn.
+/// </summary>
+public enum TurnState
+{
+	Invalid,
+	Selecting,
+	LastHurrah,
+	Finished
+}

@@ -1,0 +1,20 @@
+using UnityEngine;
+using Xunit;
+
+public class PlayerDataTests
+{
+	[Fact]
+	public void PersistentPropertiesSurviveARestart()
+	{
+		using (var game = new TestGame())
+		{
+			PlayerData.instance.persistentProperties.SetInt("coins", 250);
+			Assert.True(PlayerData.instance.Save());
+			Assert.Equal(1, PlayerData.instance.visitCount);
+
+			new GameHost(game.DataPath, 1, game.Output);
+			Assert.Equal(250, PlayerData.instance.persistentProperties.GetInt("coins"));
+			Assert.Equal(2, PlayerData.instance.visitCount);
+		}
+	}
+}

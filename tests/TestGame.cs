@@ -1,0 +1,37 @@
+using System;
+using System.IO;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// A game started through the host with a fresh data folder and a fixed seed; what it prints is kept.
+/// </summary>
+public sealed class TestGame : IDisposable
+{
+	public readonly string DataPath = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+	public readonly StringWriter Output = new StringWriter();
+	public readonly GameHost Host;
+
+	public TestGame(string scene = null, int seed = 1)
+	{
+		Host = new GameHost(DataPath, seed, Output);
+		if (scene != null)
+			Host.Start(scene);
+	}
+
+	/// <summary>Runs the commands and returns what they printed.</summary>
+	public string Run(params string[] commands)
+	{
+		int start = Output.GetStringBuilder().Length;
+		foreach (string command in commands)
+			Host.Execute(command);
+		return Output.ToString().Substring(start);
+	}
+
+	public void Dispose()
+	{
+		if (Directory.Exists(DataPath))
+			Directory.Delete(DataPath, true);
+	}
+}
