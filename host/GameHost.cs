@@ -18,10 +18,13 @@ public class GameHost
 
 	public GameHost(string dataPath, int seed, TextWriter output = null)
 	{
-		_out = output ?? Console.Out;
+		// synchronized: the game-server stand-in logs from its own thread
+		_out = TextWriter.Synchronized(output ?? Console.Out);
 		EngineHost.Output = _out;
 		EngineHost.Reset(dataPath, seed);
 		Scenes.Register();
+		// the game-server stand-in, at the address in the settings (already listening: kept)
+		GameServer.Start(AppSettings.Instance.ApiHostUrl);
 	}
 
 	public void Start(string scene)
@@ -66,10 +69,10 @@ public class GameHost
 			Drag(points);
 			break;
 		case "press":
-			Control(words, go => EZGUIHost.Press(go));
+			Control(words, (go, text) => EZGUIHost.Press(go));
 			break;
 		case "type":
-			Control(words, go => EZGUIHost.Type(go, string.Join(" ", words.Skip(2))));
+			Control(words, (go, text) => EZGUIHost.Type(go, text));
 			break;
 		case "key":
 			EngineHost.SetKeyDown(words[1]);
@@ -93,12 +96,16 @@ public class GameHost
 		}
 	}
 
-	void Control(string[] words, Func<GameObject, bool> act)
+	// NAME may hold spaces ("Play Button"): the longest run of words naming an object is the
+	// name, the words after it the text.
+	void Control(string[] words, Func<GameObject, string, bool> act)
 	{
-		string name = words.Length > 1 ? words[1] : "";
-		GameObject go = GameObject.Find(name);
-		if (go == null || !act(go))
-			_out.WriteLine("no control named " + name);
+		GameObject go = null;
+		int n = words.Length - 1;
+		while (n > 0 && (go = GameObject.Find(string.Join(" ", words, 1, n))) == null)
+			n--;
+		if (go == null || !act(go, string.Join(" ", words.Skip(1 + n))))
+			_out.WriteLine("no control named " + string.Join(" ", words.Skip(1)));
 		RunFrames(1);
 	}
 

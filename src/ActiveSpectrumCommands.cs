@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using AssemblyCSharp;
 
 namespace com.drabetec.spectrum.spectrum_game_commands
@@ -7,6 +8,8 @@ namespace com.drabetec.spectrum.spectrum_game_commands
 	/// </summary>
 	public class ActiveSpectrumCommands
 	{
+		private List<SpectrumGameCommand> _commands = new List<SpectrumGameCommand>();
+
 		public ActiveSpectrumCommands()
 		{
 		}
@@ -16,14 +19,22 @@ namespace com.drabetec.spectrum.spectrum_game_commands
 		/// </summary>
 		public void addCommand(SpectrumGameCommand command)
 		{
-			// TODO(#4)
-			throw new System.NotImplementedException();
+			command.begin();
+			_commands.Add(command);
 		}
 
+		/// <summary>
+		/// Executes each command; a completed one is ended and dropped.
+		/// </summary>
 		public void update()
 		{
-			// TODO(#4)
-			throw new System.NotImplementedException();
+			foreach (SpectrumGameCommand command in _commands.ToArray()) {
+				command.execute();
+				if (command.isComplete()) {
+					command.end();
+					_commands.Remove(command);
+				}
+			}
 		}
 	}
 }

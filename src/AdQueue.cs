@@ -17,10 +17,18 @@ public class AdQueue
 		}
 	}
 
+	private PersistentTimedCooldown _coolDown;
+
+	/// <summary>
+	/// The time kept since the last ad; a new user's first visit restarts it.
+	/// </summary>
 	public PersistentTimedCooldown getCoolDown()
 	{
-		// TODO(#13)
-		throw new System.NotImplementedException();
+		if (_coolDown == null)
+		{
+			_coolDown = new PersistentTimedCooldown("AdQueue-LastAd");
+		}
+		return _coolDown;
 	}
 
 	public AdDisplaySettings getDisplaySettings()
@@ -29,9 +37,13 @@ public class AdQueue
 		throw new System.NotImplementedException();
 	}
 
+	private bool _adShowing;
+
+	/// <summary>
+	/// Whether an ad is up; Spectrum.saveOnExiting reports it when the app is paused.
+	/// </summary>
 	public bool isAdShowing()
 	{
-		// TODO(#4) called when a round is left (Spectrum.saveOnExiting)
-		throw new System.NotImplementedException();
+		return _adShowing;
 	}
 }

@@ -1,3 +1,5 @@
+using System;
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -7,14 +9,40 @@ using UnityEngine;
 public class BoardGenerator : MonoBehaviour
 {
 	/// <summary>
+	/// The tiles of one level's batch: each type as many times as it is listed, dealt shuffled.
+	/// </summary>
+	[Serializable]
+	public class Batch
+	{
+		public TileType[] tiles;
+	}
+
+	/// <summary>
 	/// The level whose batch is dealt; Spectrum sets it from the depth.
 	/// </summary>
 	public int levelIndex;
+	/// <summary>
+	/// One batch per level; levels past the last deal the last.
+	/// </summary>
+	public Batch[] levels;
+	/// <summary>
+	/// One prefab per type dealt; the Tile on each says its type.
+	/// </summary>
+	public GameObject[] tilePrefabs;
 
+	private List<TileType> _upcoming = new List<TileType>();
+
+	/// <summary>
+	/// The next type to deal; an emptied batch is followed by a fresh one of the current level.
+	/// </summary>
 	public TileType GetNextTileType()
 	{
-		// TODO(#4)
-		throw new System.NotImplementedException();
+		if (_upcoming.Count == 0) {
+			DealBatch();
+		}
+		TileType type = _upcoming[0];
+		_upcoming.RemoveAt(0);
+		return type;
 	}
 
 	/// <summary>
@@ -22,8 +50,13 @@ public class BoardGenerator : MonoBehaviour
 	/// </summary>
 	public GameObject GetTilePrefab(TileType type)
 	{
-		// TODO(#4)
-		throw new System.NotImplementedException();
+		foreach (GameObject prefab in tilePrefabs) {
+			if (prefab.GetComponent<Tile>().type == type) {
+				return prefab;
+			}
+		}
+		Debug.LogError("No tile prefab for " + type);
+		return null;
 	}
 
 	/// <summary>
@@ -31,8 +64,12 @@ public class BoardGenerator : MonoBehaviour
 	/// </summary>
 	public void InsertRandom(TileType type, int count)
 	{
-		// TODO(#4)
-		throw new System.NotImplementedException();
+		if (_upcoming.Count == 0) {
+			DealBatch();
+		}
+		for (int i = 0; i < count; i++) {
+			_upcoming.Insert(UnityEngine.Random.Range(0, _upcoming.Count + 1), type);
+		}
 	}
 
 	/// <summary>
@@ -40,8 +77,7 @@ public class BoardGenerator : MonoBehaviour
 	/// </summary>
 	public void PushTile(TileType type)
 	{
-		// TODO(#4)
-		throw new System.NotImplementedException();
+		_upcoming.Insert(0, type);
 	}
 
 	/// <summary>
@@ -49,7 +85,18 @@ public class BoardGenerator : MonoBehaviour
 	/// </summary>
 	public void ResetBatch()
 	{
-		// TODO(#4)
-		throw new System.NotImplementedException();
+		_upcoming.Clear();
+		DealBatch();
+	}
+
+	private void DealBatch()
+	{
+		Batch batch = levels[Mathf.Min(levelIndex, levels.Length - 1)];
+		List<TileType> tiles = new List<TileType>(batch.tiles);
+		while (tiles.Count > 0) {
+			int pick = UnityEngine.Random.Range(0, tiles.Count);
+			_upcoming.Add(tiles[pick]);
+			tiles.RemoveAt(pick);
+		}
 	}
 }

@@ -11,24 +11,51 @@ public class CoconutButton : MonoBehaviour
 	/// </summary>
 	public int index;
 
-	// TODO(#5) raised when the coconut is tapped.
+	/// <summary>
+	/// Raised when the coconut is tapped while still closed.
+	/// </summary>
 	public event Action<CoconutButton> coconutPressed;
+
+	private BonusItem _item;
+	private bool _opened;
 
 	public void Init(BonusItem item)
 	{
-		// TODO(#5)
-		throw new NotImplementedException();
+		_item = item;
+		_opened = false;
 	}
 
+	/// <summary>
+	/// Called by the coconut's button.
+	/// </summary>
+	public void OnButtonPressed()
+	{
+		if (!_opened && coconutPressed != null)
+		{
+			coconutPressed(this);
+		}
+	}
+
+	/// <summary>
+	/// Puts the bonus item where the coconut is and awards it.
+	/// </summary>
 	public void OpenCoconut()
 	{
-		// TODO(#5)
-		throw new NotImplementedException();
+		_opened = true;
+		_item.transform.position = transform.position;
+		_item.PlayAudio();
+		_item.AwardBonus();
 	}
 
+	/// <summary>
+	/// Shows the coconut closed again, replaying its appear animation when it has one.
+	/// </summary>
 	public void ResetAnimation()
 	{
-		// TODO(#5)
-		throw new NotImplementedException();
+		_opened = false;
+		if (gameObject.animation != null)
+		{
+			gameObject.animation.Play();
+		}
 	}
 }

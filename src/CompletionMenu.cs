@@ -290,9 +290,7 @@ public class CompletionMenu : MonoBehaviour, GameScreen
 			detailValueText.Text = score.ToString("n0");
 			detailValueText.transform.localScale = new Vector3(1f, 1f, 1f);
 			
-			// The comparison is strict, so a score exactly equal to a threshold opens that coconut
-			// in InitCoconuts but never reveals it here.
-			if (_lastCoconutIndex < 3 && score > _coconutScores[_lastCoconutIndex])
+			if (_lastCoconutIndex < 3 && score >= _coconutScores[_lastCoconutIndex])
 			{
 				coconutText.gameObject.SetActive(true);
 				coconuts[_lastCoconutIndex].gameObject.SetActive(true);

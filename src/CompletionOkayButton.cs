@@ -6,6 +6,19 @@ using UnityEngine;
 /// </summary>
 public class CompletionOkayButton : MonoBehaviour
 {
-	// TODO(#5) raised when the button is clicked.
+	/// <summary>
+	/// Raised when the button is clicked.
+	/// </summary>
 	public event Action OnButtonClicked;
+
+	/// <summary>
+	/// Called by the button.
+	/// </summary>
+	public void OnButtonPressed()
+	{
+		if (OnButtonClicked != null)
+		{
+			OnButtonClicked();
+		}
+	}
 }

@@ -11,8 +11,8 @@ public class CustomTurnState : MonoBehaviour
 	/// </summary>
 	public virtual bool BuildGrid()
 	{
-		// TODO(#4)
-		throw new System.NotImplementedException();
+		// A plain step lays out nothing; Spectrum's FallTiles fills the board.
+		return false;
 	}
 
 	/// <summary>
@@ -20,8 +20,8 @@ public class CustomTurnState : MonoBehaviour
 	/// </summary>
 	public virtual void UpdateTurnState()
 	{
-		// TODO(#4)
-		throw new System.NotImplementedException();
+		// A plain step scores the chain as a normal turn does.
+		Spectrum.instance.turnState = TurnState.Finished;
 	}
 
 	/// <summary>
@@ -29,8 +29,7 @@ public class CustomTurnState : MonoBehaviour
 	/// </summary>
 	public virtual TurnState getStartTurnState()
 	{
-		// TODO(#4)
-		throw new System.NotImplementedException();
+		return TurnState.Selecting;
 	}
 
 	/// <summary>

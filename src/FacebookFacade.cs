@@ -30,16 +30,17 @@ public class FacebookFacade
 		}
 	}
 
+	/// <summary>
+	/// Starts the plug-in; the Android plug-in takes the app id from the app's manifest.
+	/// </summary>
 	public void init(string appId)
 	{
-		// TODO(#10): start the plug-in with the app id
-		throw new NotImplementedException();
+		FacebookAndroid.init();
 	}
 
 	public bool IsSessionValid()
 	{
-		// TODO(#10)
-		throw new NotImplementedException();
+		return FacebookAndroid.isSessionValid();
 	}
 
 	public string GetAccessToken()
@@ -56,8 +57,7 @@ public class FacebookFacade
 
 	public void LoginWithRequestedPermissions(string[] permissions)
 	{
-		// TODO(#10)
-		throw new NotImplementedException();
+		FacebookAndroid.loginWithReadPermissions(permissions);
 	}
 
 	/// <summary>

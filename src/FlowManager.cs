@@ -232,6 +232,7 @@ public class FlowManager : MonoBehaviour
       // The play screen has no GameScreen. Callers check for null before forwarding events to a
       // screen.
       _screens.Add(playScreenPanel.name, null);
+      _screens.Add(statsScreenPanel.name, null);
       _screens.Add(livesCountdownScreenPanel.name, livesCountdownScreen);
       _screens.Add(livesPurchaseScreenPanel.name, livesPurchaseScreen);
       _screens.Add(livesMessagesScreenPanel.name, livesMessagesScreen);

@@ -5,9 +5,14 @@ using UnityEngine;
 /// </summary>
 public class FrenzyBar : MonoBehaviour
 {
+	public UIProgressBar bar;
+	/// <summary>
+	/// The streak that fills the bar (fever starts at ten, as on the stripes).
+	/// </summary>
+	public int maxLevel = 10;
+
 	public void SetLevel(int level)
 	{
-		// TODO(#4): show the streak level
-		throw new System.NotImplementedException();
+		bar.Value = Mathf.Clamp((float)level / maxLevel, 0f, 1f);
 	}
 }

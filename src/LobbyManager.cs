@@ -24,6 +24,7 @@ public class LobbyManager : MonoBehaviour {
     Messenger<Player>.AddListener("MultiplayerPlayerConnected", OnMultiplayerPlayerConnected);
     Messenger<Player>.AddListener("MultiplayerPlayerDisconnected", OnMultiplayerPlayerDisconnected);
     Messenger<MultiplayerMessage>.AddListener("MultiplayerMessageReceived", OnMultiplayerMessageReceived);
+    MultiplayerManager.instance.StartMatchWithPlayers(2);
     
   }
   
@@ -75,6 +76,7 @@ public class LobbyManager : MonoBehaviour {
       // The location must be set before LoadLevel, because this lobby object is destroyed when the
       // scene changes.
       ApplicationState.currentUserLocationInApplication = userAppLocation.kUserIn_Game;
+      PlayerData.instance.SetGameMode(SpectrumMode.MultiplayerArcade);
       Application.LoadLevel("Match");
     }
   }

@@ -119,6 +119,7 @@ public class MainMenuManager : MonoBehaviour
 			flowManager.setFlow(FlowManagerFlows.NewUser);
 			Debug.LogWarning("Unable to determine what flow to be in! Setting to default!");
 		}
+		PlayerPrefs.SetInt("ReturnUser", 1);
 	}
 	
 	void DetermineEndlessSurveyState()

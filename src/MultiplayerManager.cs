@@ -165,6 +165,15 @@ internal class MultiplayerManager : MonoBehaviour {
     DontDestroyOnLoad(gameObject);
     _state = MultiplayerState.Disconnected;
     _players = new List<Player>();
+    GameCenterManager.playerDataLoaded += playerDataLoaded;
+    GameCenterManager.loadPlayerDataFailed += loadPlayerDataFailed;
+    GameCenterMultiplayerManager.matchmakerCancelled += matchmakerCancelled;
+    GameCenterMultiplayerManager.matchmakerFailedEvent += matchmakerFailedEvent;
+    GameCenterMultiplayerManager.matchmakerFoundMatch += matchmakerFoundMatch;
+    GameCenterMultiplayerManager.friendRequestControllerFinished += friendRequestControllerFinished;
+    GameCenterMultiplayerManager.playerConnected += playerConnected;
+    GameCenterMultiplayerManager.playerDisconnected += playerDisconnected;
+    GameCenterMultiplayerManager.playerConnectionFailed += playerConnectionFailed;
   }
   
   /// <summary>
@@ -255,6 +264,15 @@ internal class MultiplayerManager : MonoBehaviour {
   
   void OnDestroy() {
     Disconnect();
+    GameCenterManager.playerDataLoaded -= playerDataLoaded;
+    GameCenterManager.loadPlayerDataFailed -= loadPlayerDataFailed;
+    GameCenterMultiplayerManager.matchmakerCancelled -= matchmakerCancelled;
+    GameCenterMultiplayerManager.matchmakerFailedEvent -= matchmakerFailedEvent;
+    GameCenterMultiplayerManager.matchmakerFoundMatch -= matchmakerFoundMatch;
+    GameCenterMultiplayerManager.friendRequestControllerFinished -= friendRequestControllerFinished;
+    GameCenterMultiplayerManager.playerConnected -= playerConnected;
+    GameCenterMultiplayerManager.playerDisconnected -= playerDisconnected;
+    GameCenterMultiplayerManager.playerConnectionFailed -= playerConnectionFailed;
   }
   
   

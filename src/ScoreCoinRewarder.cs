@@ -3,13 +3,20 @@
 /// </summary>
 public class ScoreCoinRewarder
 {
+	/// <summary>
+	/// Points per coin paid at the end of a match.
+	/// </summary>
+	private const int SCORE_PER_COIN = 100;
+
 	public ScoreCoinRewarder()
 	{
 	}
 
+	/// <summary>
+	/// One coin for every SCORE_PER_COIN points; the score itself is left as it is.
+	/// </summary>
 	public int coinsForScore(ref int score)
 	{
-		// TODO(#4)
-		throw new System.NotImplementedException();
+		return score > 0 ? score / SCORE_PER_COIN : 0;
 	}
 }

@@ -439,6 +439,8 @@ public class Spectrum : MonoBehaviour {
         // The main GUI is moved far off screen for them.
         if (mode >= SpectrumMode.MultiplayerArcade) {
             gameGUIContainer.transform.position = new Vector3(-5000,0,0);
+            // The bot plays as the match's first remote player, taken before StartGame's CreateLocalPlayer clears the match's players.
+            gameObject.AddComponent<MultiplayerBot>().player = MultiplayerManager.instance.GetPlayer(1);
         }
 
         _achievementsManager = AchievementSystem.instance;
@@ -640,11 +642,12 @@ public class Spectrum : MonoBehaviour {
             AnalyticsManager.instance.logEvent("game_start");
         }
 
-        // The settle time is sent through the turn counter. EndTurn adds it to the match later, so
-        // the board's fall-in time doesn't count against the player.
-        AddMatchTime(startSettleTime);
-
         StartTurn();
+
+        // The settle time is sent through the turn counter. EndTurn adds it to the match later, so
+        // the board's fall-in time doesn't count against the player. It goes in after StartTurn,
+        // whose "TurnStarted" clears the counter.
+        AddMatchTime(startSettleTime);
 
         // One life is taken five seconds into the round, so quitting sooner keeps it.
         Invoke("TakeLife",5);
@@ -1784,6 +1787,9 @@ public class Spectrum : MonoBehaviour {
 		// Negative totals take time away.
 		int timeScore = Mathf.FloorToInt(_turnCounter.GetTurnTotal("Time"));
 
+		// Coin tiles' coins are paid with the score's coins at the end of the match.
+		_matchCoins += Mathf.FloorToInt(_turnCounter.GetTurnTotal("Coins"));
+
 		if (timeScore != 0) {
 			if (timeScore > 0) {
 				_matchTimeExtension += timeScore;
@@ -1868,7 +1874,7 @@ public class Spectrum : MonoBehaviour {
 
             ScoreCoinRewarder scoreRewarder = new ScoreCoinRewarder();
             // score is passed by ref and may change. The later posts and saves use that value.
-            _matchCoins = scoreRewarder.coinsForScore(ref score);
+            _matchCoins += scoreRewarder.coinsForScore(ref score);
 
             if(_matchCoins > 0) {
                 PlayerData.instance.addCoins(_matchCoins);

@@ -10,19 +10,18 @@ namespace com.drabetec.spectrum.strategy.bombtilecreation
 		public UberBombTileCreationForChainStrategy(Spectrum game, GameObject tileUpgradePrefab)
 			: base(game, tileUpgradePrefab)
 		{
-			// TODO(#4) set bonusTileSelectionLength.
+			// The chain length of the rules' chain bombs.
+			bonusTileSelectionLength = SpectrumGlobalRules.instance.chainBombLength;
 		}
 
 		public override bool CanRun(int selectionIndex)
 		{
-			// TODO(#4)
-			throw new System.NotImplementedException();
+			return IsBombTile(selectionIndex);
 		}
 
 		public override void Run(int selectionIndex)
 		{
-			// TODO(#4)
-			throw new System.NotImplementedException();
+			UpgradeTile(selectionIndex, TileType.UberBomb);
 		}
 	}
 }

@@ -13,10 +13,18 @@ namespace AssemblyCSharp
 		}
 
 		// Inherited methods ---------------------------------
+		/// <summary>
+		/// Destroys every tile still in play, each scored and set off as in a chain; the caller
+		/// refills the board.
+		/// </summary>
 		public override void execute ()
 		{
-			// TODO(#4)
-			throw new System.NotImplementedException();
+			Spectrum game = Spectrum.instance;
+			foreach (Tile tile in game.grid.GetAllTiles())
+			{
+				game.DestroyTile(tile);
+			}
+			_complete = true;
 		}
 	}
 }

@@ -100,7 +100,8 @@ public abstract class AutoSpriteControlBase : AutoSpriteBase, IUIObject
 			MethodInfo m = t.GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly, null, System.Type.EmptyTypes, null);
 			if (m != null)
 			{
-				m.Invoke(script, null);
+				// an exception in the method is logged and the frame goes on, as in Unity
+				Engine.Call(script, m, null);
 				return;
 			}
 		}

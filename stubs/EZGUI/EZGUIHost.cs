@@ -24,11 +24,19 @@ public static class EZGUIHost
 		return false;
 	}
 
-	// Puts text into the text field on go and commits it; false if go has none.
+	// Puts text into the text field on go and commits it; on a slider, moves it to the value
+	// the text gives (0 to 1) as a touch on it would; false if go has neither.
 	public static bool Type(GameObject go, string text)
 	{
 		if (go == null)
 			return false;
+		UISlider slider = go.GetComponent<UISlider>();
+		if (slider != null)
+		{
+			slider.Value = float.Parse(text, System.Globalization.CultureInfo.InvariantCulture);
+			slider.Tap();
+			return true;
+		}
 		UITextField field = go.GetComponent<UITextField>();
 		if (field == null)
 			return false;

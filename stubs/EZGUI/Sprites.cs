@@ -1,6 +1,8 @@
 // Stand-in for the EZ GUI / SpriteManager 2 plug-in: sprites and sprite text, as plain data holders (no meshes are built).
 using UnityEngine;
 
+// Sprites draw through a mesh renderer, which code reads and toggles.
+[RequireComponent(typeof(MeshRenderer))]
 public abstract class SpriteRoot : MonoBehaviour
 {
 	public Color color = Color.white;
@@ -13,13 +15,6 @@ public abstract class SpriteRoot : MonoBehaviour
 	{
 		get { return color; }
 		set { SetColor(value); }
-	}
-
-	// The kit gives every sprite a renderer; code reads and toggles it.
-	protected virtual void Awake()
-	{
-		if (GetComponent<Renderer>() == null)
-			gameObject.AddComponent<MeshRenderer>();
 	}
 
 	public virtual void SetColor(Color c)
@@ -52,6 +47,7 @@ public class PackedSprite : AutoSpriteBase
 {
 }
 
+[RequireComponent(typeof(MeshRenderer))]
 public class SpriteText : MonoBehaviour
 {
 	// `text` (the serialised field) and `Text` are one value.
@@ -68,12 +64,6 @@ public class SpriteText : MonoBehaviour
 	{
 		get { return color; }
 		set { SetColor(value); }
-	}
-
-	protected virtual void Awake()
-	{
-		if (GetComponent<Renderer>() == null)
-			gameObject.AddComponent<MeshRenderer>();
 	}
 
 	public void SetColor(Color c)

@@ -309,7 +309,8 @@ namespace UnityEngine
 				if (mb.m_awoken) CallMessage(mb, "OnDestroy");
 			}
 			Forget(c);
-			c.m_gameObject.m_components.Remove(c);
+			// by reference: a script's own Equals (e.g. a value-compared component) must not run here
+			c.m_gameObject.m_components.RemoveAll(x => ReferenceEquals(x, c));
 		}
 
 		static void Forget(Component c)
@@ -317,7 +318,7 @@ namespace UnityEngine
 			c.m_destroyed = true;
 			MonoBehaviour mb = c as MonoBehaviour;
 			if ((object)mb == null) return;
-			s_behaviours.Remove(mb);
+			s_behaviours.RemoveAll(x => ReferenceEquals(x, mb));
 			StopCoroutines(mb, null);
 			CancelInvokes(mb, null);
 		}

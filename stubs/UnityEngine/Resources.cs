@@ -73,6 +73,9 @@ namespace UnityEngine
 		public byte[] bytes { get { return m_bytes; } }
 
 		public string text { get { return new UTF8Encoding(false).GetString(m_bytes).TrimStart('\uFEFF'); } }
+
+		// as Unity: the contents of the text asset
+		public override string ToString() { return text; }
 	}
 
 	public sealed class AssetBundle : Object

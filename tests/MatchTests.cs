@@ -1,0 +1,300 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Text.RegularExpressions;
+using UnityEngine;
+using Xunit;
+
+/// <summary>A round of play in the "Match" scene, driven through the host's commands.</summary>
+public class MatchTests
+{
+	// The board as `show` prints it: cell (column, row) -> tile type and screen position.
+	sealed class Board
+	{
+		public readonly Dictionary<(int c, int r), (string type, int x, int y)> cells = new Dictionary<(int, int), (string, int, int)>();
+		public readonly Dictionary<string, int> texts = new Dictionary<string, int>();
+
+		public Board(string screen)
+		{
+			foreach (Match m in Regex.Matches(screen, @"^tile (\w+) (-?\d+) (-?\d+)", RegexOptions.Multiline))
+			{
+				int x = int.Parse(m.Groups[2].Value), y = int.Parse(m.Groups[3].Value);
+				cells[((x - 54) / 76, (y - 98) / 76)] = (m.Groups[1].Value, x, y);
+			}
+			foreach (Match m in Regex.Matches(screen, @"^text (.+?): \+?([\d,]+)\r?$", RegexOptions.Multiline))
+				texts[m.Groups[1].Value] = int.Parse(m.Groups[2].Value, NumberStyles.AllowThousands, CultureInfo.InvariantCulture);
+		}
+
+		public int score { get { return texts["Lives Player Score"]; } }
+
+		public string Type((int c, int r) cell) { return cells.TryGetValue(cell, out var t) ? t.type : null; }
+
+		// A path of `length` neighbouring cells whose types satisfy `fits` one by one; `fits` also
+		// gets the first fruit type on the path before it (null if none).
+		public List<(int c, int r)> Path(int length, Func<int, string, string, bool> fits)
+		{
+			foreach (var start in cells.Keys.OrderBy(k => k))
+			{
+				var path = Extend(new List<(int c, int r)> { start }, length, fits);
+				if (path != null)
+					return path;
+			}
+			return null;
+		}
+
+		List<(int c, int r)> Extend(List<(int c, int r)> path, int length, Func<int, string, string, bool> fits)
+		{
+			string colour = path.Take(path.Count - 1).Select(Type).FirstOrDefault(Fruit);
+			if (!fits(path.Count - 1, Type(path[path.Count - 1]), colour))
+				return null;
+			if (path.Count == length)
+				return path;
+			var last = path[path.Count - 1];
+			for (int dc = -1; dc <= 1; dc++)
+				for (int dr = -1; dr <= 1; dr++)
+				{
+					var next = (last.c + dc, last.r + dr);
+					if (path.Contains(next) || !cells.ContainsKey(next))
+						continue;
+					var found = Extend(new List<(int c, int r)>(path) { next }, length, fits);
+					if (found != null)
+						return found;
+				}
+			return null;
+		}
+
+		// A path of `length` fruit of a single type (white tiles allowed before the last with `white`).
+		public List<(int c, int r)> Chain(int length, bool white = false)
+		{
+			return Path(length, (i, t, colour) => (white && i < length - 1 && White(t)) || (Fruit(t) && (colour == null || t == colour)));
+		}
+
+		public string Drag(IEnumerable<(int c, int r)> path)
+		{
+			return "drag " + string.Join(" ", path.Select(p => cells[p].x + " " + cells[p].y));
+		}
+	}
+
+	static bool Fruit(string type)
+	{
+		return new[] { "Red", "Orange", "Yellow", "Green", "Blue", "Magenta" }.Contains(type);
+	}
+
+	// White tiles join a chain of any colour (a prism resets the colour, so it is left out).
+	static bool White(string type)
+	{
+		return Bomb(type) || new[] { "ExtraTime", "Multiplier", "Coin", "UberBomb" }.Contains(type);
+	}
+
+	static bool Bomb(string type)
+	{
+		return type.StartsWith("Destroy") || type.StartsWith("BOMB_ALL");
+	}
+
+	// The board right after a drag: destroyed cells are empty until the refill starts falling.
+	static HashSet<(int c, int r)> Destroyed(Board before, Board after)
+	{
+		return new HashSet<(int c, int r)>(before.cells.Keys.Where(k => k.r < 10 && !after.cells.ContainsKey(k)));
+	}
+
+	[Fact]
+	public void AChainIsDestroyedScoredAndRefilled()
+	{
+		using (var game = new TestGame("Match"))
+		{
+			var board = new Board(game.Run("wait 3", "show"));
+			Assert.Equal(80, board.cells.Count);
+			Assert.Equal(0, board.score);
+
+			var chain = board.Chain(3);
+			string screen = game.Run(board.Drag(chain), "show");
+			Assert.Equal(new HashSet<(int c, int r)>(chain), Destroyed(board, new Board(screen)));
+			// 3 tiles of 10 points, doubled by the first streak
+			Assert.Contains("text Floating Text(Clone): +60", screen);
+
+			board = new Board(game.Run("wait 3", "show"));
+			Assert.Equal(80, board.cells.Keys.Count(k => k.r < 10));
+			Assert.Equal(60, board.score);
+		}
+	}
+
+	[Fact]
+	public void ChainsFollowTheSelectionRules()
+	{
+		using (var game = new TestGame("Match"))
+		{
+			var board = new Board(game.Run("wait 3", "show"));
+			Func<string, string, bool> same = (t, colour) => Fruit(t) && (colour == null || t == colour);
+			var refused = new List<List<(int c, int r)>>
+			{
+				board.Chain(2),
+				board.Path(3, (i, t, colour) => i < 2 ? same(t, colour) : Fruit(t) && t != colour),
+				board.Path(3, (i, t, colour) => i < 2 ? same(t, colour) : t == "Block"),
+			};
+			// dragging back onto the tile before last drops the last one: two tiles are left
+			var back = board.Chain(3);
+			back.Add(back[1]);
+			refused.Add(back);
+			foreach (var path in refused)
+			{
+				Assert.NotNull(path);
+				Assert.Empty(Destroyed(board, new Board(game.Run(board.Drag(path), "show"))));
+			}
+			Assert.Equal(0, new Board(game.Run("show")).score);
+
+			// a prism lets the chain go on in another colour
+			var prism = board.Path(3, (i, t, colour) => i == 1 ? t == "Prism" : Fruit(t) && t != colour);
+			Assert.Equal(3, Destroyed(board, new Board(game.Run(board.Drag(prism), "show"))).Count);
+			// two fruit of 10 points, doubled by the first streak
+			Assert.Equal(40, new Board(game.Run("wait 2", "show")).score);
+		}
+	}
+
+	// The cells a bomb of that type clears around its own (DestroyTilesSpectrumGameCommand).
+	static IEnumerable<(int c, int r)> Pattern(string type, (int c, int r) at)
+	{
+		bool row = type == "DestroyRow" || type == "BOMB_ALL_HORIZONTAL" || type == "DestroyFourWay";
+		bool column = type == "DestroyColumn" || type == "BOMB_ALL_VERTICAL" || type == "DestroyFourWay";
+		for (int c = 0; c < 8; c++)
+			for (int r = 0; r < 10; r++)
+				if ((row && r == at.r) || (column && c == at.c) || (type == "DestroyNeighbors" && Math.Abs(c - at.c) <= 1 && Math.Abs(r - at.r) <= 1))
+					yield return (c, r);
+	}
+
+	[Fact]
+	public void SpecialTilesDoWhatTheCodeMakesThemDo()
+	{
+		using (var game = new TestGame())
+		{
+			// a new player (as the main menu marks one) gets bomb tiles dealt among the fruit
+			SpectrumGlobalRules.instance.firstTimeUser = true;
+			game.Host.Start("Match");
+			var board = new Board(game.Run("wait 3", "show"));
+			Assert.True(board.cells.Values.Count(t => Bomb(t.type)) >= 10);
+			// the idle hint: the first chain on the board nods
+			Assert.Contains(Spectrum.instance.grid.GetAllTiles(), t => t.currentBehavior == IdleBehavior.Nod);
+
+			// a chained bomb clears its pattern
+			var path = board.Path(3, (i, t, colour) => i < 2 ? Fruit(t) && (colour == null || t == colour) : Bomb(t));
+			var bomb = path[2];
+			var destroyed = Destroyed(board, new Board(game.Run(board.Drag(path), "show")));
+			Assert.Superset(new HashSet<(int c, int r)>(Pattern(board.Type(bomb), bomb)), destroyed);
+
+			// a chain of chainBombLength (5) leaves a neighbour bomb where it ended
+			board = new Board(game.Run("wait 3", "show"));
+			var chain = board.Chain(5, true);
+			Assert.Equal("DestroyNeighbors", new Board(game.Run(board.Drag(chain), "show")).Type(chain[4]));
+		}
+	}
+
+	[Fact]
+	public void TheClockEndsTheRoundAndSavesItsResults()
+	{
+		using (var game = new TestGame())
+		{
+			PlayerPrefs.SetInt("lifeCount", 3);
+			game.Host.Start("Match");
+			var board = new Board(game.Run("wait 3", "show"));
+			// a coin tile in the chain: its coin is paid with the score's coins
+			game.Run(board.Drag(board.Path(3, (i, t, colour) => i == 1 ? t == "Coin" : Fruit(t) && (colour == null || t == colour))), "wait 3");
+			Assert.Equal(2, PlayerPrefs.GetInt("lifeCount"));
+			int score = Spectrum.instance.localPlayer.properties.GetInt("Score");
+			Assert.True(score >= 100);
+
+			string end = game.Run("wait 117", "show");
+			Assert.Contains("AudioController.Play timer_low", end);
+			Assert.Contains("text Time Up: TIME UP", end);
+			Assert.Equal(TurnState.LastHurrah, Spectrum.instance.turnState);
+
+			Assert.Contains("Analytics event: coins_earned [game//] value=" + (score / 100 + 1), game.Run("wait 4"));
+			Assert.Equal("Main Menu", EngineHost.LoadedScene);
+			Assert.Equal(score, PlayerPrefs.GetInt("LastScoreSticky"));
+			Assert.Equal(score, PlayerPrefs.GetInt("AllTimeHighScore"));
+			Assert.Equal(score, PlayerPrefs.GetInt("ThisWeekHighScore"));
+			Assert.Contains("\"scores\":[" + score + "]", PlayerPrefs.GetString("playerstats"));
+		}
+	}
+
+	[Fact]
+	public void PauseBringsThePanelAndTheDialogAndQuitLeavesTheRound()
+	{
+		using (var game = new TestGame("Match"))
+		{
+			Assert.Contains("== panel: Pause Panel", game.Run("wait 2", "key escape", "show"));
+			Assert.Equal(0f, Time.timeScale);
+			game.Run("press Quit");
+			Assert.True(Spectrum.instance.confirmationDialog.isVisible());
+			game.Run("press No", "press Resume");
+			Assert.False(Spectrum.instance.confirmationDialog.isVisible());
+			Assert.Equal(1f, Time.timeScale);
+
+			// leaving the app reports the session
+			Assert.Contains("Analytics send: SessionEnd/Bucket0/OnExitInfo value=0 label=Gameplay", game.Run("pause", "resume"));
+			Assert.Equal(1, PlayerPrefs.GetInt("FTUE_replay"));
+
+			// restart asks too, and (as the code has it) leaves the round like quit
+			game.Run("key escape", "press Restart", "press Yes");
+			Assert.Equal("Main Menu", EngineHost.LoadedScene);
+			Assert.Equal(1f, Time.timeScale);
+		}
+	}
+
+	[Fact]
+	public void BonusTilesMultiplyAddTimeAndRaiseTheDepth()
+	{
+		using (var game = new TestGame())
+		{
+			SpectrumGlobalRules.instance.depthScoreCurve = new Curve { points = new[] { 50f } };
+			game.Host.Start("Match");
+			var board = new Board(game.Run("wait 3", "show"));
+			var path = board.Path(3, (i, t, colour) => i == 1 ? t == "Multiplier" : Fruit(t) && (colour == null || t == colour));
+			// two fruit of 10 points, doubled by the multiplier and by the first streak
+			Assert.Contains("text Floating Text(Clone): +80", game.Run(board.Drag(path), "show"));
+			Assert.Equal(1, Spectrum.instance.boardGenerator.levelIndex);
+
+			board = new Board(game.Run("wait 3", "show"));
+			float before = Spectrum.instance.matchTimeRemaining;
+			game.Run(board.Drag(board.Path(3, (i, t, colour) => i == 2 ? t == "ExtraTime" : Fruit(t) && (colour == null || t == colour))));
+			Assert.True(Spectrum.instance.matchTimeRemaining > before + 9f);
+		}
+	}
+
+	[Fact]
+	public void AMegaBombClearsTheBoardAndStepsTimeDown()
+	{
+		using (var game = new TestGame())
+		{
+			// the uber bomb rule: a long chain leaves a mega bomb
+			SpectrumGlobalRules.instance.activeUberBomb = true;
+			game.Host.Start("Match");
+			var board = new Board(game.Run("wait 3", "show"));
+			var chain = board.Chain(5, true);
+			Assert.Equal("UberBomb", new Board(game.Run(board.Drag(chain), "show")).Type(chain[4]));
+
+			board = new Board(game.Run("wait 3", "show"));
+			var path = board.Path(3, (i, t, colour) => i == 2 ? t == "UberBomb" : Fruit(t) && (colour == null || t == colour));
+			Assert.Equal(80, Destroyed(board, new Board(game.Run(board.Drag(path), "show"))).Count);
+			Assert.Equal(0.8f, Time.timeScale, 3);
+			game.Run("wait 0.3");
+			Assert.Equal(0.6f, Time.timeScale, 3);
+			game.Run("wait 2");
+			Assert.Equal(1f, Time.timeScale);
+			Assert.Equal(80, new Board(game.Run("wait 2", "show")).cells.Count);
+		}
+	}
+
+	[Fact]
+	public void Explore()
+	{
+		using (var game = new TestGame())
+		{
+			SpectrumGlobalRules.instance.firstTimeUser = true;
+			game.Host.Start("Match");
+			var board = new Board(game.Run("wait 3", "show"));
+			var path = board.Path(3, (i, t, colour) => i < 2 ? Fruit(t) && (colour == null || t == colour) : Bomb(t));
+			var after = game.Run(board.Drag(path), "show");
+			System.IO.File.WriteAllText("/tmp/round-board.txt", board.Type(path[2]) + " " + path[2] + " " + Pattern(board.Type(path[2]), path[2]).Count() + " destroyed " + string.Join(",", Destroyed(board, new Board(after))) + "\n" + after);
+		}
+	}
+}
