@@ -40,6 +40,7 @@ public static partial class Scenes
 		game.floatingTextPrefab = (GameObject)Resources.Load("Match/FloatingText");
 		game.tileUpgradePrefab = (GameObject)Resources.Load("Match/Effect");
 		game.slowdownEffectPrefab = (GameObject)Resources.Load("Match/Effect");
+		game.firstTutorialStep = (GameObject)Resources.Load("Tutorial/Tutorial");
 
 		// HUD
 		GameObject gui = new GameObject("Game GUI");
@@ -87,6 +88,7 @@ public static partial class Scenes
 
 		// The pause panel, with the confirmation dialog for restart and quit.
 		UIPanelManager panels = new GameObject("Game Panels").AddComponent<UIPanelManager>();
+		panels.gameObject.AddComponent<SuspendResumeManager>().panelManager = panels;
 		GameObject pausePanel = MatchParts.Child(panels.gameObject, "Pause Panel");
 		UIPanel pause = pausePanel.AddComponent<UIPanel>();
 		// Off centre: the back-key listener takes the panel for hidden and pauses.
@@ -109,6 +111,9 @@ public static partial class Scenes
 		backKey.dialog = dialog;
 		backKey.pauseButton = pauseButton;
 		backKey.closeButton = resume;
+		MatchMissions(game, pausePanel, backKey);
+		BoostEffects();
+		RestMatch();
 	}
 }
 
@@ -223,7 +228,7 @@ static class MatchParts
 	{
 		GameObject go = new GameObject("GlobalRules");
 		SpectrumGlobalRules rules = go.AddComponent<SpectrumGlobalRules>();
-		rules.boosts = new Boost[0];
+		rules.boosts = Scenes.BoostDefinitions();
 		rules.livesBasedExtraBoosts = new Boost[0];
 		rules.depthScoreCurve = new Curve { points = new float[] { 1000f, 3000f, 6000f }, growth = 5000f };
 		rules.tileHighlightPrefab = (GameObject)Resources.Load("Match/Highlight");

@@ -78,6 +78,8 @@ public static partial class Scenes
 		Add<TimeManager>("TimeManager");
 		Add<LoginManager>("LoginManager");
 		Add<VirtualRewardManager>("VirtualRewardManager").pingResetMinutes = 60;
+		RestServices();
+		SocialServices();
 		Add<Loading>("Loading");
 	}
 
@@ -118,6 +120,8 @@ public static partial class Scenes
 		livesDisplay.livesText = Text("Lives Text", livesDisplay.transform);
 		Button("Lives Button", play.transform, livesDisplay, "OnLivesButtonPressed");
 		Button("Lives Messages Button", play.transform, livesDisplay, "OnLivesMessagesButtonPressed");
+		RestMainMenu(menu, play.transform);
+		SocialMenu(play.transform, flow);
 
 		// Options: sliders and toggles, and the buttons to the language and support panels.
 		UIPanel optionsPanel = Panel("Options Screen", ui);
@@ -185,7 +189,7 @@ public static partial class Scenes
 			tap.methodToInvoke = "OnButtonPressed";
 			completion.coconuts[i] = coconut;
 		}
-		completion.bragScreen = Add<BragScreen>("Brag Screen", t);
+		completion.bragScreen = BragPanel(t);
 		completion.boostTextureHelper = completionPanel.gameObject.AddComponent<BoostIconTextureHelper>();
 		completion.uberboostTextureHelper = completionPanel.gameObject.AddComponent<UberBoostPopupScreenTextureHelper>();
 		completion.usedBoosts = UsedBoostList("Used Boosts", t);
@@ -208,65 +212,18 @@ public static partial class Scenes
 		bonuses.firstTimeUserBonusItem = coins;
 
 		// The other panels, only as far as FlowManager registers them; their issues fill them.
-		UIPanel equipPanel = Panel("Equip Screen", ui);
-		flow.equipScreenPanel = equipPanel;
-		Obj("BoostManager", equipPanel.transform);
+		StorePanel(flow, ui);
 
-		UIPanel iapPanel = Panel("IAP Screen", ui);
-		flow.iapScreenPanel = iapPanel;
-		StoreManager store = Add<StoreManager>("Store Manager", iapPanel.transform);
-		store.iapScreenPanel = iapPanel;
-		store.timesThreeButton = Add<UIButton>("Times Three Button", iapPanel.transform);
-		store.iapScrollList = Add<UIScrollList>("IAP List", iapPanel.transform);
-
-		UIPanel tournamentPanel = Panel("Tournament Screen", ui);
-		flow.tournamentScreenPanel = tournamentPanel;
-		t = tournamentPanel.transform;
-		FacebookTournament tournament = Add<FacebookTournament>("FacebookTournament", t);
-		tournament.fbScreenPanel = tournamentPanel;
-		tournament.soloFBConnectButton = Add<UIButton>("Solo Connect Button", t);
-		tournament.challengeFBButton = Add<UIButton>("Challenge Button", t);
-		tournament.countdownText = Text("Countdown Text", t);
-		tournament.loadingText = Text("Loading Text", t);
-		tournament.fbTournamentScrollList = Add<UIScrollList>("Tournament List", t);
-		tournament.fbButtonContainer = Obj("Facebook Buttons", t);
-		menu.facebookTournament = tournament;
-
-		UIPanel facebegPanel = Panel("Facebeg Screen", ui);
-		flow.facebegScreenPanel = facebegPanel;
-		Add<FacebegManager>("Facebeg Manager", facebegPanel.transform);
+		menu.facebookTournament = TournamentPanel(ui, flow, menu);
+		FacebegPanel(ui, flow);
 
 		UIPanel missionPanel = Panel("Mission Screen", ui);
 		flow.missionScreenPanel = missionPanel;
-		menu.missionScreen = Add<MissionAchievementScreenManager>("MissionScreen", missionPanel.transform);
+		menu.missionScreen = MissionScreen(missionPanel.transform, GameObject.Find("Missions Button").transform);
+		BoostPanel(flow, menu, ui);
 
-		UIPanel countdownPanel = LivesPanel("Lives Countdown Screen", ui);
-		flow.livesCountdownScreenPanel = countdownPanel;
-		LivesCountdownMenu countdown = countdownPanel.gameObject.AddComponent<LivesCountdownMenu>();
-		countdown.livesDisplay = livesDisplay;
-		countdown.lifeTime = Text("Life Time", countdownPanel.transform);
-
-		UIPanel purchasePanel = LivesPanel("Lives Purchase Screen", ui);
-		flow.livesPurchaseScreenPanel = purchasePanel;
-		livesStore.livesPurchaseMenu = purchasePanel.gameObject.AddComponent<LivesPurchaseMenu>();
-
-		UIPanel messagesPanel = LivesPanel("Lives Messages Screen", ui);
-		flow.livesMessagesScreenPanel = messagesPanel;
-		LivesMessagesMenu messages = messagesPanel.gameObject.AddComponent<LivesMessagesMenu>();
-		messages.noMessagesText = Text("No Messages Text", messagesPanel.transform);
-		messages.noMessagesDisplay = Obj("No Messages", messagesPanel.transform);
-		messages.messagesList = Add<UIScrollList>("Messages List", messagesPanel.transform);
-		messages.livesMessage24HourError = Obj("Lives Message 24 Hour Error", messagesPanel.transform);
-		messages.lifeAddedIcon = Obj("Life Added Icon", messagesPanel.transform);
-		messages.lifeAddedTarget = messages.lifeAddedIcon.transform;
-	}
-
-	// A lives panel with the "Global/Close" button its menu wires in Awake.
-	static UIPanel LivesPanel(string name, Transform parent)
-	{
-		UIPanel panel = Panel(name, parent);
-		Add<UIButton>("Close", Obj("Global", panel.transform).transform);
-		return panel;
+		LivesPanels(ui, flow, livesDisplay, livesStore);
+		RestMenuHelpers();
 	}
 
 	static BonusItem Prize(string name, string bonusName, Transform parent)

@@ -11,5 +11,11 @@ public static partial class Scenes
 		RegisterMenus();
 		RegisterMatch();
 		RegisterLobby();
+		RegisterLives();
+		RegisterRest();
+		RegisterMissions();
+		RegisterSocial();
+		RegisterStore();
+		RegisterBoosts();
 	}
 }

@@ -1,5 +1,6 @@
 /// <summary>
 /// Ad scheduling: the cooldown between ads, the display settings, and whether an ad is up.
+/// Both come from the "ad_controller" section of the remote "config".
 /// </summary>
 public class AdQueue
 {
@@ -20,7 +21,8 @@ public class AdQueue
 	private PersistentTimedCooldown _coolDown;
 
 	/// <summary>
-	/// The time kept since the last ad; a new user's first visit restarts it.
+	/// The time kept since the last ad; a new user's first visit restarts it. Its length in hours
+	/// is the config's "cooldown_hours".
 	/// </summary>
 	public PersistentTimedCooldown getCoolDown()
 	{
@@ -28,22 +30,26 @@ public class AdQueue
 		{
 			_coolDown = new PersistentTimedCooldown("AdQueue-LastAd");
 		}
+		_coolDown.cooldown = RemoteConfig.config.GetProperties("ad_controller").GetFloat("cooldown_hours", 1f);
 		return _coolDown;
 	}
 
 	public AdDisplaySettings getDisplaySettings()
 	{
-		// TODO(#13)
-		throw new System.NotImplementedException();
+		Properties config = RemoteConfig.config.GetProperties("ad_controller");
+		AdDisplaySettings settings = new AdDisplaySettings();
+		settings.showAdsOnFirstLoad = config.GetBool("show_ads_on_first_load", false);
+		settings.showAdsOnMainMenuStart = config.GetBool("show_ads_on_main_menu_start", false);
+		settings.showIddiction = config.GetBool("show_iddiction", false);
+		return settings;
 	}
 
-	private bool _adShowing;
-
 	/// <summary>
-	/// Whether an ad is up; Spectrum.saveOnExiting reports it when the app is paused.
+	/// Whether an ad is up, as the ad library says; Spectrum.saveOnExiting reports it when the app
+	/// is paused.
 	/// </summary>
 	public bool isAdShowing()
 	{
-		return _adShowing;
+		return IddictionSDK.IsInterstitialOpen();
 	}
 }

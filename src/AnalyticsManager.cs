@@ -24,6 +24,9 @@ public class AnalyticsManager : MonoBehaviour
 	{
 		_instance = this;
 		DontDestroyOnLoad(gameObject);
+		// The launch count the first-time-user senders read (AnalyticsSender, Analytics2Sender).
+		PlayerPrefs.SetInt("TimesLaunched", PlayerPrefs.GetInt("TimesLaunched", 0) + 1);
+		PlayerPrefs.Save();
 	}
 
 	/// <summary>

@@ -6,6 +6,16 @@ using UnityEngine;
 /// </summary>
 public class ApplifierRewarderPanel : MonoBehaviour
 {
-	// TODO(#13) raise when the player asks for the video ad.
 	public event Action userRequestedVideoAd;
+
+	/// <summary>
+	/// The panel's video button.
+	/// </summary>
+	void userPressedVideoButton()
+	{
+		if (userRequestedVideoAd != null)
+		{
+			userRequestedVideoAd();
+		}
+	}
 }

@@ -117,7 +117,16 @@ public class AskForReview : MonoBehaviour {
 
 	private string testGroupKey { get { return "ask_for_review_testgroup"; }}
 
+	// The remote config's "askforreview" list holds the test groups; the player is kept in one
+	// (getTestGroupId) whose name and play count apply.
 	private void LoadTestGroup() {
+		var groups = RemoteConfig.config.GetList<Properties>("askforreview");
+		if (groups.Count == 0) {
+			return;
+		}
+		Properties group = groups[getTestGroupId(groups.Count)];
+		testGroup = group.GetString("name", testGroup);
+		playCount = group.GetInt("playcount", playCount);
 	}
 
 	#endregion // Helpers

@@ -6,6 +6,7 @@ public class BoostIconTextureHelper : MonoBehaviour
 	public Texture2D colorBomb;
 	public Texture2D boardShuffle;
 	public Texture2D slowMotion;
+	public Texture2D pause;
 	public Texture2D bomb;
 	public Texture2D longChains;
 	public Texture2D extraTime;
@@ -28,6 +29,7 @@ public class BoostIconTextureHelper : MonoBehaviour
 		_textureList.Add(BoostTypes.ACTIVE_COLORBOMB, colorBomb);
 		_textureList.Add(BoostTypes.ACTIVE_SHUFFLE, boardShuffle);
 		_textureList.Add(BoostTypes.ACTIVE_SLOWMOTION, slowMotion);
+		_textureList.Add(BoostTypes.ACTIVE_PAUSE, pause);
 		_textureList.Add(BoostTypes.START_BOMB, bomb);
 		_textureList.Add(BoostTypes.START_LONG_CHAINS, longChains);
 		// START_TIME_TILE and START_EXTRA_TIME share the extraTime icon.

@@ -156,7 +156,21 @@ public class BoostManager : MonoBehaviour, GameScreen {
 		}
 	}
 
+	/// <summary>
+	/// Shows the offer when its calculator lets it appear; otherwise parks it and raises the chance
+	/// for the next visit.
+	/// </summary>
 	void checkAndDisplayUberBoostPopup() {
+		UberBoostPopupCalculator calc = uberBoostSystem.activeCalculator();
+		if (calc.canAppear()) {
+			showUberBoostPanel();
+			sendAnalytics("ui", "uber_boosts", calc.name, "shown_for_" + calc.cost.ToString());
+		}
+		else {
+			hideUberBoostPanel();
+			calc.incrementAppearancePossibility();
+			uberBoostSystem.pushData();
+		}
 	}
 
 	public void clearSlots() {

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using AssemblyCSharp;
 using UnityEngine;
 
@@ -21,10 +22,38 @@ namespace com.drabetec.spectrum.spectrum_game_commands
 		}
 
 		// Inherited methods ---------------------------------
+		/// <summary>
+		/// Takes the colour with the most tiles on the board, destroys those tiles and refills the
+		/// board; it finishes in begin.
+		/// </summary>
 		public override void begin()
 		{
-			// TODO(#6)
-			throw new System.NotImplementedException();
+			base.begin();
+
+			Tile[] tiles = _game.grid.GetAllTiles();
+			Dictionary<TileType, int> counts = new Dictionary<TileType, int>();
+			TileType colour = TileType.Null;
+			foreach (Tile tile in tiles)
+			{
+				if (tile == null || tile.type < TileType.Red || tile.type > TileType.Magenta)
+					continue;
+				int count;
+				counts.TryGetValue(tile.type, out count);
+				counts[tile.type] = ++count;
+				if (colour == TileType.Null || count > counts[colour])
+					colour = tile.type;
+			}
+
+			_game.playEffectPrefab("Boosts/Color Bomb Effect", _effectPosition);
+
+			foreach (Tile tile in tiles)
+			{
+				if (tile != null && tile.type == colour)
+					_game.DestroyTile(tile);
+			}
+			_game.FallTiles();
+
+			_complete = true;
 		}
 	}
 }

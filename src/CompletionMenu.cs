@@ -187,6 +187,23 @@ public class CompletionMenu : MonoBehaviour, GameScreen
 	
 	private void ReportScore()
 	{
+		GameCenterBinding.reportScore(_score, LeaderboardId());
+	}
+
+	private string LeaderboardId()
+	{
+		  string leaderboardId;
+		  SpectrumMode gameMode = PlayerData.instance.GetGameMode();
+		  if (gameMode != SpectrumMode.Arcade)
+		  {
+		    leaderboardId = "aquapop.leaderboard.coins_collected";
+		  }
+		  else
+		  {
+		    leaderboardId = "aquapop.leaderboard.arcade_score";
+		  }
+		  
+		  return leaderboardId;
 	}
 	
 	private void SetupBrag()
@@ -320,18 +337,7 @@ public class CompletionMenu : MonoBehaviour, GameScreen
 		{
 		case "GameCenterButton":
 		  GameCenterLeaderboardTimeScope timeScope = GameCenterLeaderboardTimeScope.AllTime;
-		  string leaderboardId;
-		  SpectrumMode gameMode = PlayerData.instance.GetGameMode();
-		  if (gameMode != SpectrumMode.Arcade)
-		  {
-		    leaderboardId = "aquapop.leaderboard.coins_collected";
-		  }
-		  else
-		  {
-		    leaderboardId = "aquapop.leaderboard.arcade_score";
-		  }
-		  
-		  GameCenterBinding.showLeaderboardWithTimeScopeAndLeaderboard(timeScope, leaderboardId);
+		  GameCenterBinding.showLeaderboardWithTimeScopeAndLeaderboard(timeScope, LeaderboardId());
 		  break;
 		}
 	}

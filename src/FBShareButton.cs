@@ -8,6 +8,11 @@ public class FBShareButton : MonoBehaviour
 	private static FBShareButton _instance;
 
 	/// <summary>
+	/// The brag screen that shares the score.
+	/// </summary>
+	public BragScreen bragScreen;
+
+	/// <summary>
 	/// The button in the loaded scene, or null (false) when there is none.
 	/// </summary>
 	public static FBShareButton instance
@@ -28,9 +33,12 @@ public class FBShareButton : MonoBehaviour
 		}
 	}
 
+	/// <summary>
+	/// Shares the score on Facebook through the brag screen, which asks for a login first when
+	/// there is no session.
+	/// </summary>
 	public void OnButtonPressed()
 	{
-		// TODO(#10): share the score on Facebook
-		throw new System.NotImplementedException();
+		bragScreen.gameObject.SendMessage("selectFacebook");
 	}
 }

@@ -2,37 +2,58 @@ using UnityEngine;
 
 /// <summary>
 /// The screen that asks the player to connect Facebook. FlowManager finds it on the
-/// "Facebeg Manager" object and calls begin() after pushing its panel.
+/// "Facebeg Manager" object and calls begin() after pushing its panel. Its connect button is the
+/// main menu's "Facebook Button"; once the session opens the screen has done its job and leaves.
 /// </summary>
 public class FacebegManager : MonoBehaviour, GameScreen
 {
+	bool _served;
+
+	void Awake()
+	{
+		FacebookManager.sessionOpenedEvent += OnFacebookLogin;
+	}
+
+	void OnDestroy()
+	{
+		FacebookManager.sessionOpenedEvent -= OnFacebookLogin;
+	}
+
+	/// <summary>
+	/// An already connected player has nothing to be asked for.
+	/// </summary>
 	public void begin()
 	{
-		// TODO(#10): fill the screen when it is pushed
-		throw new System.NotImplementedException();
+		if (FacebookTournament.isFacebookConnected)
+		{
+			FlowManager.instance.popPanel();
+		}
+	}
+
+	void OnFacebookLogin()
+	{
+		if (_served)
+		{
+			FlowManager.instance.popPanel();
+		}
 	}
 
 	public void servePanel()
 	{
-		// TODO(#10)
-		throw new System.NotImplementedException();
+		_served = true;
 	}
 
 	public void unservePanel()
 	{
-		// TODO(#10)
-		throw new System.NotImplementedException();
+		_served = false;
 	}
 
 	public void userPressedEscape()
 	{
-		// TODO(#10)
-		throw new System.NotImplementedException();
+		FlowManager.instance.popPanel();
 	}
 
 	public void appEnteredForeground()
 	{
-		// TODO(#10)
-		throw new System.NotImplementedException();
 	}
 }

@@ -10,6 +10,10 @@ public class FacebookFacade
 {
 	private static FacebookFacade _instance;
 
+	// Publish permissions are asked for once a session; set when the plug-in grants them.
+	private bool _publishGranted;
+	private Action _onPublishGranted;
+
 	/// <summary>
 	/// Raised when the player logs out of Facebook.
 	/// </summary>
@@ -31,6 +35,39 @@ public class FacebookFacade
 	}
 
 	/// <summary>
+	/// Counts each opened session (PlayerData.FacebookConnectCount) and follows the publish
+	/// reauthorization.
+	/// </summary>
+	private FacebookFacade()
+	{
+		FacebookManager.sessionOpenedEvent += OnSessionOpened;
+		FacebookManager.reauthorizationSucceededEvent += OnReauthorizationSucceeded;
+		FacebookManager.reauthorizationFailedEvent += OnReauthorizationFailed;
+	}
+
+	void OnSessionOpened()
+	{
+		PlayerData.instance.FacebookConnectCount++;
+	}
+
+	void OnReauthorizationSucceeded()
+	{
+		_publishGranted = true;
+		Action onComplete = _onPublishGranted;
+		_onPublishGranted = null;
+		if (onComplete != null)
+		{
+			onComplete();
+		}
+	}
+
+	void OnReauthorizationFailed(Prime31.P31Error error)
+	{
+		Debug.Log("FacebookFacade: publish permissions refused: " + error);
+		_onPublishGranted = null;
+	}
+
+	/// <summary>
 	/// Starts the plug-in; the Android plug-in takes the app id from the app's manifest.
 	/// </summary>
 	public void init(string appId)
@@ -45,14 +82,12 @@ public class FacebookFacade
 
 	public string GetAccessToken()
 	{
-		// TODO(#10)
-		throw new NotImplementedException();
+		return FacebookAndroid.getAccessToken();
 	}
 
 	public void ExtendAccessToken()
 	{
-		// TODO(#10)
-		throw new NotImplementedException();
+		FacebookAndroid.extendAccessToken();
 	}
 
 	public void LoginWithRequestedPermissions(string[] permissions)
@@ -66,19 +101,27 @@ public class FacebookFacade
 	/// </summary>
 	public bool ReauthorizeWithPublishPermissions(Action onComplete)
 	{
-		// TODO(#10)
-		throw new NotImplementedException();
+		if (_publishGranted)
+		{
+			return true;
+		}
+		_onPublishGranted = onComplete;
+		FacebookAndroid.reauthorizeWithPublishPermissions(new string[] { "publish_actions" });
+		return false;
 	}
 
 	public void ShowDialog(string dialogType, Dictionary<string, string> parameters)
 	{
-		// TODO(#10)
-		throw new NotImplementedException();
+		FacebookAndroid.showDialog(dialogType, parameters);
 	}
 
 	public void Logout()
 	{
-		// TODO(#10): log out through the plug-in, then raise logoutEvent
-		throw new NotImplementedException();
+		FacebookAndroid.logout();
+		_publishGranted = false;
+		if (logoutEvent != null)
+		{
+			logoutEvent();
+		}
 	}
 }

@@ -5,14 +5,15 @@ using UnityEngine;
 /// </summary>
 public class FrenzyBar : MonoBehaviour
 {
-	public UIProgressBar bar;
 	/// <summary>
-	/// The streak that fills the bar (fever starts at ten, as on the stripes).
+	/// The streak that fills the bar: fever starts at ten, as on the stripes.
 	/// </summary>
-	public int maxLevel = 10;
+	private const int FEVER_LEVEL = 10;
+
+	public UIProgressBar bar;
 
 	public void SetLevel(int level)
 	{
-		bar.Value = Mathf.Clamp((float)level / maxLevel, 0f, 1f);
+		bar.Value = Mathf.Clamp((float)level / FEVER_LEVEL, 0f, 1f);
 	}
 }

@@ -1,19 +1,30 @@
 using UnityEngine;
 
 /// <summary>
-/// The full-screen overlay shown while a pause boost runs.
+/// The full-screen overlay shown while a pause boost runs. With a ring asset it also sends the
+/// slow-motion rings across the screen each time it is shown.
 /// </summary>
 public class FullScreenBoostEffect : MonoBehaviour
 {
+	public GameObject ringAsset;
+
+	void Start()
+	{
+		Rendering.HideObject(transform);
+	}
+
 	public void show()
 	{
-		// TODO(#6)
-		throw new System.NotImplementedException();
+		Rendering.ShowObject(transform);
+		if (ringAsset != null)
+		{
+			SlowTimeFullScreenBoostEffect rings = gameObject.AddComponent<SlowTimeFullScreenBoostEffect>();
+			rings.slowTimeAsset = ringAsset;
+		}
 	}
 
 	public void hide()
 	{
-		// TODO(#6)
-		throw new System.NotImplementedException();
+		Rendering.HideObject(transform);
 	}
 }

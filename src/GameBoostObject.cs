@@ -4,22 +4,37 @@
 /// </summary>
 public class GameBoostObject
 {
+	private BoostTypes _type;
+	private AssemblyCSharp.SpectrumGameCommand _command;
+	private Spectrum _game;
+	private int _executionsLeft;
+	private bool _running;
+
+	public GameBoostObject(BoostTypes type, AssemblyCSharp.SpectrumGameCommand command, Spectrum game, int executions)
+	{
+		_type = type;
+		_command = command;
+		_game = game;
+		_executionsLeft = executions;
+		_running = false;
+	}
+
 	public BoostTypes getType()
 	{
-		// TODO(#6)
-		throw new System.NotImplementedException();
+		return _type;
 	}
 
 	public AssemblyCSharp.SpectrumGameCommand getCommand()
 	{
-		// TODO(#6)
-		throw new System.NotImplementedException();
+		return _command;
 	}
 
 	public void fire()
 	{
-		// TODO(#6)
-		throw new System.NotImplementedException();
+		_executionsLeft--;
+		_running = true;
+		_command.initializeWith(_game);
+		_command.begin();
 	}
 
 	/// <summary>
@@ -27,20 +42,30 @@ public class GameBoostObject
 	/// </summary>
 	public bool update()
 	{
-		// TODO(#6)
-		throw new System.NotImplementedException();
+		if (!_running)
+			return false;
+
+		_command.execute();
+		if (_command.isComplete())
+		{
+			_running = false;
+			_command.end();
+		}
+		return _running;
 	}
 
 	public void stop()
 	{
-		// TODO(#6)
-		throw new System.NotImplementedException();
+		if (_running)
+		{
+			_running = false;
+			_command.end();
+		}
 	}
 
 	public bool isInUse()
 	{
-		// TODO(#6)
-		throw new System.NotImplementedException();
+		return _running;
 	}
 
 	/// <summary>
@@ -48,7 +73,6 @@ public class GameBoostObject
 	/// </summary>
 	public bool finishedAllExecutions()
 	{
-		// TODO(#6)
-		throw new System.NotImplementedException();
+		return _executionsLeft <= 0;
 	}
 }

@@ -123,7 +123,8 @@ public class LivesManager : MonoBehaviour
 				float livesEarned = Mathf.Clamp((float)(deltaTime / timeBetweenFreeLives), 0.0f, (float)maxFreeLives);
 				
 				// Set our last life given time
-				lastLifeGivenTimeUTC = TimeManager.instance.time - (livesEarned%1);
+				// The part of an interval already run towards the next life is kept, in seconds.
+				lastLifeGivenTimeUTC = TimeManager.instance.time - (livesEarned%1) * timeBetweenFreeLives;
 				
 				// Caps at maxFreeLives; lives above the cap from AddLives are not counted here,
 				// because this runs only when below the cap.
@@ -161,8 +162,8 @@ public class LivesManager : MonoBehaviour
 			// Save the start of the time loop
 			lastLifeGivenTimeUTC = TimeManager.instance.time;
 		}
-		// Changes only the field, so the new count is saved only by the next setter call; can go
-		// below 0.
+		// Changes only the field: the saved count is taken by Spectrum.TakeLife five seconds into
+		// the round, so a round left sooner keeps its life. Can go below 0.
 		_lifeCount --;
 		
 		if(livesUpdated != null) livesUpdated();

@@ -137,11 +137,13 @@ public class LivesMessageManager : MonoBehaviour
 				{ "message",	LocalText.GetLocalizedString( "pleasesendlife" ) },
 				{ "data",		"lifeRequest" }
 			});
+
+		// Recorded when the dialog is shown, as Accept does for a sent life.
+		LifeRequestedFromUser( userId );
 	}
 
 	/// <summary>
-	/// Call this after the request dialog succeeds. RequestLifeFromUser itself records nothing, so
-	/// CanRequestLifeFromUser stays true until this runs.
+	/// Keeps the time of the request, so CanRequestLifeFromUser is false for 24 hours.
 	/// </summary>
 	public void LifeRequestedFromUser( string userId )
 	{

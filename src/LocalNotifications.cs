@@ -18,14 +18,40 @@ public static class LocalNotifications
 		NULL_VALUE
 	}
 
+	/// <summary>
+	/// Schedules one notification per enabled slot, replacing those scheduled before.
+	/// </summary>
 	public static void enable()
 	{
+		disable();
+		for (LocalNotificationSlots slot = LocalNotificationSlots.TwelveHours; slot < LocalNotificationSlots.NULL_VALUE; slot++)
+		{
+			if (slotIsEnabled(slot))
+			{
+				EtceteraAndroid.scheduleNotification(getSecondsForSlot(slot), getActionForSlot(slot), getMessageForSlot(slot), getMessageForSlot(slot), getKeyForSlot(slot));
+			}
+		}
 	}//enable
 	
 	public static void disable()
 	{
-
+		EtceteraAndroid.cancelAllNotifications();
 	}//disable
+
+	private static long getSecondsForSlot( LocalNotificationSlots slot )
+	{
+		long hour = 60 * 60;
+		switch( slot )
+		{
+			case LocalNotificationSlots.TwelveHours: return 12 * hour;
+			case LocalNotificationSlots.OneDay: return 24 * hour;
+			case LocalNotificationSlots.TwoDays: return 2 * 24 * hour;
+			case LocalNotificationSlots.ThreeDays: return 3 * 24 * hour;
+			case LocalNotificationSlots.SevenDays: return 7 * 24 * hour;
+			case LocalNotificationSlots.FourteenDays: return 14 * 24 * hour;
+			default: return 30 * 24 * hour;
+		}
+	}
 
 	private static Properties getTargetNotifcationConfig( LocalNotificationSlots slot )
 	{

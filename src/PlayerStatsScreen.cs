@@ -80,8 +80,8 @@ public class PlayerStatsScreen : MonoBehaviour
 	}
 
 	public void OnCurrentUserLoaded(object obj) {
-		// Throws NullReferenceException if obj is not a Hashtable.
-		Hashtable ht = obj as Hashtable;
+		// Throws NullReferenceException if obj is not the user dictionary the Facebook plug-in gives.
+		System.Collections.Generic.Dictionary<string, object> ht = obj as System.Collections.Generic.Dictionary<string, object>;
 		if (ht.ContainsKey("id")) {
 			string id = (string)ht["id"];
 			string url;

@@ -217,5 +217,6 @@ public class Rendering
 
     public static void takeScreenshot(string screenShotFile)
     {
+        Application.CaptureScreenshot(screenShotFile);
     }
 }

@@ -16,12 +16,12 @@ public class SinglePlayerTournamentUser  {
 	public USER_TYPE fbUserType;
 	
 	/// <summary>
-	/// Defaults to a local user named "cpu" with score 0; userId is left null.
+	/// Defaults to a CPU user named "cpu" with score 0; userId is left null.
 	/// </summary>
 	public SinglePlayerTournamentUser() {
 		name = "cpu"; 
 		texture = null; 
-		fbUserType = USER_TYPE.kFB_USER_LOCAL; 
+		fbUserType = USER_TYPE.kRANDOM_USER_CPU; 
 		texturePath = null; 
 		score = 0;
 	}

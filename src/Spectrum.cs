@@ -542,7 +542,7 @@ public class Spectrum : MonoBehaviour {
     }
 
     bool isActiveBoost(Boost boost) {
-        return boost.type == BoostTypes.ACTIVE_PAUSE || boost.type == BoostTypes.ACTIVE_COLORBOMB || boost.type == BoostTypes.ACTIVE_SHUFFLE;
+        return boost.type == BoostTypes.ACTIVE_PAUSE || boost.type == BoostTypes.ACTIVE_COLORBOMB || boost.type == BoostTypes.ACTIVE_SHUFFLE || boost.type == BoostTypes.ACTIVE_SLOWMOTION;
     }
 
     void StartGame() {
@@ -658,6 +658,9 @@ public class Spectrum : MonoBehaviour {
 
         // The count never drops below zero.
         Persistence.SetInt( "lifeCount", lives > 0 ? lives - 1 : 0 );
+        // Leaving the full count starts the refill timer, as LivesManager.RemoveLife does.
+        if (lives > 0 && lives == RemoteConfig.config.GetProperties("lives").GetInt("max_lives"))
+            Persistence.SetDouble( "lastLifeGivenTime", TimeManager.instance.time );
 
         Persistence.Save();
     }
@@ -1464,7 +1467,7 @@ public class Spectrum : MonoBehaviour {
                 _achievementsManager.broadcastProgress(eotData);
                 _achievementsManager.reportProgess(gridAnalyzer.getPercentEmpty(),
                                                    AchievementTypes.kACHIEVEMENT_CHAINLENGTH_PERCENTBOARDDESTROYED);
-                _achievementsManager.reportProgess(eotData.getTilesDestroyed().Count,
+                _achievementsManager.reportProgess(selection.length,
                                                     AchievementTypes.kACHIEVEMENT_ROUNDTILES);
             }
             _roundEndData.feedEndOfRoundData(eotData);

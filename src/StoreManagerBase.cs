@@ -25,6 +25,7 @@ public class StoreManagerBase : MonoBehaviour, GameScreen
 
 	protected bool _canMakePayments;
 	protected bool _queryingInventory; 
+	protected bool _queryingPurchases;
 	protected string[] _allSkus;
 
 	protected List<StoreKitProduct> _products;
@@ -361,7 +362,7 @@ public class StoreManagerBase : MonoBehaviour, GameScreen
 
 	protected void QueryInventory()
 	{
-		_queryingInventory = true;
+		_queryingPurchases = true;
 		GoogleIAB.queryInventory(_allSkus);
 	}
 	
@@ -371,11 +372,13 @@ public class StoreManagerBase : MonoBehaviour, GameScreen
 	/// </summary>
 	private void OnQueryInventorySucceeded(List<GooglePurchase> purchases, List<GoogleSkuInfo> skus)
 	{
-		if(!_queryingInventory) return;
-		_queryingInventory = false;
+		if(!_queryingPurchases) return;
+		_queryingPurchases = false;
 
 		foreach(GooglePurchase p in purchases)
 		{
+			// Both store managers hear every inventory reply; each settles only its own section's skus.
+			if(GetRemoteProduct(p.productId) == null) continue;
 			Log("Query Inventory Purchase " + p.productId);
 			ValidatePurchase(p);
 		}

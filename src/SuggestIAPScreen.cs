@@ -23,6 +23,7 @@ public class SuggestIAPScreen : MonoBehaviour
 	void OnDestroy()
 	{
 		_applifierRewarderPanel.userRequestedVideoAd -= hide;
+		GoogleIABManager.purchaseSucceededEvent -= purchaseCompleted;
 	}
 	
 	private void hide()

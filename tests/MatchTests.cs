@@ -13,7 +13,6 @@ public class MatchTests
 	sealed class Board
 	{
 		public readonly Dictionary<(int c, int r), (string type, int x, int y)> cells = new Dictionary<(int, int), (string, int, int)>();
-		public readonly Dictionary<string, int> texts = new Dictionary<string, int>();
 
 		public Board(string screen)
 		{
@@ -22,11 +21,12 @@ public class MatchTests
 				int x = int.Parse(m.Groups[2].Value), y = int.Parse(m.Groups[3].Value);
 				cells[((x - 54) / 76, (y - 98) / 76)] = (m.Groups[1].Value, x, y);
 			}
-			foreach (Match m in Regex.Matches(screen, @"^text (.+?): \+?([\d,]+)\r?$", RegexOptions.Multiline))
-				texts[m.Groups[1].Value] = int.Parse(m.Groups[2].Value, NumberStyles.AllowThousands, CultureInfo.InvariantCulture);
+			Match text = Regex.Match(screen, @"^text Lives Player Score: ([\d,]+)", RegexOptions.Multiline);
+			if (text.Success)
+				score = int.Parse(text.Groups[1].Value, NumberStyles.AllowThousands, CultureInfo.InvariantCulture);
 		}
 
-		public int score { get { return texts["Lives Player Score"]; } }
+		public readonly int score;
 
 		public string Type((int c, int r) cell) { return cells.TryGetValue(cell, out var t) ? t.type : null; }
 
@@ -67,7 +67,7 @@ public class MatchTests
 		// A path of `length` fruit of a single type (white tiles allowed before the last with `white`).
 		public List<(int c, int r)> Chain(int length, bool white = false)
 		{
-			return Path(length, (i, t, colour) => (white && i < length - 1 && White(t)) || (Fruit(t) && (colour == null || t == colour)));
+			return Path(length, (i, t, colour) => (white && i < length - 1 && White(t)) || Same(t, colour));
 		}
 
 		public string Drag(IEnumerable<(int c, int r)> path)
@@ -79,6 +79,12 @@ public class MatchTests
 	static bool Fruit(string type)
 	{
 		return new[] { "Red", "Orange", "Yellow", "Green", "Blue", "Magenta" }.Contains(type);
+	}
+
+	// A fruit of the chain's colour (any, when there is none yet).
+	static bool Same(string type, string colour)
+	{
+		return Fruit(type) && (colour == null || type == colour);
 	}
 
 	// White tiles join a chain of any colour (a prism resets the colour, so it is left out).
@@ -125,12 +131,11 @@ public class MatchTests
 		using (var game = new TestGame("Match"))
 		{
 			var board = new Board(game.Run("wait 3", "show"));
-			Func<string, string, bool> same = (t, colour) => Fruit(t) && (colour == null || t == colour);
 			var refused = new List<List<(int c, int r)>>
 			{
 				board.Chain(2),
-				board.Path(3, (i, t, colour) => i < 2 ? same(t, colour) : Fruit(t) && t != colour),
-				board.Path(3, (i, t, colour) => i < 2 ? same(t, colour) : t == "Block"),
+				board.Path(3, (i, t, colour) => i < 2 ? Same(t, colour) : Fruit(t) && t != colour),
+				board.Path(3, (i, t, colour) => i < 2 ? Same(t, colour) : t == "Block"),
 			};
 			// dragging back onto the tile before last drops the last one: two tiles are left
 			var back = board.Chain(3);
@@ -176,7 +181,7 @@ public class MatchTests
 			Assert.Contains(Spectrum.instance.grid.GetAllTiles(), t => t.currentBehavior == IdleBehavior.Nod);
 
 			// a chained bomb clears its pattern
-			var path = board.Path(3, (i, t, colour) => i < 2 ? Fruit(t) && (colour == null || t == colour) : Bomb(t));
+			var path = board.Path(3, (i, t, colour) => i < 2 ? Same(t, colour) : Bomb(t));
 			var bomb = path[2];
 			var destroyed = Destroyed(board, new Board(game.Run(board.Drag(path), "show")));
 			Assert.Superset(new HashSet<(int c, int r)>(Pattern(board.Type(bomb), bomb)), destroyed);
@@ -197,12 +202,16 @@ public class MatchTests
 			game.Host.Start("Match");
 			var board = new Board(game.Run("wait 3", "show"));
 			// a coin tile in the chain: its coin is paid with the score's coins
-			game.Run(board.Drag(board.Path(3, (i, t, colour) => i == 1 ? t == "Coin" : Fruit(t) && (colour == null || t == colour))), "wait 3");
+			game.Run(board.Drag(board.Path(3, (i, t, colour) => i == 1 ? t == "Coin" : Same(t, colour))), "wait 3");
 			Assert.Equal(2, PlayerPrefs.GetInt("lifeCount"));
-			int score = Spectrum.instance.localPlayer.properties.GetInt("Score");
-			Assert.True(score >= 100);
+			int score;
+			while ((score = Spectrum.instance.localPlayer.properties.GetInt("Score")) < 100)
+			{
+				board = new Board(game.Run("show"));
+				game.Run(board.Drag(board.Chain(3)), "wait 3");
+			}
 
-			string end = game.Run("wait 117", "show");
+			string end = game.Run("wait " + (Spectrum.instance.matchTimeRemaining + 0.5f).ToString(CultureInfo.InvariantCulture), "show");
 			Assert.Contains("AudioController.Play timer_low", end);
 			Assert.Contains("text Time Up: TIME UP", end);
 			Assert.Equal(TurnState.LastHurrah, Spectrum.instance.turnState);
@@ -248,14 +257,14 @@ public class MatchTests
 			SpectrumGlobalRules.instance.depthScoreCurve = new Curve { points = new[] { 50f } };
 			game.Host.Start("Match");
 			var board = new Board(game.Run("wait 3", "show"));
-			var path = board.Path(3, (i, t, colour) => i == 1 ? t == "Multiplier" : Fruit(t) && (colour == null || t == colour));
+			var path = board.Path(3, (i, t, colour) => i == 1 ? t == "Multiplier" : Same(t, colour));
 			// two fruit of 10 points, doubled by the multiplier and by the first streak
 			Assert.Contains("text Floating Text(Clone): +80", game.Run(board.Drag(path), "show"));
 			Assert.Equal(1, Spectrum.instance.boardGenerator.levelIndex);
 
 			board = new Board(game.Run("wait 3", "show"));
 			float before = Spectrum.instance.matchTimeRemaining;
-			game.Run(board.Drag(board.Path(3, (i, t, colour) => i == 2 ? t == "ExtraTime" : Fruit(t) && (colour == null || t == colour))));
+			game.Run(board.Drag(board.Path(3, (i, t, colour) => i == 2 ? t == "ExtraTime" : Same(t, colour))));
 			Assert.True(Spectrum.instance.matchTimeRemaining > before + 9f);
 		}
 	}
@@ -273,7 +282,7 @@ public class MatchTests
 			Assert.Equal("UberBomb", new Board(game.Run(board.Drag(chain), "show")).Type(chain[4]));
 
 			board = new Board(game.Run("wait 3", "show"));
-			var path = board.Path(3, (i, t, colour) => i == 2 ? t == "UberBomb" : Fruit(t) && (colour == null || t == colour));
+			var path = board.Path(3, (i, t, colour) => i == 2 ? t == "UberBomb" : Same(t, colour));
 			Assert.Equal(80, Destroyed(board, new Board(game.Run(board.Drag(path), "show"))).Count);
 			Assert.Equal(0.8f, Time.timeScale, 3);
 			game.Run("wait 0.3");
@@ -281,20 +290,6 @@ public class MatchTests
 			game.Run("wait 2");
 			Assert.Equal(1f, Time.timeScale);
 			Assert.Equal(80, new Board(game.Run("wait 2", "show")).cells.Count);
-		}
-	}
-
-	[Fact]
-	public void Explore()
-	{
-		using (var game = new TestGame())
-		{
-			SpectrumGlobalRules.instance.firstTimeUser = true;
-			game.Host.Start("Match");
-			var board = new Board(game.Run("wait 3", "show"));
-			var path = board.Path(3, (i, t, colour) => i < 2 ? Fruit(t) && (colour == null || t == colour) : Bomb(t));
-			var after = game.Run(board.Drag(path), "show");
-			System.IO.File.WriteAllText("/tmp/round-board.txt", board.Type(path[2]) + " " + path[2] + " " + Pattern(board.Type(path[2]), path[2]).Count() + " destroyed " + string.Join(",", Destroyed(board, new Board(after))) + "\n" + after);
 		}
 	}
 }

@@ -116,4 +116,39 @@ public class MultiplayerTests
 			Assert.Contains("text ChatLog: Ann: hi there\\nPlayer: hello", game.Run("show"));
 		}
 	}
+
+	[Fact]
+	public void TheBotPlaysAsTheRemotePlayerAndTheRoundEndsInTheMainMenu()
+	{
+		var moves = new List<string>();
+		Callback<MultiplayerMessage> received = m => { if (m.command == "MovePlayed") moves.Add(m.playerId); };
+		Messenger<MultiplayerMessage>.AddListener("MultiplayerMessageReceived", received);
+		try
+		{
+			using (var game = Lobby(Ann))
+			{
+				game.Run("wait 1", "press StartButton", "wait 10");
+				Assert.Equal(-5000f, Spectrum.instance.gameGUIContainer.transform.position.x);
+				Assert.True(moves.Count >= 2);
+				Assert.All(moves, id => Assert.Equal("G:2", id));
+
+				game.Run("wait 120");
+				Assert.Equal("Main Menu", UnityEngine.EngineHost.LoadedScene);
+			}
+		}
+		finally
+		{
+			Messenger<MultiplayerMessage>.RemoveListener("MultiplayerMessageReceived", received);
+		}
+	}
+
+	[Fact]
+	public void ReceivedDataWithLengthsBeyondTheMessageIsRefused()
+	{
+		// [id length][id][command length][command][type][data]: an id or command longer than the bytes left.
+		Assert.Throws<ArgumentException>(() => MultiplayerMessage.Deserialize(new byte[] { 9, 65, 1, 66, 0 }));
+		Assert.Throws<ArgumentException>(() => MultiplayerMessage.Deserialize(new byte[] { 1, 65, 9, 66, 0 }));
+		MultiplayerMessage message = MultiplayerMessage.Deserialize(new byte[] { 1, 65, 1, 66, (byte)MultiplayerMessageDataType.Integer, 7, 0, 0, 0 });
+		Assert.Equal(new object[] { "A", "B", 7 }, new object[] { message.playerId, message.command, message.dataInt });
+	}
 }

@@ -31,6 +31,8 @@ public sealed class TestGame : IDisposable
 
 	public void Dispose()
 	{
+		// the server stand-in may still be writing its state into the data folder
+		GameServer.Stop();
 		if (Directory.Exists(DataPath))
 			Directory.Delete(DataPath, true);
 	}

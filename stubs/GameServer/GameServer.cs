@@ -29,6 +29,9 @@ public static class GameServer
 
 	public static bool Running { get { return s_listener != null; } }
 
+	/// <summary>Test hook: when true, validate_iap accepts. Only a test's own call may set it; no game, host or stand-in code sets it.</summary>
+	public static bool TestAcceptsIAP = false;
+
 	/// <summary>Listens on url (ending in "/"); nothing happens when it already listens there.</summary>
 	public static void Start(string url)
 	{
@@ -166,8 +169,8 @@ public static class GameServer
 			return new JsonObject { ["success"] = true };
 		}
 		case "validate_iap":
-			// billing is not paid for: every receipt is refused
-			return new JsonObject { ["success"] = false };
+			// billing is not paid for: every receipt is refused (unless a test's own call set TestAcceptsIAP)
+			return new JsonObject { ["success"] = TestAcceptsIAP };
 		}
 		if (!s_reports.Contains(action))
 			return null;

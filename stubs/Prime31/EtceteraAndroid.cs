@@ -1,4 +1,4 @@
-// Stand-in for the Prime31 Etcetera plug-in for Android (native alerts, composers, web view, review prompt): logs each call; alerts answer with their first button.
+// Stand-in for the Prime31 Etcetera plug-in for Android (native alerts, composers, web view, review prompt, local notifications): logs each call; alerts answer with their first button.
 using System;
 using Prime31;
 using UnityEngine;
@@ -41,9 +41,27 @@ public class EtceteraAndroid
 	}
 
 
+	// Answered like the alerts, with the first choice (rate now: the market would open) on the next frame.
 	public static void askForReviewNow( string title, string message, string marketUrl, bool isAmazonAppStore )
 	{
 		P31Log.call( "EtceteraAndroid.askForReviewNow", title, message, marketUrl, isAmazonAppStore );
+		P31Dispatcher.later( EtceteraAndroidManager.onAskForReviewWillOpenMarket );
+	}
+
+
+	static int _lastNotificationId;
+
+	// Local notifications are only logged; the id counts up from 1.
+	public static int scheduleNotification( long secondsFromNow, string title, string subtitle, string tickerText, string extraData )
+	{
+		P31Log.call( "EtceteraAndroid.scheduleNotification", secondsFromNow, title, subtitle, tickerText, extraData );
+		return ++_lastNotificationId;
+	}
+
+
+	public static void cancelAllNotifications()
+	{
+		P31Log.call( "EtceteraAndroid.cancelAllNotifications" );
 	}
 
 
@@ -60,10 +78,12 @@ public class EtceteraAndroid
 }
 
 
-/// <summary>Stand-in for the plug-in's event manager. The review prompt is only logged, so these events are never raised.</summary>
+/// <summary>Stand-in for the plug-in's event manager. The review prompt answers its first choice, so only askForReviewWillOpenMarketEvent is raised.</summary>
 public class EtceteraAndroidManager : MonoBehaviour
 {
 	public static event Action askForReviewWillOpenMarketEvent;
 	public static event Action askForReviewRemindMeLaterEvent;
 	public static event Action askForReviewDontAskAgainEvent;
+
+	internal static void onAskForReviewWillOpenMarket() { askForReviewWillOpenMarketEvent?.Invoke(); }
 }

@@ -1,4 +1,4 @@
-// Stand-in for the Prime31 Facebook plug-in for Android: logs each call and answers through FacebookManager's events from facebook.json in the data folder ({"user":{"id":..,"name":..},"friends":[...],"scores":[...],"requests":[...]}); without that file the user is not logged in.
+// Stand-in for the Prime31 Facebook plug-in for Android: logs each call and answers through FacebookManager's events from facebook.json in the data folder ({"user":{"id":..,"name":..},"friends":[...],"scores":[...],"requests":[...]}; sent app requests are added under "sent", posted photos under "photos"; "session": false, as logout leaves it, means logged out until a login); without that file the user is not logged in.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -9,9 +9,23 @@ public class FacebookAndroid
 {
 	const string dataFile = "facebook.json";
 
-	// Set by logout, cleared by a login; the session otherwise follows the file.
-	static bool _loggedOut;
+	// The session is kept in facebook.json as the plug-in caches it: "session": false (set by logout) means logged out; a login sets it true.
+	static bool _loggedOut
+	{
+		get
+		{
+			object session = null;
+			load()?.TryGetValue( "session", out session );
+			return session is bool && !(bool)session;
+		}
+		set
+		{
+			if( File.Exists( P31Json.dataFilePath( dataFile ) ) )
+				setValue( "session", JsonValue.Create( !value ) );
+		}
+	}
 	static int _requestCount;
+	static int _photoCount;
 
 
 	public static void init()
@@ -58,6 +72,12 @@ public class FacebookAndroid
 	}
 
 
+	public static void extendAccessToken()
+	{
+		P31Log.call( "FacebookAndroid.extendAccessToken" );
+	}
+
+
 	public static void logout()
 	{
 		P31Log.call( "FacebookAndroid.logout" );
@@ -73,6 +93,20 @@ public class FacebookAndroid
 	public static void graphRequest( string graphPath, string httpMethod )
 	{
 		P31Log.call( "FacebookAndroid.graphRequest", graphPath, httpMethod );
+		answerGraphRequest( graphPath, httpMethod, null );
+	}
+
+
+	/// <summary>As above; a POST to "me/photos" (or the user's id) is kept in facebook.json's "photos" and answered with its id.</summary>
+	public static void graphRequest( string graphPath, string httpMethod, Dictionary<string, object> parameters )
+	{
+		P31Log.call( "FacebookAndroid.graphRequest", graphPath, httpMethod, parameters );
+		answerGraphRequest( graphPath, httpMethod, parameters );
+	}
+
+
+	static void answerGraphRequest( string graphPath, string httpMethod, Dictionary<string, object> parameters )
+	{
 		var data = load();
 		var me = user( data );
 		if( _loggedOut || me == null )
@@ -106,6 +140,15 @@ public class FacebookAndroid
 				return;
 			}
 		}
+		if( method == "POST" && parts.Length == 2 && parts[1] == "photos" && ( parts[0] == "me" || parts[0] == myId ) )
+		{
+			object message = null;
+			parameters?.TryGetValue( "message", out message );
+			string id = "photo-" + ( ++_photoCount );
+			addToList( "photos", new JsonObject { ["id"] = id, ["message"] = message as string } );
+			graphCompleted( new Dictionary<string, object> { { "id", id } } );
+			return;
+		}
 		if( method == "DELETE" && parts.Length == 1 && deleteRequest( path ) )
 		{
 			graphCompleted( new Dictionary<string, object> { { "FACEBOOK_NON_JSON_RESULT", true } } );
@@ -117,7 +160,7 @@ public class FacebookAndroid
 
 	/// <summary>
 	/// With a session, answers dialogCompletedWithUrlEvent; an "apprequests" dialog names its recipients in the
-	/// URL (to%5B0%5D=id&amp;...) from the "to" option (comma-separated ids), else every friend in facebook.json.
+	/// URL (to%5B0%5D=id&amp;...) from the "to" option (comma-separated ids, or as a [list]), else every friend in facebook.json.
 	/// Without a session, answers dialogFailedEvent.
 	/// </summary>
 	public static void showDialog( string dialogType, Dictionary<string, string> options )
@@ -134,10 +177,10 @@ public class FacebookAndroid
 		if( dialogType == "apprequests" )
 		{
 			var ids = new List<string>();
-			string to;
-			if( options != null && options.TryGetValue( "to", out to ) && !string.IsNullOrEmpty( to ) )
+			string toOption;
+			if( options != null && options.TryGetValue( "to", out toOption ) && !string.IsNullOrEmpty( toOption ) )
 			{
-				foreach( var id in to.Split( ',' ) )
+				foreach( var id in toOption.Trim( '[', ']' ).Split( ',' ) )
 					if( id.Trim().Length > 0 ) ids.Add( id.Trim() );
 			}
 			else
@@ -149,8 +192,17 @@ public class FacebookAndroid
 			}
 			_requestCount++;
 			url += "?request=" + _requestCount;
+			var to = new JsonArray();
 			for( int i = 0; i < ids.Count; i++ )
+			{
 				url += "&to%5B" + i + "%5D=" + Uri.EscapeDataString( ids[i] );
+				to.Add( ids[i] );
+			}
+			var sent = new JsonObject { ["id"] = _requestCount.ToString(), ["to"] = to };
+			foreach( var option in options ?? new Dictionary<string, string>() )
+				if( option.Key != "to" )
+					sent[option.Key] = option.Value;
+			addToList( "sent", sent );
 		}
 		P31Dispatcher.later( () => FacebookManager.onDialogCompletedWithUrl( url ) );
 	}
@@ -196,9 +248,53 @@ public class FacebookAndroid
 		return dict.TryGetValue( key, out value ) && value != null ? Convert.ToString( value, System.Globalization.CultureInfo.InvariantCulture ) : string.Empty;
 	}
 
+	// Whole numbers are answered as long, as the plug-in's JSON decoding gives them (callers unbox scores as long).
 	static void graphCompleted( object result )
 	{
+		result = wholeNumbersAsLong( result );
 		P31Dispatcher.later( () => FacebookManager.onGraphRequestCompleted( null, result ) );
+	}
+
+	static object wholeNumbersAsLong( object value )
+	{
+		if( value is double d && d == Math.Floor( d ) && Math.Abs( d ) < long.MaxValue )
+			return (long)d;
+		if( value is Dictionary<string, object> dict )
+		{
+			var copy = new Dictionary<string, object>();
+			foreach( var pair in dict )
+				copy[pair.Key] = wholeNumbersAsLong( pair.Value );
+			return copy;
+		}
+		if( value is List<object> list )
+			return list.ConvertAll( wholeNumbersAsLong );
+		return value;
+	}
+
+	// Appends item to the list under key in facebook.json, as the server keeps what was sent.
+	static void addToList( string key, JsonNode item )
+	{
+		change( root =>
+		{
+			if( !( root[key] is JsonArray ) )
+				root[key] = new JsonArray();
+			( (JsonArray)root[key] ).Add( item );
+		} );
+	}
+
+	static void setValue( string key, JsonNode value )
+	{
+		change( root => root[key] = value );
+	}
+
+	static void change( Action<JsonObject> edit )
+	{
+		string path = P31Json.dataFilePath( dataFile );
+		var root = JsonNode.Parse( File.ReadAllText( path ) ) as JsonObject;
+		if( root == null )
+			return;
+		edit( root );
+		File.WriteAllText( path, root.ToJsonString( new System.Text.Json.JsonSerializerOptions { WriteIndented = true } ) );
 	}
 
 	static void graphFailed( string message )

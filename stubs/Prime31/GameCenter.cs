@@ -21,7 +21,14 @@ public class GameCenterPlayer
 
 public class GameCenterBinding
 {
-	static bool _authenticated;
+	// The data folder whose gamecenter.json authenticated the player.
+	static string _authenticatedFor;
+
+	static bool _authenticated
+	{
+		get { return _authenticatedFor != null && _authenticatedFor == P31Json.dataFilePath( "gamecenter.json" ); }
+		set { _authenticatedFor = value ? P31Json.dataFilePath( "gamecenter.json" ) : null; }
+	}
 
 
 	public static bool isGameCenterAvailable()
@@ -43,6 +50,12 @@ public class GameCenterBinding
 		P31Log.call( "GameCenterBinding.authenticateLocalPlayer" );
 		var data = P31Json.readDataFile( "gamecenter.json" );
 		_authenticated = data != null && data.ContainsKey( "player" ) && data["player"] != null;
+	}
+
+
+	public static void reportScore( long score, string leaderboardId )
+	{
+		P31Log.call( "GameCenterBinding.reportScore", score, leaderboardId );
 	}
 
 

@@ -137,20 +137,19 @@ namespace UnityEngine
 		public void Apply() { }
 
 		// image bytes (PNG) give the texture their size; the pixels stay blank
-		internal void LoadImage(byte[] data)
+		public bool LoadImage(byte[] data)
 		{
 			m_pixels = null;
 			if (data != null && data.Length >= 24 && data[0] == 0x89 && data[1] == (byte)'P' && data[2] == (byte)'N' && data[3] == (byte)'G')
 			{
 				m_width = (data[16] << 24) | (data[17] << 16) | (data[18] << 8) | data[19];
 				m_height = (data[20] << 24) | (data[21] << 16) | (data[22] << 8) | data[23];
+				return true;
 			}
-			else
-			{
-				// Unity shows a 8x8 question-mark texture for data it cannot decode
-				m_width = 8;
-				m_height = 8;
-			}
+			// Unity shows a 8x8 question-mark texture for data it cannot decode
+			m_width = 8;
+			m_height = 8;
+			return false;
 		}
 	}
 
