@@ -20,6 +20,8 @@ public static partial class Scenes
 		// Normally made by the first scene and kept; a round started on its own needs it too.
 		if (AnalyticsManager.instance == null)
 			new GameObject("AnalyticsManager").AddComponent<AnalyticsManager>();
+		// Every menu that loads a round says the user is in the game; a round started on its own is too.
+		ApplicationState.currentUserLocationInApplication = userAppLocation.kUserIn_Game;
 
 		Camera cam = new GameObject("Main Camera").AddComponent<Camera>();
 		cam.tag = "MainCamera";

@@ -17,6 +17,7 @@ public static partial class Scenes
 		MissionAchievementScreenManager screen = Add<MissionAchievementScreenManager>("MissionScreen", parent);
 		screen.missionList = Add<UIScrollList>("Mission List", screen.transform);
 		screen.cellPrefab = Resources.Load("Menu/MissionCell") as GameObject;
+		screen.transform.localPosition = new Vector3(0f, screen.hiddenY, 0f);
 		SpriteText badge = Text("Missions Badge", openButton);
 		badge.Text = "!";
 		screen.badge = badge.gameObject;

@@ -82,9 +82,11 @@ public class MissionAchievementScreenManager : MonoBehaviour, GameScreen
 		return AchievementSystem.instance.getUnclaimedAchievements().Count > 0;
 	}
 
+	// As a menu panel it is on screen (y 0) only while served, so BoostManager's back key sees
+	// it hidden otherwise.
 	public void servePanel()
 	{
-		refresh();
+		show();
 	}
 
 	public void unservePanel()
@@ -93,6 +95,7 @@ public class MissionAchievementScreenManager : MonoBehaviour, GameScreen
 
 	public void userPressedEscape()
 	{
+		hide();
 		FlowManager.instance.popPanel();
 	}
 

@@ -238,8 +238,11 @@ public class MatchTests
 			Assert.False(Spectrum.instance.confirmationDialog.isVisible());
 			Assert.Equal(1f, Time.timeScale);
 
-			// leaving the app reports the session
-			Assert.Contains("Analytics send: SessionEnd/Bucket0/OnExitInfo value=0 label=Gameplay", game.Run("pause", "resume"));
+			// leaving the app reports the session and pauses the round
+			string paused = game.Run("pause", "show");
+			Assert.Contains("Analytics send: SessionEnd/Bucket0/OnExitInfo value=0 label=Gameplay", paused);
+			Assert.Contains("== panel: Pause Panel", paused);
+			game.Run("resume", "press Resume");
 			Assert.Equal(1, PlayerPrefs.GetInt("FTUE_replay"));
 
 			// restart asks too, and (as the code has it) leaves the round like quit

@@ -42,7 +42,7 @@ public class MenuTests
 			Assert.Equal("Options Screen", Top);
 			game.Run("press Support Button", "key escape", "key escape");
 			Assert.Equal("Play Screen", Top);
-			foreach (string button in new[] { "Store Button", "Tournament Button", "Lives Button" })
+			foreach (string button in new[] { "Boosts Button", "Missions Button", "Store Button", "Tournament Button", "Lives Button" })
 			{
 				game.Run("press " + button);
 				Assert.NotEqual("Play Screen", Top);
@@ -195,6 +195,8 @@ public class MenuTests
 			game.Run("wait 1", "press Tutorial Button", "wait 1.5");
 			Assert.Equal("Match", EngineHost.LoadedScene);
 			Assert.Equal(SpectrumMode.Tutorial, PlayerData.instance.GetGameMode());
+			// the first step's row of three reds, chained, hands on to the frenzy step
+			Assert.Contains("text Tutorial Text: Make five chains in a row!", game.Run("wait 3", "drag 54 98 130 98 206 98", "wait 3", "show"));
 		}
 	}
 }

@@ -139,8 +139,7 @@ public class StoreTests : IDisposable
 			Assert.Equal(coins + 10000, PlayerData.instance.coins);
 			Assert.Single(Regex.Matches(output.ToString(), Regex.Escape("GoogleIAB.consumeProduct(" + Pack1 + ")")));
 			Assert.DoesNotContain("ConsumePurchaseFailed", output.ToString());
-			// (purchases owned since earlier tests, such as the multiplier, are reported too)
-			Assert.Single(Reports(game, "purchase").Where(r => (string)r["product_id"] == Pack1));
+			Assert.Equal(Pack1, (string)Reports(game, "purchase").Single()["product_id"]);
 		}
 	}
 

@@ -1,7 +1,6 @@
 // Stand-in for the Prime31 Google In-App Billing (v3) plug-in: logs each call and answers unpaid through GoogleIABManager's events (no purchases owned, purchases fail).
 using System;
 using System.Collections.Generic;
-using System.Globalization;
 using Prime31;
 using UnityEngine;
 
@@ -13,8 +12,19 @@ public class GoogleIAB
 	/// </summary>
 	public static bool TestPurchaseSucceeds = false;
 
-	// Purchases made through the test hook and not yet consumed.
-	static readonly List<GooglePurchase> _owned = new List<GooglePurchase>();
+	// Purchases made through the test hook and not yet consumed, per data folder (one device each).
+	static readonly Dictionary<string, List<GooglePurchase>> _ownedByDevice = new Dictionary<string, List<GooglePurchase>>();
+
+	static List<GooglePurchase> _owned
+	{
+		get
+		{
+			List<GooglePurchase> owned;
+			if( !_ownedByDevice.TryGetValue( Application.persistentDataPath, out owned ) )
+				_ownedByDevice[Application.persistentDataPath] = owned = new List<GooglePurchase>();
+			return owned;
+		}
+	}
 	static int _orderCount;
 
 
@@ -45,7 +55,7 @@ public class GoogleIAB
 		var purchases = new List<GooglePurchase>( _owned );
 		var infos = new List<GoogleSkuInfo>();
 		foreach( var sku in skus ?? new string[0] )
-			infos.Add( new GoogleSkuInfo { productId = sku, title = sku, price = priceForSku( sku ) } );
+			infos.Add( new GoogleSkuInfo { productId = sku } );
 		P31Dispatcher.later( () => GoogleIABManager.onQueryInventorySucceeded( purchases, infos ) );
 	}
 
@@ -93,27 +103,6 @@ public class GoogleIAB
 		_owned.Remove( purchase );
 		P31Dispatcher.later( () => GoogleIABManager.onConsumePurchaseSucceeded( purchase ) );
 	}
-
-
-	// The first number in the sku is the dollar tier ("lives_5" gives "$4.99"); "$0.99" without one.
-	static string priceForSku( string sku )
-	{
-		int start = -1, end = -1;
-		for( int i = 0; sku != null && i < sku.Length; i++ )
-		{
-			if( char.IsDigit( sku[i] ) )
-			{
-				if( start < 0 ) start = i;
-				end = i + 1;
-			}
-			else if( start >= 0 )
-				break;
-		}
-		int dollars;
-		if( start < 0 || !int.TryParse( sku.Substring( start, end - start ), NumberStyles.None, CultureInfo.InvariantCulture, out dollars ) || dollars < 1 )
-			dollars = 1;
-		return "$" + ( dollars - 0.01m ).ToString( "0.00", CultureInfo.InvariantCulture );
-	}
 }
 
 
@@ -148,6 +137,4 @@ public class GooglePurchase
 public class GoogleSkuInfo
 {
 	public string productId;
-	public string title;
-	public string price;
 }

@@ -45,7 +45,6 @@ namespace UnityEngine
 
 		public void SendMessage(string methodName, object value, SendMessageOptions options) { m_gameObject.SendMessage(methodName, value, options); }
 		public void BroadcastMessage(string methodName, object value, SendMessageOptions options) { m_gameObject.BroadcastMessage(methodName, value, options); }
-		public void SendMessageUpwards(string methodName, object value, SendMessageOptions options) { m_gameObject.SendMessageUpwards(methodName, value, options); }
 
 		// Engine hooks for built-in components (no game logic): run when the component wakes / after it was cloned.
 		internal virtual void EngineAwake() { }

@@ -39,7 +39,7 @@ namespace UnityEngine
 		internal static System.Random random = new System.Random(0);
 		internal static bool quitRequested;
 
-		class InvokeEntry { public MonoBehaviour owner; public string method; public double at; public float repeat; public bool removed; }
+		class InvokeEntry { public MonoBehaviour owner; public string method; public double at; public bool removed; }
 		class PendingDestroy { public Object obj; public double due; }
 		class SceneLoad { public string name; public bool additive; public AsyncOperation op; }
 
@@ -325,14 +325,14 @@ namespace UnityEngine
 
 		// ---- Invoke ----
 
-		internal static void AddInvoke(MonoBehaviour owner, string method, float delay, float repeat)
+		internal static void AddInvoke(MonoBehaviour owner, string method, float delay)
 		{
 			if ((object)FindMethod(owner.GetType(), method, null, false) == null)
 			{
 				Debug.LogError("Trying to Invoke method: " + owner.GetType().Name + "." + method + " couldn't be called.");
 				return;
 			}
-			s_invokes.Add(new InvokeEntry { owner = owner, method = method, at = time + delay, repeat = repeat });
+			s_invokes.Add(new InvokeEntry { owner = owner, method = method, at = time + delay });
 		}
 
 		internal static void CancelInvokes(MonoBehaviour owner, string method)
@@ -342,21 +342,13 @@ namespace UnityEngine
 			s_invokes.RemoveAll(e => e.removed);
 		}
 
-		internal static bool IsInvoking(MonoBehaviour owner, string method)
-		{
-			foreach (InvokeEntry e in s_invokes)
-				if (!e.removed && ReferenceEquals(e.owner, owner) && (method == null || e.method == method)) return true;
-			return false;
-		}
-
 		static void RunInvokes()
 		{
 			foreach (InvokeEntry e in s_invokes.ToArray())
 			{
 				if (e.removed || e.at > time + Eps) continue;
 				if (!Object.IsAlive(e.owner)) { e.removed = true; continue; }
-				if (e.repeat > 0f) e.at += e.repeat;
-				else e.removed = true;
+				e.removed = true;
 				CallMessage(e.owner, e.method);
 			}
 			s_invokes.RemoveAll(e => e.removed);

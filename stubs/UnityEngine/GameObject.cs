@@ -113,15 +113,6 @@ namespace UnityEngine
 				Debug.LogError("BroadcastMessage " + methodName + " has no receiver!");
 		}
 
-		public void SendMessageUpwards(string methodName, object value, SendMessageOptions options)
-		{
-			bool found = false;
-			for (Transform t = m_transform; (object)t != null; t = t.m_parent)
-				if (t.m_gameObject.activeInHierarchy && Engine.SendToObject(t.m_gameObject, methodName, value)) found = true;
-			if (!found && options == SendMessageOptions.RequireReceiver)
-				Debug.LogError("SendMessageUpwards " + methodName + " has no receiver!");
-		}
-
 		public static GameObject Find(string name)
 		{
 			if (name == null) return null;
@@ -140,15 +131,6 @@ namespace UnityEngine
 				if (match && rooted && (object)t.m_parent != null) match = false;
 				if (match) return go;
 			}
-			return null;
-		}
-
-		public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
-
-		public static GameObject FindGameObjectWithTag(string tag)
-		{
-			foreach (GameObject go in Engine.LiveObjects())
-				if (go.activeInHierarchy && go.m_tag == tag) return go;
 			return null;
 		}
 

@@ -13,14 +13,13 @@ namespace UnityEngine
 	public sealed class Input
 	{
 		static Vector3 s_mouse;
-		static bool s_button, s_buttonDown, s_buttonUp;
+		static bool s_button, s_buttonDown;
 		static readonly HashSet<string> s_keysDown = new HashSet<string>();
 
 		public static Vector3 mousePosition { get { return s_mouse; } }
 
 		public static bool GetMouseButton(int button) { return button == 0 && s_button; }
 		public static bool GetMouseButtonDown(int button) { return button == 0 && s_buttonDown; }
-		public static bool GetMouseButtonUp(int button) { return button == 0 && s_buttonUp; }
 
 		public static bool GetKeyDown(string name) { return name != null && s_keysDown.Contains(name.ToLowerInvariant()); }
 		public static bool GetKeyDown(KeyCode key) { return s_keysDown.Contains(key.ToString().ToLowerInvariant()); }
@@ -29,7 +28,6 @@ namespace UnityEngine
 		{
 			s_mouse = new Vector3(x, y, 0f);
 			if (down && !s_button) s_buttonDown = true;
-			if (!down && s_button) s_buttonUp = true;
 			s_button = down;
 		}
 
@@ -38,7 +36,7 @@ namespace UnityEngine
 		// one-frame input ends with the frame
 		internal static void EndFrame()
 		{
-			s_buttonDown = s_buttonUp = false;
+			s_buttonDown = false;
 			s_keysDown.Clear();
 		}
 

@@ -57,12 +57,6 @@ namespace UnityEngine
 
 		public static void DestroyObject(Object obj) { Destroy(obj, 0f); }
 
-		public static void DestroyImmediate(Object obj)
-		{
-			if (!IsAlive(obj)) return;
-			Engine.DestroyNow(obj);
-		}
-
 		public static void DontDestroyOnLoad(Object target)
 		{
 			if (!IsAlive(target)) return;
@@ -80,15 +74,6 @@ namespace UnityEngine
 		}
 
 		public static T FindObjectOfType<T>() where T : Object { return FindObjectOfType(typeof(T)) as T; }
-
-		public static Object[] FindObjectsOfType(Type type) { return new List<Object>(Engine.FindObjects(type)).ToArray(); }
-
-		public static T[] FindObjectsOfType<T>() where T : Object
-		{
-			List<T> list = new List<T>();
-			foreach (Object o in Engine.FindObjects(typeof(T))) list.Add((T)o);
-			return list.ToArray();
-		}
 
 		public static Object Instantiate(Object original)
 		{

@@ -108,10 +108,6 @@ namespace UnityEngine
 			}
 		}
 
-		public int childCount { get { return m_children.Count; } }
-
-		public Transform GetChild(int index) { return m_children[index]; }
-
 		public IEnumerator GetEnumerator() { return m_children.ToArray().GetEnumerator(); }
 
 		// Child (or "a/b" path below this transform) by name, inactive ones included.
