@@ -10,7 +10,7 @@ using Xunit;
 public class MatchTests
 {
 	// The board as `show` prints it: cell (column, row) -> tile type and screen position.
-	sealed class Board
+	internal sealed class Board
 	{
 		public readonly Dictionary<(int c, int r), (string type, int x, int y)> cells = new Dictionary<(int, int), (string, int, int)>();
 

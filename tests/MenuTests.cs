@@ -74,7 +74,7 @@ public class MenuTests
 	}
 
 	// The completion panel as a round leaves it, with the given score.
-	static void ReturnFromRound(TestGame game, int score)
+	internal static void ReturnFromRound(TestGame game, int score)
 	{
 		game.Run("wait 1");
 		PlayerPrefs.SetInt("LastScore", score);

@@ -17,31 +17,8 @@ public class MissionsTests
 	// Drags the first chain of `length` fruit of one colour that `show` prints (after `before`).
 	static string ChainOf(TestGame game, int length, string before = "wait 0")
 	{
-		var tiles = new Dictionary<(int c, int r), (string type, string at)>();
-		foreach (Match m in Regex.Matches(game.Run(before, "show"), @"^tile (Red|Orange|Yellow|Green|Blue|Magenta) (\d+) (\d+)", RegexOptions.Multiline))
-		{
-			int x = int.Parse(m.Groups[2].Value), y = int.Parse(m.Groups[3].Value);
-			tiles[((x - 54) / 76, (y - 98) / 76)] = (m.Groups[1].Value, x + " " + y);
-		}
-		List<(int c, int r)> Extend(List<(int c, int r)> path)
-		{
-			if (path.Count == length)
-				return path;
-			var last = path[path.Count - 1];
-			for (int dc = -1; dc <= 1; dc++)
-				for (int dr = -1; dr <= 1; dr++)
-				{
-					var next = (last.c + dc, last.r + dr);
-					if (path.Contains(next) || !tiles.TryGetValue(next, out var t) || t.type != tiles[path[0]].type)
-						continue;
-					var found = Extend(new List<(int c, int r)>(path) { next });
-					if (found != null)
-						return found;
-				}
-			return null;
-		}
-		var chain = tiles.Keys.OrderBy(k => k).Select(k => Extend(new List<(int c, int r)> { k })).First(p => p != null);
-		return game.Run("drag " + string.Join(" ", chain.Select(k => tiles[k].at)), "wait 0.2", "show");
+		var board = new MatchTests.Board(game.Run(before, "show"));
+		return game.Run(board.Drag(board.Chain(length)), "wait 0.2", "show");
 	}
 
 	// From the first scene through Play into a round that reports missions (not the first play).

@@ -148,20 +148,12 @@ public class SocialTests
 	}
 
 	// The completion panel as a round leaves it, with the given score.
-	static void ReturnFromRound(TestGame game, int score)
-	{
-		PlayerPrefs.SetInt("LastScore", score);
-		PlayerPrefs.SetString("FlowManager-DefaultPanel", "Completion Screen");
-		Application.LoadLevel("Main Menu");
-		game.Run("wait 2");
-	}
-
 	[Fact]
 	public void BragSharesTheScorePictureOnEachChannelAndAsksForALoginFirst()
 	{
 		using (var game = Start("\"session\":false," + Ann))
 		{
-			ReturnFromRound(game, 12345);
+			MenuTests.ReturnFromRound(game, 12345);
 			string output = game.Run("press Brag Twitter Button", "press Brag SMS Button", "wait 2");
 			Assert.Contains("TwitterAndroid.postUpdateWithImage(I just scored 12,345!, byte[", output);
 			Assert.Contains("EtceteraAndroid.showSMSComposer(I just scored 12,345!)", output);
@@ -204,8 +196,7 @@ public class SocialTests
 			string output = game.Run("press GameCenter Button", "press GameCenter Button");
 			Assert.Equal(2, Count(output, "GameCenterBinding.authenticateLocalPlayer()") + 1);
 			Assert.Contains("GameCenterBinding.showLeaderboardWithTimeScopeAndLeaderboard(Week,", output);
-			ReturnFromRound(game, 100);
-			game.Run("wait 5");
+			MenuTests.ReturnFromRound(game, 100);
 			Assert.Contains("GameCenterBinding.reportScore(100, ", game.Output.ToString());
 			Assert.Contains("showLeaderboardWithTimeScopeAndLeaderboard(AllTime,", game.Run("press GameCenterButton"));
 		}
