@@ -10,7 +10,7 @@ namespace PlistCS
 	public static class Plist
 	{
 		/// <summary>
-		/// Parses plist text: dict → Dictionary&lt;string,object&gt;, array/set → List&lt;object&gt;,
+		/// Parses plist text: dict → Dictionary&lt;string,object&gt;, array → List&lt;object&gt;,
 		/// string → string, integer → int (long when out of int range), real → double, true/false → bool,
 		/// date → DateTime, data → byte[].
 		/// </summary>
@@ -36,14 +36,6 @@ namespace PlistCS
 			{
 				List<object> result = new List<object>();
 				foreach (NSObject item in array)
-					result.Add(Convert(item));
-				return result;
-			}
-			NSSet set = obj as NSSet;
-			if (set != null)
-			{
-				List<object> result = new List<object>();
-				foreach (NSObject item in set)
 					result.Add(Convert(item));
 				return result;
 			}
