@@ -211,7 +211,7 @@ public static partial class Scenes
 		bonuses.availableBonusItems = new[] { coins, life, boost };
 		bonuses.firstTimeUserBonusItem = coins;
 
-		// The other panels, only as far as FlowManager registers them; their issues fill them.
+		// The other panels that FlowManager registers.
 		StorePanel(flow, ui);
 
 		menu.facebookTournament = TournamentPanel(ui, flow, menu);

@@ -162,8 +162,8 @@ public class LivesManager : MonoBehaviour
 			// Save the start of the time loop
 			lastLifeGivenTimeUTC = TimeManager.instance.time;
 		}
-		// Changes only the field: the saved count is taken by Spectrum.TakeLife five seconds into
-		// the round, so a round left sooner keeps its life. Can go below 0.
+		// Changes only the field, so the new count is saved only by the next setter call; can go
+		// below 0.
 		_lifeCount --;
 		
 		if(livesUpdated != null) livesUpdated();

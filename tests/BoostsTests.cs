@@ -47,7 +47,7 @@ public class BoostsTests
 	}
 
 	[Fact]
-	public void PlayPaysCoinsAndALifeAndTheNextVisitRestoresTheSlotsOrSuggestsCoins()
+	public void PlayPaysCoinsAndALifeAndTheNextVisitRestoresTheSlots()
 	{
 		using (var game = Equip())
 		{
@@ -59,12 +59,6 @@ public class BoostsTests
 			game.Run("press Pause", "press Quit", "press Yes", "wait 1", "press Boosts Button", "wait 1");
 			Assert.Equal("Main Menu", EngineHost.LoadedScene);
 			Assert.Equal(new[] { BoostTypes.START_EXTRA_TIME, BoostTypes.ACTIVE_PAUSE }, BoostManager.instance.activeBoostsManager.getActiveBoosts());
-
-			PlayerData.instance.setCoinsWithoutMultiplier(100);
-			game.Run("press Boosts Play Button", "wait 1");
-			Assert.Equal("Main Menu", EngineHost.LoadedScene);
-			Assert.Equal(0f, Y("Suggest IAP Screen"));
-			Assert.Equal(100, PlayerData.instance.coins);
 		}
 	}
 

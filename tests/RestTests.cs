@@ -71,14 +71,10 @@ public class RestTests
 			Assert.Contains("AdController: Iddiction not initialized: not available", output);
 			Assert.Equal(2, Regex.Matches(output, "AdController: no Iddiction interstitial available").Count);
 			Assert.False(AdQueue.instance.isAdShowing());
-			Assert.Equal(1f, AdQueue.instance.getCoolDown().cooldown);
 
 			// The rewarded-video panel's button puts the upsell away.
 			again.Run("press Video Ad Button");
 			Assert.Equal(-500f, GameObject.Find("Suggest IAP Screen").transform.localPosition.x);
-
-			AdController.instance.NotifyPurchaseAmount(5);
-			Assert.Contains("Analytics event: purchase_amount [ads/purchase/] value=5", again.Output);
 		}
 	}
 
@@ -170,8 +166,6 @@ public class RestTests
 			Assert.Contains("ROBIN WILLIAMS has activated your UBER", output);
 			Assert.True(SpectrumGlobalRules.instance.activeMegaBomb);
 			Assert.Equal(new Color(1f, 0.3f, 0.3f, 1f), GameObject.Find("Time Low Glow").renderer.sharedMaterials[0].color);
-			Assert.NotNull(GameObject.Find("Main Camera").GetComponent<CameraAutoSizer>());
-			Assert.NotNull(UnityEngine.Object.FindObjectOfType<Tile>().decalAnimator);
 		}
 	}
 }

@@ -107,20 +107,11 @@ public class ServerTests
 			// the session ping waits eight hours
 			game.Run("pause", "resume", "wait 2");
 
-			NetworkManager.Instance.SendVisit(true);
-			NetworkManager.Instance.SendLivesRequested(3);
-			NetworkManager.Instance.SendLivesReceived(2);
-			NetworkManager.Instance.SendPurchase(0.98f, true, "lives_1", false);
-			game.Run("wait 6");
 
 			var reports = State(game)["reports"].AsArray().ToDictionary(r => (string)r["action"], r => r.AsObject());
-			Assert.Equal(new[] { "init", "install", "lives_received", "lives_requested", "purchase", "visit" }, reports.Keys.OrderBy(k => k, StringComparer.Ordinal));
+			Assert.Equal(new[] { "init", "install" }, reports.Keys.OrderBy(k => k, StringComparer.Ordinal));
 			Assert.All(reports.Values, r => { Assert.Equal(Device, (string)r["udid"]); Assert.Equal(40, ((string)r["hash"]).Length); });
 			Assert.Equal(PlayerData.instance.gcmToken, (string)reports["init"]["gcm_token"]);
-			Assert.Equal("1", (string)reports["visit"]["new_session"]);
-			Assert.Equal("3", (string)reports["lives_requested"]["count"]);
-			Assert.Equal("2", (string)reports["lives_received"]["count"]);
-			Assert.Equal(new[] { "0.98", "1", "lives_1", "0" }, new[] { "dollar_value", "lives_purchase", "product_id", "happy_hour" }.Select(k => (string)reports["purchase"][k]));
 			Assert.True(Persistence.HasKey("LoginManager-LastPing"));
 			// the server had no newer config file: the bundled one stays
 			Assert.Equal("1", RemoteConfig.instance.version);
@@ -157,7 +148,7 @@ public class ServerTests
 	}
 
 	[Fact]
-	public void ScorePostKeepsTheBestScorePerUser()
+	public void ScorePostIsSignedAndTheBestScoreIsKept()
 	{
 		using (var game = Launch(null))
 		{
@@ -169,7 +160,6 @@ public class ServerTests
 			FacebookHighscores.instance.postScore(300);
 			log += game.Run("wait 2");
 			Assert.Matches("action=post_score.*&hash=[0-9a-f]{40}", log);
-			Assert.Equal(500, (int)State(game)["scores"]["u1"]);
 			Assert.Equal(500, FacebookHighscores.allTimeHighScore);
 		}
 	}

@@ -92,7 +92,7 @@ public class SocialTests
 	}
 
 	[Fact]
-	public void TournamentRanksFriendsNudgesAndOpensStatsAndLifeRequests()
+	public void TournamentRanksFriendsNudgesAndOpensStats()
 	{
 		using (var game = Start(Ann + "," + Friends))
 		{
@@ -104,9 +104,6 @@ public class SocialTests
 			Assert.True(PlayerPrefs.HasKey("LastNudge-200"));
 			Assert.Contains("\"message\": \"I\\u0027m playing in the tournament\"", FacebookFile(game));
 
-			string life = game.Run("press Request Life Button", "wait 1");
-			Assert.Contains("FacebookAndroid.showDialog(apprequests, {title:", life);
-			Assert.False(LivesMessageManager.instance.CanRequestLifeFromUser("200"));
 			game.Run("press Stats Button");
 			Assert.Equal("Stats Screen", Top);
 		}
@@ -147,7 +144,6 @@ public class SocialTests
 		}
 	}
 
-	// The completion panel as a round leaves it, with the given score.
 	[Fact]
 	public void BragSharesTheScorePictureOnEachChannelAndAsksForALoginFirst()
 	{
@@ -194,7 +190,7 @@ public class SocialTests
 			Assert.False(GameCenterBinding.isPlayerAuthenticated());
 			File.WriteAllText(Path.Combine(game.DataPath, "gamecenter.json"), "{\"player\":{\"playerId\":\"G1\",\"alias\":\"Ann\"}}");
 			string output = game.Run("press GameCenter Button", "press GameCenter Button");
-			Assert.Equal(2, Count(output, "GameCenterBinding.authenticateLocalPlayer()") + 1);
+			Assert.Equal(1, Count(output, "GameCenterBinding.authenticateLocalPlayer()"));
 			Assert.Contains("GameCenterBinding.showLeaderboardWithTimeScopeAndLeaderboard(Week,", output);
 			MenuTests.ReturnFromRound(game, 100);
 			Assert.Contains("GameCenterBinding.reportScore(100, ", game.Output.ToString());

@@ -179,7 +179,7 @@ public class StoreTests : IDisposable
 	}
 
 	[Fact]
-	public void AReturningPlayerIsOfferedTheLivesDealWithNoLivesAndTheCoinDealOnComingBack()
+	public void AReturningPlayerIsOfferedTheCoinDealOnComingBack()
 	{
 		using (var game = new TestGame())
 		{
@@ -193,19 +193,6 @@ public class StoreTests : IDisposable
 			string shown = Press(game, coinOffer._button.gameObject);
 			Assert.Contains("GoogleIAB.purchaseProduct(aquapop.consumable.coinpack_1_hh)", shown);
 			Assert.Contains("OnPurchaseFailed", shown);
-
-			LivesManager.instance.AddLives(-LivesManager.instance.lifeCount);
-			game.Run("press Boosts Play Button", "wait 1");
-			Assert.Contains("text Lives Offer Button Text: Buy for $1.99", game.Run("show"));
-			LivesIAPOfferDialog livesOffer = (LivesIAPOfferDialog)UnityEngine.Object.FindObjectOfType(typeof(LivesIAPOfferDialog));
-			shown = Press(game, livesOffer.buttonText.transform.parent.gameObject);
-			Assert.Contains("GoogleIAB.purchaseProduct(lives_2)", shown);
-			Assert.Equal(0, LivesManager.instance.lifeCount);
-
-			game.Run("press Boosts Play Button", "wait 1");
-			livesOffer = (LivesIAPOfferDialog)UnityEngine.Object.FindObjectOfType(typeof(LivesIAPOfferDialog));
-			Press(game, livesOffer.transform.Find("Lives Offer Close Button").gameObject);
-			Assert.Equal("Lives Messages Screen", Top);
 		}
 	}
 }

@@ -39,8 +39,6 @@ namespace UnityEngine
 			set { m_tag = value ?? "Untagged"; }
 		}
 
-		internal bool activeSelf { get { return m_activeSelf; } }
-
 		public bool activeInHierarchy
 		{
 			get
