@@ -80,7 +80,7 @@ public static partial class Scenes
 		game.freezeParticles = MatchParts.Child(gui, "Freeze Particles").AddComponent<ParticleSystem>();
 		game.achievementParticles = MatchParts.Child(gui, "Achievement Particles").AddComponent<ParticleSystem>();
 
-		game.livesActiveBoostSlots = new ActiveBoostSlot[2];
+		game.livesActiveBoostSlots = new ActiveBoostSlot[3];
 		for (int i = 0; i < game.livesActiveBoostSlots.Length; i++)
 		{
 			GameObject slot = MatchParts.Child(game.livesTopPanel, "Boost Slot " + i);
@@ -189,8 +189,7 @@ static class MatchParts
 	}
 
 	/// <summary>
-	/// The decks: fruit with a few white bonus tiles and a block; deeper levels add bombs. Slow-time
-	/// tiles wait for their boost object (GameBoostObjectBuilder).
+	/// The decks: fruit with a few white bonus tiles and a block; deeper levels add bombs.
 	/// </summary>
 	public static BoardGenerator.Batch[] Levels()
 	{

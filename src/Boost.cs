@@ -47,15 +47,16 @@ public class Boost
 		case BoostTypes.ACTIVE_SHUFFLE:
 			game.AddGameBoost(builder.buildObjectForType(GameBoostTypes.kGAMEBOOST_SHUFFLE, type, game));
 			break;
-		case BoostTypes.ACTIVE_SLOWMOTION:
-			game.AddGameBoost(builder.buildObjectForType(GameBoostTypes.kGAMEBOOST_SLOWMOTION, type, game));
-			break;
 		case BoostTypes.START_EXTRA_TIME:
 			// StartGame adds the bought extra time to the match after the boosts are activated.
 			PlayerData.instance.currentExtraGameTime += extraTime;
 			break;
 		case BoostTypes.START_TIME_TILE:
 			game.InjectRandomTile(TileType.ExtraTime, startTiles);
+			break;
+		case BoostTypes.ACTIVE_SLOWMOTION:
+			// Slow motion comes on slow-time tiles; each one chained slows the clock.
+			game.InjectRandomTile(TileType.SlowTime, startTiles);
 			break;
 		case BoostTypes.START_BOMB:
 			game.InjectRandomTile(TileType.DestroyNeighbors, startTiles);

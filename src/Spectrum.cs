@@ -542,8 +542,12 @@ public class Spectrum : MonoBehaviour {
         fireBoost(1);
     }
 
+    void fireBoostSlot2() {
+        fireBoost(2);
+    }
+
     bool isActiveBoost(Boost boost) {
-        return boost.type == BoostTypes.ACTIVE_PAUSE || boost.type == BoostTypes.ACTIVE_COLORBOMB || boost.type == BoostTypes.ACTIVE_SHUFFLE || boost.type == BoostTypes.ACTIVE_SLOWMOTION;
+        return boost.type == BoostTypes.ACTIVE_PAUSE || boost.type == BoostTypes.ACTIVE_COLORBOMB || boost.type == BoostTypes.ACTIVE_SHUFFLE;
     }
 
     void StartGame() {

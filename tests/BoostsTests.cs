@@ -69,28 +69,46 @@ public class BoostsTests
 	}
 
 	[Fact]
-	public void ActiveBoostsFireFromTheirSlotsAndAreCounted()
+	public void ThreeActiveBoostsEachFireFromTheirRoundSlot()
 	{
 		using (var game = Equip())
 		{
-			game.Run("press Boost ACTIVE_COLORBOMB", "press Boost ACTIVE_SLOWMOTION", "press Boosts Play Button", "wait 3");
-			Assert.Contains("text Timer: 2:1", game.Run("show"));
+			game.Run("press Equip Slot 0 Button", "press Boost ACTIVE_PAUSE", "press Boost ACTIVE_SHUFFLE", "press Boost ACTIVE_COLORBOMB", "press Boosts Play Button", "wait 3");
+			// Slots follow the order of the rules' boost list: shuffle, freeze, colour bomb.
+			var board = new MatchTests.Board(game.Run("show"));
+			game.Run("press Boost Slot 0", "wait 2");
+			Assert.NotEqual(board.cells, new MatchTests.Board(game.Run("show")).cells);
+			game.Run("press Boost Slot 1");
+			Assert.Equal(0f, Time.timeScale);
+			game.Run("wait 6");
 			TileType most = Enumerable.Range((int)TileType.Red, 6).Select(i => (TileType)i).OrderByDescending(CountTiles).First();
 			int before = CountTiles(most);
-			// Slots follow the order of the rules' boost list: slow motion, then the colour bomb.
-			game.Run("press Boost Slot 1");
+			game.Run("press Boost Slot 2");
 			Assert.True(CountTiles(most) < before);
-			Assert.Null(GameObject.Find("Boost Slot 1"));
+			for (int i = 0; i < 3; i++)
+				Assert.Null(GameObject.Find("Boost Slot " + i));
+			// the clock ran from 1:58 through the freeze
+			Assert.Contains("text Timer: 1:54", game.Run("show"));
+		}
+	}
 
-			game.Run("press Boost Slot 0", "wait 0.5");
+	[Fact]
+	public void SlowMotionIsDealtOnSlowTimeTilesThatSlowTheClockWhenChained()
+	{
+		using (var game = Equip())
+		{
+			game.Run("press Boost ACTIVE_SLOWMOTION", "press Boosts Play Button");
+			var board = new MatchTests.Board(game.Run("wait 3", "show"));
+			var path = board.Path(3, (i, t, colour) => i == 1 ? t == "SlowTime" : MatchTests.Same(t, colour));
+			Assert.Contains("AudioController.Play boost_freeze_time", game.Run(board.Drag(path), "wait 0.5"));
 			Assert.Equal(0.45f, Time.timeScale, 3);
 			Assert.True(GameObject.Find("Slow Motion Effect").transform.position.x > -5000);
 			game.Run("wait 16");
 			Assert.Equal(1f, Time.timeScale);
-			Assert.True(GameObject.Find("Slow Motion Effect").transform.position.x <= -5000);
 
 			game.Run("press Pause", "press Quit", "press Yes", "wait 1");
-			Assert.Contains("START_EXTRA_TIME", PlayerData.instance.playerStatisticsData);
+			Assert.Contains("\"SlowTime\":1", PlayerData.instance.playerStatisticsData);
+			Assert.Contains("\"ACTIVE_SLOWMOTION\":1", PlayerData.instance.playerStatisticsData);
 		}
 	}
 

@@ -82,7 +82,7 @@ public class MatchTests
 	}
 
 	// A fruit of the chain's colour (any, when there is none yet).
-	static bool Same(string type, string colour)
+	internal static bool Same(string type, string colour)
 	{
 		return Fruit(type) && (colour == null || type == colour);
 	}
