@@ -73,6 +73,7 @@ public class Boost
 		case BoostTypes.START_LONG_CHAINS:
 			// Prism tiles join any chain, so chains run on across colours.
 			game.InjectRandomTile(TileType.Prism, startTiles);
+			game.reportBoostToAchievementSystem(type);
 			break;
 		}
 	}

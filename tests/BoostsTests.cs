@@ -113,6 +113,21 @@ public class BoostsTests
 	}
 
 	[Fact]
+	public void ARoundWithTheLongChainsBoostCompletesItsMission()
+	{
+		using (var game = new TestGame())
+		{
+			// every other mission done, so the boost's own is the one ready; not the first play
+			string done = string.Join(",", "chain4 chain6 chain9 tiles30 tiles150 score2000 score20000 chainscore300 apples25 multicolor2 samecolor3 colorless3 bombs3 board25 fever1 pop100 colorbomb1 shuffle1 slowtime1 extratime2".Split(' ').Select(id => "\"" + id + "\""));
+			Persistence.SetString("achievementsdata", "{\"completed\":[" + done + "],\"unclaimed\":[],\"ordered\":[]}");
+			PlayerData.instance.playCount = 2;
+			game.Host.Start(null);
+			game.Run("wait 1", "press Boosts Button", "wait 2", "press Boost START_LONG_CHAINS", "press Boosts Play Button", "wait 3");
+			Assert.Equal(new[] { "longchains1" }, AchievementSystem.instance.getUnclaimedAchievements().Select(m => m.getReferenceName()));
+		}
+	}
+
+	[Fact]
 	public void UberOfferClaimPassAndGetCoinsAndTheClaimedBoostInTheRound()
 	{
 		using (var game = Equip())
