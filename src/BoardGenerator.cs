@@ -60,15 +60,18 @@ public class BoardGenerator : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Puts count tiles of the type at random places among the upcoming ones.
+	/// Puts count tiles of the type at random places within the next board's worth of upcoming
+	/// ones, so a round's start tiles show on its first board. Each later tile may push an earlier
+	/// one back a place, so the places end count short of the board's end.
 	/// </summary>
 	public void InsertRandom(TileType type, int count)
 	{
 		if (_upcoming.Count == 0) {
 			DealBatch();
 		}
+		int last = Mathf.Min(_upcoming.Count, GetComponent<Spectrum>().totalTiles - count);
 		for (int i = 0; i < count; i++) {
-			_upcoming.Insert(UnityEngine.Random.Range(0, _upcoming.Count + 1), type);
+			_upcoming.Insert(UnityEngine.Random.Range(0, last + 1), type);
 		}
 	}
 
