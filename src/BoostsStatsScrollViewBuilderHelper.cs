@@ -4,8 +4,7 @@ using System.Collections.Generic;
 public class BoostsStatsScrollViewBuilderHelper : MonoBehaviour {
 
 	/// <summary>
-	/// Filled in Awake; only the seven boost types added there have names, and any other type
-	/// throws KeyNotFoundException.
+	/// Filled in Awake with a name for every boost type the game offers.
 	/// </summary>
 	private Dictionary<BoostTypes, string> _boostNames;
 	public Texture2D fourwayTexture, freezeTimeTexture, slowTimeTexture, colorBombTexture, longChainsTexture, 
@@ -24,6 +23,10 @@ public class BoostsStatsScrollViewBuilderHelper : MonoBehaviour {
 		_boostNames[BoostTypes.START_FOUR_WAY] = "Four Way Bomb";
 		_boostNames[BoostTypes.START_LONG_CHAINS] = "Long Starting Chain";
 		_boostNames[BoostTypes.START_TIME_TILE] = "Time Tile";
+		_boostNames[BoostTypes.START_EXTRA_TIME] = "Extra Time";
+		_boostNames[BoostTypes.START_BOMB] = "Bomb";
+		_boostNames[BoostTypes.START_ROW] = "Row Bomb";
+		_boostNames[BoostTypes.START_COLUMN] = "Column Bomb";
 	}
 	
 	/// <summary>
