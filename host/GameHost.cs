@@ -15,6 +15,7 @@ public class GameHost
 	public const string FirstScene = "Preloader";
 
 	readonly TextWriter _out;
+	bool _startedUp;
 
 	public GameHost(string dataPath, int seed, TextWriter output = null)
 	{
@@ -29,6 +30,19 @@ public class GameHost
 
 	public void Start(string scene)
 	{
+		// A scene named on its own first gets what the first scene and "Loading" leave behind: the
+		// strings, and the services of "Loading", started (Loading itself, which would go on to the
+		// menu, is kept from starting; what does not last goes with the named scene's load).
+		if (!_startedUp && scene != null && scene != FirstScene)
+		{
+			TextAsset strings = Resources.Load("Strings", typeof(TextAsset)) as TextAsset;
+			Translations.read(ref strings);
+			Application.LoadLevelAdditiveAsync("Loading");
+			EngineHost.Frame();
+			((Loading)UnityEngine.Object.FindObjectOfType(typeof(Loading))).enabled = false;
+			EngineHost.Frame();
+		}
+		_startedUp = true;
 		EngineHost.LoadScene(scene ?? FirstScene);
 		EngineHost.Frame();
 	}

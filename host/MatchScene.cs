@@ -17,12 +17,6 @@ public static partial class Scenes
 	/// </summary>
 	static void Match()
 	{
-		// Normally made by the first scene and kept; a round started on its own needs it too.
-		if (AnalyticsManager.instance == null)
-			new GameObject("AnalyticsManager").AddComponent<AnalyticsManager>();
-		// Every menu that loads a round says the user is in the game; a round started on its own is too.
-		ApplicationState.currentUserLocationInApplication = userAppLocation.kUserIn_Game;
-
 		Camera cam = new GameObject("Main Camera").AddComponent<Camera>();
 		cam.tag = "MainCamera";
 		// 2 screen pixels a world unit: the 8x10 board of 38-unit tiles covers 608x760 pixels.

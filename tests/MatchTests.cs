@@ -228,8 +228,11 @@ public class MatchTests
 	[Fact]
 	public void PauseBringsThePanelAndTheDialogAndQuitLeavesTheRound()
 	{
-		using (var game = new TestGame("Match"))
+		using (var game = new TestGame())
 		{
+			// in the game, as the menu that loads a round says
+			ApplicationState.currentUserLocationInApplication = userAppLocation.kUserIn_Game;
+			game.Host.Start("Match");
 			Assert.Contains("== panel: Pause Panel", game.Run("wait 2", "key escape", "show"));
 			Assert.Equal(0f, Time.timeScale);
 			game.Run("press Quit");
@@ -249,6 +252,17 @@ public class MatchTests
 			game.Run("key escape", "press Restart", "press Yes");
 			Assert.Equal("Main Menu", EngineHost.LoadedScene);
 			Assert.Equal(1f, Time.timeScale);
+		}
+	}
+
+	[Fact]
+	public void ARoundStartedOnItsOwnEndsOnTheMainMenuWithoutAnError()
+	{
+		using (var game = new TestGame("Match"))
+		{
+			game.Run("wait 150");
+			Assert.Equal("Main Menu", EngineHost.LoadedScene);
+			Assert.DoesNotContain("Exception", game.Output.ToString());
 		}
 	}
 
