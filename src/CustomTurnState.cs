@@ -33,9 +33,11 @@ public class CustomTurnState : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Called when this step takes over from the previous one; steps that need set-up override it.
+	/// Called when this step takes over from the previous one: lays out the step's grid; steps
+	/// that need more set-up override it and call this first.
 	/// </summary>
 	public virtual void beginState()
 	{
+		BuildGrid();
 	}
 }

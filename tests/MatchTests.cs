@@ -267,6 +267,20 @@ public class MatchTests
 	}
 
 	[Fact]
+	public void TheNextTutorialStepLaysOutItsOwnRow()
+	{
+		using (var game = new TestGame())
+		{
+			PlayerData.instance.SetGameMode(SpectrumMode.Tutorial);
+			game.Host.Start("Match");
+			// the first step's row of three reds, chained, hands on to the frenzy step and its row
+			game.Run("wait 3", "drag 54 98 130 98 206 98", "wait 3");
+			for (int x = 0; x < 3; x++)
+				Assert.True(Spectrum.instance.grid.GetTileAt(new Coord(x, 0)).tutorialHighlight);
+		}
+	}
+
+	[Fact]
 	public void BonusTilesMultiplyAddTimeAndRaiseTheDepth()
 	{
 		using (var game = new TestGame())
