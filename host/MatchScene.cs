@@ -61,6 +61,9 @@ public static partial class Scenes
 			GameObject stripe = MatchParts.Child(stripes.gameObject, "Stripe " + i);
 			stripe.AddComponent<PackedSprite>();
 			stripes.stripes[i] = stripe.AddComponent<StripeController>();
+			// lit from yellow to red along the streak (fever mode passes the colours on), grey when off
+			stripes.stripes[i].onColor = Color.Lerp(Color.yellow, Color.red, i / 9f);
+			stripes.stripes[i].offColor = Color.gray;
 		}
 		for (int i = 0; i < stripes.stripes.Length; i++)
 			stripes.stripes[i].nextStripe = stripes.stripes[(i + 1) % stripes.stripes.Length];

@@ -123,7 +123,7 @@ public static partial class Scenes
 		sound.methodToInvoke = "OnButtonClick";
 	}
 
-	/// <summary>"Match", once built: the camera fit, effects and the uber boost test screen.</summary>
+	/// <summary>"Match", once built: the camera fit, effects, the round's game event and the uber boost test screen.</summary>
 	static void RestMatch()
 	{
 		GameObject.Find("Main Camera").AddComponent<CameraAutoSizer>();
@@ -136,6 +136,11 @@ public static partial class Scenes
 		tint.targetPlatform = DevicePlatform.ANDROID;
 		tint.setColor = true;
 		tint.newColor = new Color(1f, 0.3f, 0.3f, 1f);
+
+		// The round's game event, sent as its HUD starts.
+		AnalyticsGameSender roundEvent = GameObject.Find("Game GUI").AddComponent<AnalyticsGameSender>();
+		roundEvent.eventName = "match";
+		roundEvent.eventTrigger = EventTrigger.OnStart;
 
 		Lightning lightning = GameObject.Find("Fever Particles Upper").AddComponent<Lightning>();
 		lightning.gameObject.AddComponent<ParticleEmitter>();
