@@ -123,7 +123,7 @@ public static partial class Scenes
 		RestMainMenu(menu, play.transform);
 		SocialMenu(play.transform, flow);
 
-		// Options: sliders and toggles, and the buttons to the language and support panels.
+		// Options: sliders and toggles, the buttons to the language and support panels, and the close button.
 		UIPanel optionsPanel = Panel("Options Screen", ui);
 		flow.optionsScreenPanel = optionsPanel;
 		Transform t = optionsPanel.transform;
@@ -131,12 +131,17 @@ public static partial class Scenes
 		options.optionsPanel = optionsPanel;
 		options.musicSlider = Add<UISlider>("Music Slider", t);
 		options.fxSlider = Add<UISlider>("Effects Slider", t);
+		// at the volume the code uses when nothing is saved
+		options.musicSlider.Value = options.fxSlider.Value = 0.9f;
 		options.tournamentButton = Add<UIStateToggleBtn>("Tournament Toggle", t);
 		options.remindersButton = Add<UIStateToggleBtn>("Reminders Toggle", t);
 		options.soloTournamentUsersBottom = Add<UIStateToggleBtn>("Solo Users Toggle", t);
 		options.facebookButton = Button("Logout Button", t, options, "logoutFacebook").gameObject;
 		options.languageButton = Button("Language Button", t, flow, "pushLanguageScreen").gameObject;
 		options.supportButton = Button("Support Button", t, flow, "pushSupportScreen").gameObject;
+		// UIPanelHack only dismisses the panel and leaves it on FlowManager's stack, so the close
+		// button pops the panel as the back key does.
+		Button("Options Close Button", t, flow, "popPanel");
 
 		// Language: one button per language, each calling the main menu's On<Language>.
 		UIPanel languagePanel = Panel("Language Screen", ui);
@@ -157,7 +162,7 @@ public static partial class Scenes
 		Button("Web Support Button", t, support, "OnWebPressed");
 		Button("Email Support Button", t, support, "OnEmailPressed");
 
-		// Stats: the list, its two cell prefabs and the next-page button.
+		// Stats: the list, its two cell prefabs, the next-page button and the back button.
 		UIPanel statsPanel = Panel("Stats Screen", ui);
 		flow.statsScreenPanel = statsPanel;
 		t = statsPanel.transform;
@@ -170,6 +175,7 @@ public static partial class Scenes
 		stats.localUserIcon = Obj("Local User Icon", t);
 		stats.localUserIcon.AddComponent<MeshRenderer>();
 		Button("Next Stats Button", t, stats, "nextStatsSet");
+		Button("Stats Back Button", t, flow, "popPanel");
 
 		// Completion: score, coconuts, prizes, used boosts, continue and replay.
 		UIPanel completionPanel = Panel("Completion Screen", ui);

@@ -113,11 +113,6 @@ public static partial class Scenes
 		coins.animationsToPlay = new[] { spin };
 
 		Transform options = GameObject.Find("Options Screen").transform;
-		UIButton close = Add<UIButton>("Options Close Button", options);
-		UIPanelHack hack = close.gameObject.AddComponent<UIPanelHack>();
-		hack.panel = options.GetComponent<UIPanel>();
-		close.scriptWithMethodToInvoke = hack;
-		close.methodToInvoke = "OnButtonClick";
 		UIButton sound = Add<UIButton>("Sound Test Button", options);
 		sound.scriptWithMethodToInvoke = sound.gameObject.AddComponent<UIButtonNoise>();
 		sound.methodToInvoke = "OnButtonClick";

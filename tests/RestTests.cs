@@ -161,7 +161,7 @@ public class RestTests
 			Assert.NotEqual(Quaternion.identity, GameObject.Find("Rainbow").transform.rotation);
 			Assert.NotEqual(Color.white, GameObject.Find("Lives Text").GetComponent<SpriteText>().Color);
 			Assert.Contains("AudioController.Play ui_click", game.Run("press Options Button", "wait 1", "press Sound Test Button"));
-			Assert.Contains("== panel: -", game.Run("press Options Close Button", "wait 1", "show"));
+			Assert.Contains("== panel: Play Screen", game.Run("press Options Close Button", "wait 1", "show"));
 
 		}
 		using (var game = new TestGame("Match"))
