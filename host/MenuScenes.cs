@@ -104,7 +104,8 @@ public static partial class Scenes
 		// Play screen: the start buttons, the buttons that push the other panels and the flow groups.
 		UIPanel play = Panel("Play Screen", ui);
 		flow.playScreenPanel = play;
-		MessengerButton("Play Button", play.transform);
+		// Play leads into a round through the equip screen, where lives are checked and boosts paid.
+		Button("Play Button", play.transform, flow, "pushBoostScreen");
 		MessengerButton("Tutorial Button", play.transform);
 		MessengerButton("Advanced Tutorial Button", play.transform);
 		Button("Options Button", play.transform, flow, "pushOptionsScreen");

@@ -34,7 +34,7 @@ public class LivesTests
 			Assert.Contains("text Lives Text: 5", menu);
 			Assert.Contains("text Life Time: Full", menu);
 
-			Assert.Contains("== scene: Match", game.Run("press Play Button", "wait 8", "show"));
+			Assert.Contains("== scene: Match", game.Run("press Play Button", "press Boosts Play Button", "wait 8", "show"));
 			Assert.Equal(4, PlayerPrefs.GetInt("lifeCount"));
 
 			// The count and the refill timer started on leaving the full count survive a restart

@@ -63,7 +63,7 @@ public class MenuTests
 	{
 		using (var game = new TestGame("Preloader"))
 		{
-			game.Run("wait 1", "press Play Button", "wait 2");
+			game.Run("wait 1", "press Play Button", "press Boosts Play Button", "wait 2");
 			Assert.Equal("Match", EngineHost.LoadedScene);
 			Assert.Equal(SpectrumMode.Arcade, PlayerData.instance.GetGameMode());
 			Assert.Equal(1, PlayerData.instance.playCount);

@@ -27,7 +27,7 @@ public class MissionsTests
 		var game = new TestGame();
 		PlayerData.instance.playCount = 2;
 		game.Host.Start(null);
-		game.Run("wait 1", "press Play Button", "wait 3");
+		game.Run("wait 1", "press Play Button", "press Boosts Play Button", "wait 3");
 		Assert.Equal("Match", EngineHost.LoadedScene);
 		return game;
 	}

@@ -45,7 +45,7 @@ public class RestTests
 			Assert.Contains("Analytics event: help [ui/main_menu/] value=1", output);
 			Assert.Contains("Analytics event: close [ui/endless_survey/endless_mode] value=0", output);
 			Assert.Contains("Analytics send: SessionEnd/Bucket0/OnExitInfo value=0 label=Ad_was_up", output);
-			output = game.Run("resume", "press Play Button");
+			output = game.Run("resume", "press Play Button", "press Boosts Play Button");
 			Assert.Contains("Analytics event: total_cost [spend/boosts/bundled] value=0 {UGDID=" + SystemInfo.deviceUniqueIdentifier + "}", output);
 			game.Run("quit");
 
