@@ -90,7 +90,7 @@ public static partial class Scenes
 		panels.gameObject.AddComponent<SuspendResumeManager>().panelManager = panels;
 		GameObject pausePanel = MatchParts.Child(panels.gameObject, "Pause Panel");
 		UIPanel pause = pausePanel.AddComponent<UIPanel>();
-		// Off centre: the back-key listener takes the panel for hidden and pauses.
+		// Off centre, as a dismissed panel stands; brought in, it slides to the centre.
 		pausePanel.transform.localPosition = new Vector3(1000f, 0f, 0f);
 		UIBtnChangePanel resume = MatchParts.PanelButton(pausePanel, "Resume", UIBtnChangePanel.ChangeType.Dismiss, game, "OnResumePressed");
 		MatchParts.Button(MatchParts.Child(pausePanel, "Restart"), game, "restartButtonPressed");

@@ -1,4 +1,4 @@
-// Stand-in for the EZ GUI plug-in: panels, the panel manager and the scroll list. Transitions finish at once; a panel shown is active, a panel dismissed is inactive.
+// Stand-in for the EZ GUI plug-in: panels, the panel manager and the scroll list. Transitions finish at once; a panel shown is active and slid to the centre (x 0), a panel dismissed is inactive and slid back to where it came from.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -23,6 +23,9 @@ public abstract class UIPanelBase : MonoBehaviour, IUIObject
 	// The manager that last brought this panel in (else the nearest one above it).
 	internal UIPanelManager owner;
 
+	// Where the panel stood off centre before it was brought in.
+	float awayX;
+
 	// Called once, when the next transition of this panel completes.
 	public void AddTempTransitionDelegate(TransitionCompleteDelegate del)
 	{
@@ -31,6 +34,11 @@ public abstract class UIPanelBase : MonoBehaviour, IUIObject
 
 	public virtual void BringIn()
 	{
+		Vector3 p = transform.localPosition;
+		if (p.x != 0f)
+			awayX = p.x;
+		p.x = 0f;
+		transform.localPosition = p;
 		gameObject.SetActive(true);
 		UIPanelManager mgr = Manager();
 		if (mgr != null)
@@ -40,6 +48,9 @@ public abstract class UIPanelBase : MonoBehaviour, IUIObject
 
 	public virtual void Dismiss()
 	{
+		Vector3 p = transform.localPosition;
+		p.x = awayX;
+		transform.localPosition = p;
 		gameObject.SetActive(false);
 		UIPanelManager mgr = Manager();
 		if (mgr != null && mgr.current == this)
