@@ -83,10 +83,14 @@ public class GameHost
 			Drag(points);
 			break;
 		case "press":
-			Control(words, (go, text) => EZGUIHost.Press(go));
+			Control(words, (shown, text) =>
+			{
+				int n = 1;
+				return (text == "" || int.TryParse(text, out n)) && n >= 1 && n <= shown.Count && EZGUIHost.Press(shown[n - 1]);
+			});
 			break;
 		case "type":
-			Control(words, (go, text) => EZGUIHost.Type(go, text));
+			Control(words, (shown, text) => EZGUIHost.Type(shown[0], text));
 			break;
 		case "key":
 			EngineHost.SetKeyDown(words[1]);
@@ -110,17 +114,38 @@ public class GameHost
 		}
 	}
 
-	// NAME may hold spaces ("Play Button"): the longest run of words naming an object is the
-	// name, the words after it the text.
-	void Control(string[] words, Func<GameObject, string, bool> act)
+	// NAME may hold spaces ("Play Button"): the longest run of words naming an object on screen is
+	// the name, the words after it the text (for press, a number picking one of the objects of
+	// that name on screen, 1 the first).
+	void Control(string[] words, Func<List<GameObject>, string, bool> act)
 	{
-		GameObject go = null;
+		List<GameObject> shown = null;
 		int n = words.Length - 1;
-		while (n > 0 && (go = GameObject.Find(string.Join(" ", words, 1, n))) == null)
+		while (n > 0 && (shown = Shown(string.Join(" ", words, 1, n))).Count == 0)
 			n--;
-		if (go == null || !act(go, string.Join(" ", words.Skip(1 + n))))
+		if (shown == null || shown.Count == 0 || !act(shown, string.Join(" ", words.Skip(1 + n))))
 			_out.WriteLine("no control named " + string.Join(" ", words.Skip(1)));
 		RunFrames(1);
+	}
+
+	// The active objects of that name (or path, as GameObject.Find takes it) inside the main
+	// camera's view (all of them with no camera).
+	static List<GameObject> Shown(string name)
+	{
+		Camera cam = Camera.main;
+		return EngineHost.SceneObjects().Where(go => go != null && go.activeInHierarchy && Named(go.transform, name)).Where(go =>
+		{
+			if (cam == null)
+				return true;
+			Vector3 p = cam.WorldToScreenPoint(go.transform.position);
+			return p.x >= 0f && p.x <= Screen.width && p.y >= 0f && p.y <= Screen.height;
+		}).ToList();
+	}
+
+	static bool Named(Transform t, string path)
+	{
+		int slash = path.LastIndexOf('/');
+		return t != null && t.name == path.Substring(slash + 1) && (slash < 0 || Named(t.parent, path.Substring(0, slash)));
 	}
 
 	void Drag(IList<Vector2> points)

@@ -23,7 +23,11 @@ public static partial class Scenes
 	{
 		GameObject go = new GameObject(name);
 		if (parent != null)
+		{
+			// placed in its parent, wherever that stands
 			go.transform.parent = parent;
+			go.transform.localPosition = Vector3.zero;
+		}
 		return go;
 	}
 

@@ -166,7 +166,10 @@ public class RestTests
 		}
 		using (var game = new TestGame("Match"))
 		{
-			string output = game.Run("wait 1", "press Mega Bomb Test Button");
+			// the debug screen starts hidden (nothing in the game shows it)
+			game.Run("wait 1");
+			UnityEngine.Object.FindObjectOfType<UberBoostTestScreen>().show();
+			string output = game.Run("press Mega Bomb Test Button");
 			Assert.Contains("ROBIN WILLIAMS has activated your UBER", output);
 			Assert.True(SpectrumGlobalRules.instance.activeMegaBomb);
 			Assert.Equal(new Color(1f, 0.3f, 0.3f, 1f), GameObject.Find("Time Low Glow").renderer.sharedMaterials[0].color);

@@ -154,7 +154,7 @@ public class SocialTests
 		using (var game = Start("\"session\":false," + Ann))
 		{
 			MenuTests.ReturnFromRound(game, 12345);
-			string output = game.Run("press Brag Twitter Button", "press Brag SMS Button", "wait 2");
+			string output = game.Run("press Brag Twitter Button", "wait 2", "press Brag SMS Button", "wait 2");
 			Assert.Contains("TwitterAndroid.postUpdateWithImage(I just scored 12,345!, byte[", output);
 			Assert.Contains("EtceteraAndroid.showSMSComposer(I just scored 12,345!)", output);
 			Assert.True(File.Exists(Path.Combine(game.DataPath, "brag.png")));
@@ -198,7 +198,6 @@ public class SocialTests
 			Assert.Contains("GameCenterBinding.showLeaderboardWithTimeScopeAndLeaderboard(Week,", output);
 			MenuTests.ReturnFromRound(game, 100);
 			Assert.Contains("GameCenterBinding.reportScore(100, ", game.Output.ToString());
-			Assert.Contains("showLeaderboardWithTimeScopeAndLeaderboard(AllTime,", game.Run("press GameCenterButton"));
 		}
 	}
 

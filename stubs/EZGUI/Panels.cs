@@ -188,7 +188,9 @@ public class UIScrollList : MonoBehaviour, IUIObject
 	{
 		if (itemGO == null)
 			return;
+		// placed in the list (no layout), wherever the list stands
 		itemGO.transform.parent = transform;
+		itemGO.transform.localPosition = Vector3.zero;
 		items.Add(itemGO);
 	}
 
