@@ -17,12 +17,6 @@ public static partial class Scenes
 	/// </summary>
 	static void Match()
 	{
-		// Normally made by the first scene and kept; a round started on its own needs it too.
-		if (AnalyticsManager.instance == null)
-			new GameObject("AnalyticsManager").AddComponent<AnalyticsManager>();
-		// Every menu that loads a round says the user is in the game; a round started on its own is too.
-		ApplicationState.currentUserLocationInApplication = userAppLocation.kUserIn_Game;
-
 		Camera cam = new GameObject("Main Camera").AddComponent<Camera>();
 		cam.tag = "MainCamera";
 		// 2 screen pixels a world unit: the 8x10 board of 38-unit tiles covers 608x760 pixels.
@@ -67,6 +61,9 @@ public static partial class Scenes
 			GameObject stripe = MatchParts.Child(stripes.gameObject, "Stripe " + i);
 			stripe.AddComponent<PackedSprite>();
 			stripes.stripes[i] = stripe.AddComponent<StripeController>();
+			// lit from yellow to red along the streak (fever mode passes the colours on), grey when off
+			stripes.stripes[i].onColor = Color.Lerp(Color.yellow, Color.red, i / 9f);
+			stripes.stripes[i].offColor = Color.gray;
 		}
 		for (int i = 0; i < stripes.stripes.Length; i++)
 			stripes.stripes[i].nextStripe = stripes.stripes[(i + 1) % stripes.stripes.Length];
@@ -93,7 +90,7 @@ public static partial class Scenes
 		panels.gameObject.AddComponent<SuspendResumeManager>().panelManager = panels;
 		GameObject pausePanel = MatchParts.Child(panels.gameObject, "Pause Panel");
 		UIPanel pause = pausePanel.AddComponent<UIPanel>();
-		// Off centre: the back-key listener takes the panel for hidden and pauses.
+		// Off centre, as a dismissed panel stands; brought in, it slides to the centre.
 		pausePanel.transform.localPosition = new Vector3(1000f, 0f, 0f);
 		UIBtnChangePanel resume = MatchParts.PanelButton(pausePanel, "Resume", UIBtnChangePanel.ChangeType.Dismiss, game, "OnResumePressed");
 		MatchParts.Button(MatchParts.Child(pausePanel, "Restart"), game, "restartButtonPressed");

@@ -113,17 +113,12 @@ public static partial class Scenes
 		coins.animationsToPlay = new[] { spin };
 
 		Transform options = GameObject.Find("Options Screen").transform;
-		UIButton close = Add<UIButton>("Options Close Button", options);
-		UIPanelHack hack = close.gameObject.AddComponent<UIPanelHack>();
-		hack.panel = options.GetComponent<UIPanel>();
-		close.scriptWithMethodToInvoke = hack;
-		close.methodToInvoke = "OnButtonClick";
 		UIButton sound = Add<UIButton>("Sound Test Button", options);
 		sound.scriptWithMethodToInvoke = sound.gameObject.AddComponent<UIButtonNoise>();
 		sound.methodToInvoke = "OnButtonClick";
 	}
 
-	/// <summary>"Match", once built: the camera fit, effects and the uber boost test screen.</summary>
+	/// <summary>"Match", once built: the camera fit, effects, the round's game event and the uber boost test screen.</summary>
 	static void RestMatch()
 	{
 		GameObject.Find("Main Camera").AddComponent<CameraAutoSizer>();
@@ -136,6 +131,11 @@ public static partial class Scenes
 		tint.targetPlatform = DevicePlatform.ANDROID;
 		tint.setColor = true;
 		tint.newColor = new Color(1f, 0.3f, 0.3f, 1f);
+
+		// The round's game event, sent as its HUD starts.
+		AnalyticsGameSender roundEvent = GameObject.Find("Game GUI").AddComponent<AnalyticsGameSender>();
+		roundEvent.eventName = "match";
+		roundEvent.eventTrigger = EventTrigger.OnStart;
 
 		Lightning lightning = GameObject.Find("Fever Particles Upper").AddComponent<Lightning>();
 		lightning.gameObject.AddComponent<ParticleEmitter>();

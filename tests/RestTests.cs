@@ -45,7 +45,7 @@ public class RestTests
 			Assert.Contains("Analytics event: help [ui/main_menu/] value=1", output);
 			Assert.Contains("Analytics event: close [ui/endless_survey/endless_mode] value=0", output);
 			Assert.Contains("Analytics send: SessionEnd/Bucket0/OnExitInfo value=0 label=Ad_was_up", output);
-			output = game.Run("resume", "press Play Button");
+			output = game.Run("resume", "press Play Button", "press Boosts Play Button");
 			Assert.Contains("Analytics event: total_cost [spend/boosts/bundled] value=0 {UGDID=" + SystemInfo.deviceUniqueIdentifier + "}", output);
 			game.Run("quit");
 
@@ -157,12 +157,15 @@ public class RestTests
 			Assert.NotEqual(Quaternion.identity, GameObject.Find("Rainbow").transform.rotation);
 			Assert.NotEqual(Color.white, GameObject.Find("Lives Text").GetComponent<SpriteText>().Color);
 			Assert.Contains("AudioController.Play ui_click", game.Run("press Options Button", "wait 1", "press Sound Test Button"));
-			Assert.Contains("== panel: -", game.Run("press Options Close Button", "wait 1", "show"));
+			Assert.Contains("== panel: Play Screen", game.Run("press Options Close Button", "wait 1", "show"));
 
 		}
 		using (var game = new TestGame("Match"))
 		{
-			string output = game.Run("wait 1", "press Mega Bomb Test Button");
+			// the debug screen starts hidden (nothing in the game shows it)
+			game.Run("wait 1");
+			UnityEngine.Object.FindObjectOfType<UberBoostTestScreen>().show();
+			string output = game.Run("press Mega Bomb Test Button");
 			Assert.Contains("ROBIN WILLIAMS has activated your UBER", output);
 			Assert.True(SpectrumGlobalRules.instance.activeMegaBomb);
 			Assert.Equal(new Color(1f, 0.3f, 0.3f, 1f), GameObject.Find("Time Low Glow").renderer.sharedMaterials[0].color);
