@@ -3,6 +3,8 @@ using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using System.Text.Json.Nodes;
 using UnityEngine;
 using Xunit;
@@ -171,6 +173,30 @@ public class ServerTests
 			Assert.Matches("action=post_score.*&hash=[0-9a-f]{40}", log);
 			Assert.Equal(500, (int)State(game)["scores"]["u1"]);
 			Assert.Equal(500, FacebookHighscores.allTimeHighScore);
+		}
+	}
+
+	[Fact]
+	public void AServerThatNeverAnswersTimesOutAfterTenSecondsOfFramesAndTheGameGoesOn()
+	{
+		// accepts connections and never answers
+		var silent = new TcpListener(IPAddress.Loopback, new Uri(AppSettings.Instance.ApiHostUrl).Port);
+		try
+		{
+			using (var game = Launch(null, false))
+			{
+				silent.Start();
+				game.Host.Start(null);
+				Assert.DoesNotContain("no reply", game.Run("wait 9"));
+				string log = game.Run("wait 2", "show");
+				Assert.Contains("NetworkManager: no reply to install (timed out)", log);
+				Assert.Contains("== scene: Main Menu", log);
+			}
+		}
+		finally
+		{
+			silent.Stop();
+			GameServer.Start(AppSettings.Instance.ApiHostUrl);
 		}
 	}
 

@@ -582,8 +582,7 @@ namespace UnityEngine
 		static void CompleteRequests()
 		{
 			if (s_requests.Count == 0) return;
-			foreach (WWW w in s_requests.ToArray()) w.Complete();
-			s_requests.Clear();
+			s_requests.RemoveAll(w => w.Complete());
 		}
 
 		// ---- reset ----

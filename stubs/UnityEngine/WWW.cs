@@ -1,4 +1,4 @@
-// Stand-in for Unity's UnityEngine API: WWW and WWWForm (real HTTP through HttpClient; done from the next frame on)
+// Stand-in for Unity's UnityEngine API: WWW and WWWForm (real HTTP through HttpClient; done from the frame after its answer)
 using System;
 using System.Collections.Generic;
 using System.Net.Http;
@@ -24,13 +24,17 @@ namespace UnityEngine
 		public void AddField(string fieldName, string value) { m_fields.Add(new KeyValuePair<string, string>(fieldName, value ?? "")); }
 	}
 
-	// The request runs on the thread pool; the engine waits for it at the start of the next frame, so
-	// isDone turns true on the frame after the one that created it (runs repeat frame for frame).
+	// The request runs on the thread pool, with no time-out of its own, as in Unity. At the start of each
+	// frame the engine gives it a short wait for its answer, two seconds in all from its start: an answer
+	// from the local server is seen on the frame after the request (runs repeat frame for frame), while a
+	// server slower than that leaves the frames running and isDone false until the frame after its answer.
 	public sealed class WWW : IDisposable
 	{
-		static readonly HttpClient s_client = new HttpClient { Timeout = TimeSpan.FromSeconds(15) };
+		static readonly HttpClient s_client = new HttpClient { Timeout = System.Threading.Timeout.InfiniteTimeSpan };
+		static readonly TimeSpan s_wait = TimeSpan.FromSeconds(2);
 
 		readonly string m_url;
+		readonly DateTime m_waitUntil = DateTime.UtcNow + s_wait;
 		Task<Result> m_task;
 		Result m_result;
 		bool m_done;
@@ -68,17 +72,19 @@ namespace UnityEngine
 			}
 			catch (Exception e)
 			{
-				r.error = e is TaskCanceledException ? "Timed out" : (e.InnerException ?? e).Message;
+				r.error = (e.InnerException ?? e).Message;
 			}
 			return r;
 		}
 
-		// called by the engine at the start of a frame
-		internal void Complete()
+		// called by the engine at the start of a frame; true once the answer is in
+		internal bool Complete()
 		{
-			if (m_done || m_task == null) return;
-			m_result = m_task.GetAwaiter().GetResult();
+			TimeSpan left = m_waitUntil - DateTime.UtcNow;
+			if (!m_task.Wait(left > TimeSpan.Zero ? left : TimeSpan.Zero)) return false;
+			m_result = m_task.Result;
 			m_done = true;
+			return true;
 		}
 
 		public string url { get { return m_url; } }
