@@ -15,7 +15,7 @@ public class LivesTests
 	}
 
 	// Starts the game from the first scene, as a restart does, and runs the commands.
-	static string Restart(TestGame game, params string[] commands)
+	internal static string Restart(TestGame game, params string[] commands)
 	{
 		int start = game.Output.GetStringBuilder().Length;
 		GameHost host = new GameHost(game.DataPath, 1, game.Output);

@@ -147,6 +147,20 @@ public class SocialTests
 		}
 	}
 
+	[Fact]
+	public void ARoundsPostedScoreShowsInTheTournamentAfterARestart()
+	{
+		using (var game = Start(Ann + ",\"scores\":[{\"user\":{\"id\":\"100\",\"name\":\"Ann Player\"},\"score\":10}]"))
+		{
+			var board = new MatchTests.Board(game.Run("press Tournament Button", "wait 1", "key escape", "press Play Button", "wait 4", "show"));
+			game.Run(board.Drag(board.Chain(3)), "wait 130");
+			int score = PlayerPrefs.GetInt("LastScoreSticky");
+			Assert.Contains("action=post_score", game.Output.ToString());
+			string screen = LivesTests.Restart(game, "wait 2", "press Tournament Button", "wait 1", "show");
+			Assert.Matches("Row Name: Ann P\\.\\s+text Row Score: " + score.ToString("n0"), screen);
+		}
+	}
+
 	// The completion panel as a round leaves it, with the given score.
 	[Fact]
 	public void BragSharesTheScorePictureOnEachChannelAndAsksForALoginFirst()

@@ -16,7 +16,7 @@ using UnityEngine;
 /// { "clock_offset": seconds added to the real clock,
 ///   "rewards": [ { "id": 1, "udid": "...", "coins": 100, "lives": 2, "revert": 0 } ],   waiting grants
 ///   "configs": { "config.development.plist": "&lt;?xml ..." },                           served files
-///   "scores": { "user id": best score },
+///   "scores": { "user id": best score },                                              also put into facebook.json
 ///   "reports": [ { "action": "install", field: value, ... } ] }                       reports received
 /// </summary>
 public static class GameServer
@@ -166,6 +166,7 @@ public static class GameServer
 			int score = int.Parse(fields.GetValueOrDefault("score") ?? "0", CultureInfo.InvariantCulture);
 			if (!scores.ContainsKey(id) || (int)scores[id] < score)
 				scores[id] = score;
+			PutOnFacebook(id, (int)scores[id]);
 			return new JsonObject { ["success"] = true };
 		}
 		case "validate_iap":
@@ -179,6 +180,22 @@ public static class GameServer
 			report[field.Key] = field.Value;
 		Part(state, "reports", () => new JsonArray()).Add(report);
 		return new JsonObject { ["success"] = true };
+	}
+
+	// The server puts the best score on Facebook: into the user's entry of facebook.json's scores, where
+	// there is a facebook.json (a user without an entry gets one).
+	static void PutOnFacebook(string id, int best)
+	{
+		string path = Path.Combine(Application.persistentDataPath, "facebook.json");
+		if (!File.Exists(path))
+			return;
+		var facebook = (JsonObject)JsonNode.Parse(File.ReadAllText(path));
+		JsonArray scores = Part(facebook, "scores", () => new JsonArray());
+		JsonObject entry = scores.OfType<JsonObject>().FirstOrDefault(s => s["user"]?["id"]?.ToString() == id);
+		if (entry == null)
+			scores.Add(entry = new JsonObject { ["user"] = facebook["user"]?["id"]?.ToString() == id ? facebook["user"].DeepClone() : new JsonObject { ["id"] = id } });
+		entry["score"] = best;
+		File.WriteAllText(path, facebook.ToJsonString(new System.Text.Json.JsonSerializerOptions { WriteIndented = true }));
 	}
 
 	static JsonObject Sum(List<JsonNode> rewards)
