@@ -24,7 +24,6 @@ public class FacebookAndroid
 				setValue( "session", JsonValue.Create( !value ) );
 		}
 	}
-	static int _requestCount;
 	static int _photoCount;
 
 
@@ -190,15 +189,15 @@ public class FacebookAndroid
 					foreach( var friend in (List<object>)friends )
 						if( friend is Dictionary<string, object> ) ids.Add( text( (Dictionary<string, object>)friend, "id" ) );
 			}
-			_requestCount++;
-			url += "?request=" + _requestCount;
+			string requestId = nextRequestId( data ).ToString();
+			url += "?request=" + requestId;
 			var to = new JsonArray();
 			for( int i = 0; i < ids.Count; i++ )
 			{
 				url += "&to%5B" + i + "%5D=" + Uri.EscapeDataString( ids[i] );
 				to.Add( ids[i] );
 			}
-			var sent = new JsonObject { ["id"] = _requestCount.ToString(), ["to"] = to };
+			var sent = new JsonObject { ["id"] = requestId, ["to"] = to };
 			foreach( var option in options ?? new Dictionary<string, string>() )
 				if( option.Key != "to" )
 					sent[option.Key] = option.Value;
@@ -224,6 +223,21 @@ public class FacebookAndroid
 		if( data.TryGetValue( "accessToken", out token ) && token is string )
 			return (string)token;
 		return "fb-token-" + text( me, "id" );
+	}
+
+	// App-request ids follow on from the numeric ids of the requests in facebook.json, sent and received.
+	static int nextRequestId( Dictionary<string, object> data )
+	{
+		int last = 0, id;
+		foreach( var key in new[] { "sent", "requests" } )
+		{
+			object list;
+			if( data.TryGetValue( key, out list ) && list is List<object> )
+				foreach( var request in (List<object>)list )
+					if( request is Dictionary<string, object> && int.TryParse( text( (Dictionary<string, object>)request, "id" ), out id ) )
+						last = Math.Max( last, id );
+		}
+		return last + 1;
 	}
 
 	static bool sessionValid()
