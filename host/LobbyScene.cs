@@ -25,4 +25,20 @@ public static partial class Scenes
 		start.scriptWithMethodToInvoke = lobbyManager;
 		start.methodToInvoke = "onStartButton";
 	}
+
+	/// <summary>
+	/// The code's test opponent, placed in a multiplayer round as a test object: it plays as the match's
+	/// first remote player (none when matchmaking failed).
+	/// </summary>
+	static void MatchBot(GameObject board)
+	{
+		SpectrumMode mode = PlayerData.instance.GetGameMode();
+		if (mode < SpectrumMode.MultiplayerArcade || mode > SpectrumMode.MultiplayerTurnBased)
+			return;
+		// MultiplayerManager is internal to the scripts: reached by name, as Unity reaches a script's members
+		System.Type manager = typeof(Spectrum).Assembly.GetType("MultiplayerManager");
+		Player remote = (Player)manager.GetMethod("GetPlayer").Invoke(manager.GetProperty("instance").GetValue(null), new object[] { 1 });
+		if (remote != null)
+			board.AddComponent<MultiplayerBot>().player = remote;
+	}
 }

@@ -43,6 +43,7 @@ public static partial class Scenes
 		game.tileUpgradePrefab = (GameObject)Resources.Load("Match/Effect");
 		game.slowdownEffectPrefab = (GameObject)Resources.Load("Match/Effect");
 		game.firstTutorialStep = (GameObject)Resources.Load("Tutorial/Tutorial");
+		MatchBot(board);
 
 		// HUD
 		GameObject gui = new GameObject("Game GUI");

@@ -439,9 +439,6 @@ public class Spectrum : MonoBehaviour {
         // The main GUI is moved far off screen for them.
         if (mode >= SpectrumMode.MultiplayerArcade) {
             gameGUIContainer.transform.position = new Vector3(-5000,0,0);
-            // The bot plays as the match's first remote player (none when matchmaking failed), taken before StartGame's CreateLocalPlayer clears the match's players.
-            Player remote = MultiplayerManager.instance.GetPlayer(1);
-            if (remote != null) gameObject.AddComponent<MultiplayerBot>().player = remote;
         }
 
         _achievementsManager = AchievementSystem.instance;
