@@ -41,6 +41,9 @@ public class GameHost
 			EngineHost.Frame();
 			((Loading)UnityEngine.Object.FindObjectOfType(typeof(Loading))).enabled = false;
 			EngineHost.Frame();
+			// a round is loaded by a menu, which says the user is in the game
+			if (scene == "Match")
+				ApplicationState.currentUserLocationInApplication = userAppLocation.kUserIn_Game;
 		}
 		_startedUp = true;
 		EngineHost.LoadScene(scene ?? FirstScene);

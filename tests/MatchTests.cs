@@ -228,11 +228,8 @@ public class MatchTests
 	[Fact]
 	public void PauseBringsThePanelAndTheDialogAndQuitLeavesTheRound()
 	{
-		using (var game = new TestGame())
+		using (var game = new TestGame("Match"))
 		{
-			// in the game, as the menu that loads a round says
-			ApplicationState.currentUserLocationInApplication = userAppLocation.kUserIn_Game;
-			game.Host.Start("Match");
 			Assert.Contains("== panel: Pause Panel", game.Run("wait 2", "key escape", "show"));
 			Assert.Equal(0f, Time.timeScale);
 			game.Run("press Quit");
