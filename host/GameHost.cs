@@ -135,14 +135,16 @@ public class GameHost
 	// camera's view (all of them with no camera).
 	static List<GameObject> Shown(string name)
 	{
+		return EngineHost.SceneObjects().Where(go => go != null && go.activeInHierarchy && Named(go.transform, name) && InView(go)).ToList();
+	}
+
+	static bool InView(GameObject go)
+	{
 		Camera cam = Camera.main;
-		return EngineHost.SceneObjects().Where(go => go != null && go.activeInHierarchy && Named(go.transform, name)).Where(go =>
-		{
-			if (cam == null)
-				return true;
-			Vector3 p = cam.WorldToScreenPoint(go.transform.position);
-			return p.x >= 0f && p.x <= Screen.width && p.y >= 0f && p.y <= Screen.height;
-		}).ToList();
+		if (cam == null)
+			return true;
+		Vector3 p = cam.WorldToScreenPoint(go.transform.position);
+		return p.x >= 0f && p.x <= Screen.width && p.y >= 0f && p.y <= Screen.height;
 	}
 
 	static bool Named(Transform t, string path)
@@ -171,12 +173,14 @@ public class GameHost
 		RunFrames(2);
 	}
 
-	/// <summary>Prints the loaded scene, the top panel, every visible text and the board.</summary>
+	/// <summary>Prints the loaded scene, the top panel, every text in view and the board.</summary>
 	public void Show()
 	{
 		_out.WriteLine("== scene: " + EngineHost.LoadedScene);
-		_out.WriteLine("== panel: " + (EZGUIHost.TopPanel() ?? "-"));
-		foreach (SpriteText text in EZGUIHost.VisibleTexts())
+		// the panel brought in, else the one standing in view (as a round's end leaves the completion panel)
+		string top = EZGUIHost.TopPanel() ?? EngineHost.SceneObjects().Where(go => go != null && go.activeInHierarchy && go.GetComponent<UIPanelBase>() != null && InView(go)).Select(go => go.name).FirstOrDefault();
+		_out.WriteLine("== panel: " + (top ?? "-"));
+		foreach (SpriteText text in EZGUIHost.VisibleTexts().Where(t => InView(t.gameObject)))
 			_out.WriteLine("text " + text.gameObject.name + ": " + text.Text.Replace("\n", "\\n"));
 		foreach (Tile tile in EngineHost.SceneObjects().Where(o => o != null && o.activeInHierarchy).Select(o => o.GetComponent<Tile>()).Where(t => t != null))
 		{

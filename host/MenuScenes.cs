@@ -59,9 +59,12 @@ public static partial class Scenes
 		return button;
 	}
 
+	// A panel waits out of the camera's view until it is brought in.
 	static UIPanel Panel(string name, Transform parent)
 	{
-		return Add<UIPanel>(name, parent);
+		UIPanel panel = Add<UIPanel>(name, parent);
+		panel.transform.localPosition = new Vector3(1000f, 0f, 0f);
+		return panel;
 	}
 
 	// ---- scenes ----

@@ -182,7 +182,6 @@ public static partial class Scenes
 		Button("Rainbow Chains Test Button", uber.transform, uber, "userHitRainbowChains");
 		Button("Mega Bomb Test Button", uber.transform, uber, "userHitMegaBomb");
 		Button("Fire Fruit Test Button", uber.transform, uber, "userHitFireFruit");
-		uber.hide();
 	}
 
 	static GameObject EndlessSurvey()

@@ -243,6 +243,7 @@ public class BoostManager : MonoBehaviour, GameScreen {
 			selectedBoost.equipped = true;
 		}
 
+		PlayerData.instance.SetGameMode(SpectrumMode.Arcade);
 		mainMenuManager.OnStartPressed();
 	}
 

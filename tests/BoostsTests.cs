@@ -22,6 +22,9 @@ public class BoostsTests
 		return game;
 	}
 
+	// Back to the play screen, the menu loaded again from the language screen, and the equip screen.
+	static readonly string[] ReloadToEquip = { "key escape", "press Options Button", "press Language Button", "press English Button", "wait 2", "press Boosts Button" };
+
 	[Fact]
 	public void EquipScreenEquipsUnequipsAndShowsTheStartingAndBonusBoosts()
 	{
@@ -40,7 +43,7 @@ public class BoostsTests
 			Assert.Contains("text Boost Total: 0", game.Run("show"));
 
 			Persistence.SetString("bonusBoost0", "ACTIVE_SHUFFLE");
-			game.Run("key escape", "key escape", "press Boosts Button");
+			game.Run(ReloadToEquip);
 			Assert.Contains("text Bonus Slot 0 Name: Shuffle", game.Run("show"));
 			Assert.True(GameObject.Find("Bonus Slot 1").transform.position.x <= -5000);
 		}
@@ -128,7 +131,7 @@ public class BoostsTests
 		{
 			Hashtable sure = new Hashtable { { "UBERBOOST_CHAINBOMBS", 100f } };
 			PlayerData.instance.uberBoostPopupData = sure;
-			game.Run("press English Button", "wait 2");
+			game.Run(ReloadToEquip);
 			Assert.Equal(0f, Y("Uber Boost Popup"));
 			game.Run("press Uber Boost Claim");
 			Assert.Equal(20000 - 15000, PlayerData.instance.coins);
@@ -136,7 +139,7 @@ public class BoostsTests
 			Assert.Contains("text Uber Boost Active Text: Cocoa La Bomba is active", game.Run("show"));
 			Assert.Equal(1, Persistence.GetInt("currentuberboostprice"));
 
-			game.Run("press English Button", "wait 2");
+			game.Run(ReloadToEquip);
 			Assert.Equal(0f, Y("Uber Boost Popup"));
 			Assert.Contains("text Uber Boost Price: Buy again", game.Run("show"));
 			game.Run("press Uber Boost Pass");
@@ -144,7 +147,8 @@ public class BoostsTests
 			Assert.Equal(0, Persistence.GetInt("currentuberboostprice"));
 
 			PlayerData.instance.uberBoostPopupData = sure;
-			game.Run("press English Button", "wait 2", "press Boosts Button", "press Uber Boost Get Coins");
+			game.Run(ReloadToEquip);
+			game.Run("press Uber Boost Get Coins");
 			Assert.Equal("IAP Screen", Top);
 			PlayerData.instance.setCoinsWithoutMultiplier(20000);
 			game.Run("key escape", "press Uber Boost Claim", "press Boosts Play Button", "wait 200");

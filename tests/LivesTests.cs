@@ -25,6 +25,12 @@ public class LivesTests
 		return game.Output.ToString().Substring(start);
 	}
 
+	// The countdown screen's time to the next life (with full lives it can't be opened).
+	static string LifeTime()
+	{
+		return GameObject.Find("Life Time").GetComponent<SpriteText>().Text;
+	}
+
 	[Fact]
 	public void RoundSpendsALifeThatComesBackByTheServerClockAfterRestarts()
 	{
@@ -32,7 +38,7 @@ public class LivesTests
 		{
 			string menu = Restart(game, "wait 4", "show");
 			Assert.Contains("text Lives Text: 5", menu);
-			Assert.Contains("text Life Time: Full", menu);
+			Assert.Equal("Full", LifeTime());
 
 			Assert.Contains("== scene: Match", game.Run("press Play Button", "press Boosts Play Button", "wait 8", "show"));
 			Assert.Equal(4, PlayerPrefs.GetInt("lifeCount"));
@@ -40,7 +46,7 @@ public class LivesTests
 			// The count and the refill timer started on leaving the full count survive a restart
 			// (here two minutes later by the server's clock).
 			Write(game, "server.json", "{\"clock_offset\":120}");
-			menu = Restart(game, "wait 4", "show");
+			menu = Restart(game, "wait 4", "show", "press Lives Button", "show");
 			Assert.Contains("text Lives Text: 4", menu);
 			Assert.Matches(@"text Life Time: 2[78]:\d\d", menu);
 
@@ -49,7 +55,7 @@ public class LivesTests
 			Write(game, "server.json", "{\"clock_offset\":1900}");
 			menu = Restart(game, "wait 4", "show");
 			Assert.Contains("text Lives Text: 5", menu);
-			Assert.Matches(@"text Life Time: 28:\d\d", menu);
+			Assert.Matches(@"^28:\d\d$", LifeTime());
 		}
 	}
 

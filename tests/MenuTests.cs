@@ -199,4 +199,16 @@ public class MenuTests
 			Assert.Contains("text Tutorial Text: Make five chains in a row!", game.Run("wait 3", "drag 54 98 130 98 206 98", "wait 3", "show"));
 		}
 	}
+
+	[Fact]
+	public void PlayFromTheEquipScreenStartsAnArcadeRoundAfterAQuitTutorial()
+	{
+		using (var game = new TestGame("Preloader"))
+		{
+			game.Run("wait 1", "press Tutorial Button", "wait 1.5", "key escape", "press Quit", "press Yes", "wait 1");
+			game.Run("press Play Button", "press Boosts Play Button", "wait 2");
+			Assert.Equal(SpectrumMode.Arcade, PlayerData.instance.GetGameMode());
+			Assert.Contains("== panel: Pause Panel", game.Run("press Pause", "show"));
+		}
+	}
 }

@@ -100,7 +100,7 @@ public class MissionsTests
 
 			// the main menu's reset restored it; a language change resets again
 			Assert.Equal(new[] { "chain4" }, Names(AchievementSystem.instance.getUnclaimedAchievements()));
-			game.Run("press Options Button", "press Language Button", "press French Button");
+			game.Run("key escape", "key escape", "press Options Button", "press Language Button", "press French Button");
 			Assert.Equal(new[] { "chain4" }, Names(AchievementSystem.instance.getUnclaimedAchievements()));
 			List<AchievementObject> ready = AchievementSystem.instance.getReadyAchievements();
 			Assert.Equal("Fais une chaîne de 4 fruits", ready[0].getDescription());

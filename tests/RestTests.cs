@@ -152,7 +152,7 @@ public class RestTests
 		{
 			Assert.Contains("text Games Played: 0", game.Run("wait 2", "show"));
 			Assert.Equal(new Vector3(-160f, 240f, 0f), GameObject.Find("Lives Display").transform.localPosition);
-			Assert.True(GameObject.Find("GameCenterButton").transform.position.x <= -5000f);
+			Assert.Equal(-5000f, GameObject.Find("GameCenterButton").transform.localPosition.x);
 			Assert.True(GameObject.Find("Advanced Tutorial Button").transform.position.x <= -5000f);
 			Assert.NotEqual(Quaternion.identity, GameObject.Find("Rainbow").transform.rotation);
 			Assert.NotEqual(Color.white, GameObject.Find("Lives Text").GetComponent<SpriteText>().Color);
@@ -162,10 +162,7 @@ public class RestTests
 		}
 		using (var game = new TestGame("Match"))
 		{
-			// the debug screen starts hidden (nothing in the game shows it)
-			game.Run("wait 1");
-			UnityEngine.Object.FindObjectOfType<UberBoostTestScreen>().show();
-			string output = game.Run("press Mega Bomb Test Button");
+			string output = game.Run("wait 1", "press Mega Bomb Test Button");
 			Assert.Contains("ROBIN WILLIAMS has activated your UBER", output);
 			Assert.True(SpectrumGlobalRules.instance.activeMegaBomb);
 			Assert.Equal(new Color(1f, 0.3f, 0.3f, 1f), GameObject.Find("Time Low Glow").renderer.sharedMaterials[0].color);
