@@ -135,7 +135,13 @@ public class GameHost
 	// camera's view (all of them with no camera).
 	static List<GameObject> Shown(string name)
 	{
-		return EngineHost.SceneObjects().Where(go => go != null && go.activeInHierarchy && Named(go.transform, name) && InView(go)).ToList();
+		return Shown(go => Named(go.transform, name));
+	}
+
+	// The active objects inside the camera's view that match.
+	static List<GameObject> Shown(Func<GameObject, bool> match)
+	{
+		return EngineHost.SceneObjects().Where(go => go != null && go.activeInHierarchy && match(go) && InView(go)).ToList();
 	}
 
 	static bool InView(GameObject go)
@@ -178,7 +184,7 @@ public class GameHost
 	{
 		_out.WriteLine("== scene: " + EngineHost.LoadedScene);
 		// the panel brought in, else the one standing in view (as a round's end leaves the completion panel)
-		string top = EZGUIHost.TopPanel() ?? EngineHost.SceneObjects().Where(go => go != null && go.activeInHierarchy && go.GetComponent<UIPanelBase>() != null && InView(go)).Select(go => go.name).FirstOrDefault();
+		string top = EZGUIHost.TopPanel() ?? Shown(go => go.GetComponent<UIPanelBase>() != null).Select(go => go.name).FirstOrDefault();
 		_out.WriteLine("== panel: " + (top ?? "-"));
 		foreach (SpriteText text in EZGUIHost.VisibleTexts().Where(t => InView(t.gameObject)))
 			_out.WriteLine("text " + text.gameObject.name + ": " + text.Text.Replace("\n", "\\n"));
