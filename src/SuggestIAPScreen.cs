@@ -11,6 +11,7 @@ public class SuggestIAPScreen : MonoBehaviour
 	private StoreManager _storeManager;
 	
 	public SpriteText _description;
+	private string _descriptionFormat;
 	
 	public ApplifierRewarderPanel _applifierRewarderPanel;
 	
@@ -18,12 +19,14 @@ public class SuggestIAPScreen : MonoBehaviour
 	void Start()
 	{
 		_applifierRewarderPanel.userRequestedVideoAd += hide;
+		_descriptionFormat = _description.Text;
 	}
 	
 	void OnDestroy()
 	{
 		_applifierRewarderPanel.userRequestedVideoAd -= hide;
 		GoogleIABManager.purchaseSucceededEvent -= purchaseCompleted;
+		GoogleIABManager.purchaseFailedEvent -= purchaseFailed;
 	}
 	
 	private void hide()
@@ -51,12 +54,12 @@ public class SuggestIAPScreen : MonoBehaviour
 		_boostManager = boostManager;
 		
 		int quantity = _sku.GetInt("bounty");
-		_description.Text = _description.Text.Replace("{quantity}", quantity.ToString("n0")); 
+		_description.Text = _descriptionFormat.Replace("{quantity}", quantity.ToString("n0")); 
 	}
 	
 	/// <summary>
-	/// The success event fires for every purchase, so other skus are ignored and the handler
-	/// unsubscribes itself only after a match.
+	/// The success event fires for every purchase, so other skus are ignored and the handlers
+	/// unsubscribe after a match or a failure.
 	/// </summary>
 	private void purchaseCompleted(GooglePurchase purchase)
 	{
@@ -66,12 +69,18 @@ public class SuggestIAPScreen : MonoBehaviour
 		
 		Debug.Log("PURCHASED: " + purchase.productId);
 		GoogleIABManager.purchaseSucceededEvent -= purchaseCompleted;
+		GoogleIABManager.purchaseFailedEvent -= purchaseFailed;
 		_boostManager.play();
 	}
 	
+	private void purchaseFailed(string error)
+	{
+		GoogleIABManager.purchaseSucceededEvent -= purchaseCompleted;
+		GoogleIABManager.purchaseFailedEvent -= purchaseFailed;
+	}
+	
 	/// <summary>
-	/// Retries every half second until payments are possible; each attempt that goes through adds
-	/// another subscription.
+	/// Retries every half second until payments are possible.
 	/// </summary>
 	private void attemptPurchaseRequest()
 	{
@@ -80,6 +89,7 @@ public class SuggestIAPScreen : MonoBehaviour
 			// buy shit
 			Debug.Log("Attempting to suggest sku: " + _sku);
 			GoogleIABManager.purchaseSucceededEvent += purchaseCompleted;
+			GoogleIABManager.purchaseFailedEvent += purchaseFailed;
 			_storeManager.PurchaseSku(_sku.GetString("sku"));
 		}
 		else

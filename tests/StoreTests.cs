@@ -158,7 +158,7 @@ public class StoreTests : IDisposable
 	}
 
 	[Fact]
-	public void WithTooFewCoinsTheSmallestFittingPackIsSuggested()
+	public void WithTooFewCoinsTheFittingPackIsSuggestedAndAFailedSuggestionEnds()
 	{
 		using (var game = new TestGame("Preloader"))
 		{
@@ -175,6 +175,16 @@ public class StoreTests : IDisposable
 			game.Run("press Boosts Play Button", "wait 1", "press Suggest No Button");
 			Assert.Empty(BoostManager.instance.activeBoostsManager.getActiveBoosts());
 			Assert.Equal(100, PlayerData.instance.coins);
+
+			// A larger shortfall names its own pack; buying that pack in the store later starts no round.
+			BoostManager.instance._suggestIAPScreen.launchWithSKU(StoreManager.instance.SuggestSkuForCoinDifference(20000), StoreManager.instance, BoostManager.instance, 20000);
+			Assert.Contains("text Suggest IAP Text: Get 25,000 coins for your boosts?", game.Run("show"));
+			game.Run("press Suggest No Button", "key escape", "press Store Button");
+			GoogleIAB.TestPurchaseSucceeds = true;
+			GameServer.TestAcceptsIAP = true;
+			Buy(game, "$1.99");
+			Assert.Equal("Main Menu", EngineHost.LoadedScene);
+			Assert.Equal(100 + 25000, PlayerData.instance.coins);
 		}
 	}
 
