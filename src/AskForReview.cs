@@ -157,6 +157,13 @@ public class AskForReview : MonoBehaviour {
 		StopCoroutine("PanelCheckLoop");
 	}
 
+	void OnDestroy() {
+		EtceteraAndroidManager.askForReviewWillOpenMarketEvent -= askForReviewWillOpenMarketEvent;
+		EtceteraAndroidManager.askForReviewRemindMeLaterEvent -= askForReviewRemindMeLaterEvent;
+		EtceteraAndroidManager.askForReviewDontAskAgainEvent -= askForReviewDontAskAgainEvent;
+		Messenger<string>.RemoveListener("EtceteraAlertButtonClicked", OnAlertButtonClicked);
+	}
+
 	void OnAlertButtonClicked(string button) {
 		// Buttons are matched by their translated text, so two equal texts would both take the
 		// first branch.
@@ -243,7 +250,7 @@ public class AskForReview : MonoBehaviour {
 		get {
 			// The stored value is UTC but is compared with local Now, so the wait shifts by the
 			// device's UTC offset.
-			var lastPromptDate = System.DateTime.Parse(lastPromptedAt);
+			var lastPromptDate = System.DateTime.Parse(lastPromptedAt, System.Globalization.CultureInfo.InvariantCulture);
 			var current = System.DateTime.Now;
 			return current >= lastPromptDate.AddHours(hoursBetweenPrompts);
 		}

@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using UnityEngine;
 
@@ -76,20 +77,20 @@ public class MainMenuManager : MonoBehaviour
 			// No ReturnUser key means a first install, which is reported and starts the visit
 			// clock.
 			NetworkManager.Instance.SendInstall();
-			Persistence.SetString("LastVisitDate", DateTime.Now.ToString("G"));
+			Persistence.SetString("LastVisitDate", DateTime.Now.ToString("G", CultureInfo.InvariantCulture));
 		}
 		else
 		{
 			bool newVisit = !Persistence.HasKey("LastVisitDate");
 			if (!newVisit)
 			{
-				TimeSpan sinceLastVisit = DateTime.Now - Convert.ToDateTime(Persistence.GetString("LastVisitDate", "1/1/1 0:00:00"));
+				TimeSpan sinceLastVisit = DateTime.Now - Convert.ToDateTime(Persistence.GetString("LastVisitDate", "1/1/1 0:00:00"), CultureInfo.InvariantCulture);
 				newVisit = sinceLastVisit.TotalHours > 24d;
 			}
 			if (newVisit)
 			{
 				NetworkManager.Instance.SendVisit(true);
-				Persistence.SetString("LastVisitDate", DateTime.Now.ToString("G"));
+				Persistence.SetString("LastVisitDate", DateTime.Now.ToString("G", CultureInfo.InvariantCulture));
 				PlayerData.instance.Reset24HourCounts();
 			}
 		}

@@ -1,3 +1,5 @@
+using System;
+using System.Globalization;
 using System.IO;
 using System.Text.RegularExpressions;
 using UnityEngine;
@@ -28,6 +30,37 @@ public class MenuTests
 			Assert.Equal(FlowManagerFlows.ReturnUser, FlowManager.instance.currentFlow);
 			Assert.NotNull(GameObject.Find("Return User Flow"));
 			Assert.Null(GameObject.Find("New User Flow"));
+		}
+	}
+
+	[Fact]
+	public void DatesStoredInOneRegionAreReadBackInAnother()
+	{
+		CultureInfo region = CultureInfo.CurrentCulture;
+		try
+		{
+			using (var game = new TestGame())
+			{
+				CultureInfo.CurrentCulture = new CultureInfo("ko-KR");
+				game.Host.Start("Preloader");
+				game.Run("wait 1");
+				Persistence.SetString("AskForReview_lastReview" + iOSBundleHelper.GetBundleVersion(), DateTime.UtcNow.ToString("r"));
+				game.Run("quit");
+
+				CultureInfo.CurrentCulture = new CultureInfo("th-TH");
+				var output = new StringWriter();
+				var again = new GameHost(game.DataPath, 1, output);
+				again.Start(null);
+				again.RunFrames(30);
+				// th-TH reads neither ko-KR's "G" text nor the review prompt's "r" text
+				Assert.DoesNotContain("(in MainMenuManager.Awake)", output.ToString());
+				Assert.DoesNotContain("(in AskForReview.Start)", output.ToString());
+				Assert.Equal(FlowManagerFlows.ReturnUser, FlowManager.instance.currentFlow);
+			}
+		}
+		finally
+		{
+			CultureInfo.CurrentCulture = region;
 		}
 	}
 
