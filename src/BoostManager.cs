@@ -138,7 +138,7 @@ public class BoostManager : MonoBehaviour, GameScreen {
 
 		if (missionScreen == null)
 		{
-			missionScreen = (MissionAchievementScreenManager)GameObject.Instantiate(missionScreen);
+			missionScreen = (MissionAchievementScreenManager)FindObjectOfType(typeof(MissionAchievementScreenManager));
 		}
 
 	}

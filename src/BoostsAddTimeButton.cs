@@ -32,9 +32,7 @@ public class BoostsAddTimeButton : MonoBehaviour
 	void Start()
 	{
 		buttonTextFormat = Translations.Xlat("addseconds");
-		// This first cost text is built before the remote config load, so it uses the inspector
-		// costs; UpdateCostText replaces it.
-		costTextFormat = Translations.Xlat("cost").Replace("{amount}", extraTimeCost.ToString("n0"));
+		costTextFormat = Translations.Xlat("cost");
 		
 		_initialDisplayTime = SpectrumGlobalRules.instance.matchTime;
 		_currentDisplayTime = _initialDisplayTime;

@@ -54,7 +54,7 @@ public class BoostsStatsScrollViewBuilderHelper : MonoBehaviour {
 			case BoostTypes.START_TIME_TILE:
 				return bonusTimeTexture;
 			case BoostTypes.ACTIVE_SHUFFLE:
-				return colorBombTexture;
+				return shuffleTexture;
 		}
 		return null;
 	}

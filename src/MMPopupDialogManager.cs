@@ -31,8 +31,7 @@ public class MMPopupDialogManager : MonoBehaviour {
         _currentDialog.userSelectedYes -= userHitYes;
         // Moved far off screen first so it disappears this frame.
         _currentDialog.transform.localPosition = new Vector3(-1000,-1000,1000);
-        // Destroy gets the MMBooleanDialog component, not its GameObject.
-        Destroy(_currentDialog);
+        Destroy(_currentDialog.gameObject);
         _currentDialog = null;
     }
 

@@ -13,13 +13,15 @@ public class PlayerStatisticsBuilder
 	}
 	
 	/// <summary>
-	/// Parses saved stats; expects "scores", "boosts" and "tiles" keys, otherwise casts throw.
+	/// Parses saved stats; expects "scores", "boosts" and "tiles" keys, otherwise returns null.
 	/// </summary>
 	public PlayerStatistics buildStatisticsObjectWithJSONString(string dataString)
 	{
 		PlayerStatistics playerStats = new PlayerStatistics();
 		
-		Hashtable statsObject = (Hashtable)MiniJSON.jsonDecode(dataString);
+		Hashtable statsObject = MiniJSON.jsonDecode(dataString) as Hashtable;
+		if (statsObject == null || !(statsObject["scores"] is ArrayList) || !(statsObject["boosts"] is Hashtable) || !(statsObject["tiles"] is Hashtable))
+			return null;
 		
 		ArrayList scores = (ArrayList) statsObject["scores"];
         for (int i = 0; i < scores.Count; ++i)
@@ -29,8 +31,9 @@ public class PlayerStatisticsBuilder
             playerStats._scores.Add(score);
         }
 
-        // An empty scores array divides by zero and gives NaN for the average.
-        playerStats._averageScore /= scores.Count;
+        // An empty scores array leaves the average at 0.
+        if (scores.Count > 0)
+            playerStats._averageScore /= scores.Count;
         // Re-sorted so highScore and insertion work on an unordered save.
         playerStats._scores.Sort((i1, i2) => i1.CompareTo(i2));
 

@@ -114,6 +114,7 @@ public class PlayerStatsScreen : MonoBehaviour
 			tex.wrapMode = TextureWrapMode.Clamp;
 			www.LoadImageIntoTexture(tex);
 			localUserIcon.renderer.material.mainTexture = tex;
+			www.Dispose();
 		} else {
 			Debug.LogWarning("timeout when trying to load texture from url: " + url);
 			www.Dispose();

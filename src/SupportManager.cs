@@ -70,7 +70,7 @@ public class SupportManager : MonoBehaviour, GameScreen
 			{
 				return RemoteConfig.instance.remoteConfigBaseName + "-" + RemoteConfig.instance.version;
 			}
-			return "version: invalid";
+			return "invalid";
 		}
 	}
 	
