@@ -107,11 +107,13 @@ public class IddictionSDK {
 		}
 	}
 	
+	// Each delegate handed to native code is kept in a static field, so it is not collected while
+	// native code may still call it.
+	private static readonly idd_error_callback_t _pinvoke_Initialize_callback = new idd_error_callback_t(_pinvoke_proxy_Initialize_completionHandler);
+
 	public static void Initialize(string appID, string appSecret, ErrorCompletionHandler completionHandler) {
 		_pinvoke_Initialize_completionHandler = completionHandler;
-		// The delegate made here is not kept in any field, so nothing on the managed side holds it
-		// after the call returns.
-		IDDInitialize(appID, appSecret, new idd_error_callback_t(_pinvoke_proxy_Initialize_completionHandler), IntPtr.Zero);
+		IDDInitialize(appID, appSecret, _pinvoke_Initialize_callback, IntPtr.Zero);
     }
 	
 	public static string GetAppID() { return IDDGetAppID(); }
@@ -137,11 +139,13 @@ public class IddictionSDK {
 		}
 	}
 	
+	private static readonly idd_event_callback_t _pinvoke_SetPromotionsEventHandler_callback = new idd_event_callback_t(_pinvoke_proxy_SetPromotionsEventHandler_eventHandler);
+
 	public static void SetPromotionsEventHandler(PromotionsEventHandler eventHandler) {
 		_pinvoke_SetPromotionsEventHandler_eventHandler = eventHandler;
 		// Registering the proxy each time is needed because the proxy reads the static field at
 		// call time, not the delegate passed in.
-		IDDSetPromotionsEventHandler(new idd_event_callback_t(_pinvoke_proxy_SetPromotionsEventHandler_eventHandler), IntPtr.Zero);
+		IDDSetPromotionsEventHandler(_pinvoke_SetPromotionsEventHandler_callback, IntPtr.Zero);
     }
 	
 	public static PromotionsEventHandler GetPromotionsEventHandler() { return _pinvoke_SetPromotionsEventHandler_eventHandler; }
@@ -158,13 +162,15 @@ public class IddictionSDK {
 		}
 	}
 	
+	private static readonly idd_completion_callback_t _pinvoke_PresentInterstitial_callback = new idd_completion_callback_t(_pinvoke_proxy_PresentInterstitial_dismissCompletionHandler);
+
 	/// <summary>
 	/// Overlapping PresentInterstitial calls share the slot: only the latest handler runs, possibly
 	/// for an earlier interstitial's dismissal.
 	/// </summary>
 	public static void PresentInterstitial(GenericCompletionHandler dismissCompletionHandler) {
 		_pinvoke_PresentInterstitial_dismissCompletionHandler = dismissCompletionHandler;
-		IDDPresentInterstitial(new idd_completion_callback_t(_pinvoke_proxy_PresentInterstitial_dismissCompletionHandler), IntPtr.Zero);
+		IDDPresentInterstitial(_pinvoke_PresentInterstitial_callback, IntPtr.Zero);
     }
 	
 	public static void DismissInterstitial() { IDDDismissInterstitial(); }
@@ -180,12 +186,14 @@ public class IddictionSDK {
 		}
 	}
 	
+	private static readonly idd_completion_callback_t _pinvoke_PresentPullableGrid_callback = new idd_completion_callback_t(_pinvoke_proxy_PresentPullableGrid_dismissCompletionHandler);
+
 	/// <summary>
 	/// openAutomatically is marshalled as a single byte (U1) to match a one-byte native bool.
 	/// </summary>
 	public static void PresentPullableGrid(bool openAutomatically, GenericCompletionHandler dismissCompletionHandler) {
 		_pinvoke_PresentPullableGrid_dismissCompletionHandler = dismissCompletionHandler;
-		IDDPresentPullableGrid(openAutomatically, new idd_completion_callback_t(_pinvoke_proxy_PresentPullableGrid_dismissCompletionHandler), IntPtr.Zero);
+		IDDPresentPullableGrid(openAutomatically, _pinvoke_PresentPullableGrid_callback, IntPtr.Zero);
     }
 
 	private static GenericCompletionHandler _pinvoke_PresentGrid_dismissCompletionHandler;
@@ -197,13 +205,15 @@ public class IddictionSDK {
 		}
 	}
 	
+	private static readonly idd_completion_callback_t _pinvoke_PresentGrid_callback = new idd_completion_callback_t(_pinvoke_proxy_PresentGrid_dismissCompletionHandler);
+
 	/// <summary>
 	/// Same single-slot rule as the other present calls: PresentGrid and PresentPullableGrid keep
 	/// separate slots, so they do not overwrite each other.
 	/// </summary>
 	public static void PresentGrid(GenericCompletionHandler dismissCompletionHandler) {
 		_pinvoke_PresentGrid_dismissCompletionHandler = dismissCompletionHandler;
-		IDDPresentGrid(new idd_completion_callback_t(_pinvoke_proxy_PresentGrid_dismissCompletionHandler), IntPtr.Zero);
+		IDDPresentGrid(_pinvoke_PresentGrid_callback, IntPtr.Zero);
     }
 	
 	public static void DismissGrid() { IDDDismissGrid(); }
