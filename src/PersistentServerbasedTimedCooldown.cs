@@ -6,6 +6,7 @@ using System.Collections;
 public class PersistentServerbasedTimedCooldown : PersistentTimedCooldown
 {
 	private DateTime _lastping;
+	private float _lastpingAt;
 	private bool _initialPing;
 
 	public event Action<bool> serverPinged;
@@ -46,17 +47,19 @@ public class PersistentServerbasedTimedCooldown : PersistentTimedCooldown
 			dt = DateTime.Now.ToUniversalTime();
 		}
 		else {
-			dt = _lastping;
+			dt = _lastping.AddSeconds(Time.realtimeSinceStartup - _lastpingAt);
 		}
 
 		// GetTime replies through a callback, so the value returned below is the previous server
-		// time (or device UTC before the first success), not this reply's.
+		// time moved on by the real time since it came (or device UTC before the first success),
+		// not this reply's.
 		NetworkManager.Instance.GetTime(delegate (NetworkReply validateReply) {
 			if (validateReply.success) {
 				this._initialPing = true;
 				// Assigning dt here changes only the captured local; it reaches the caller only if
 				// the reply arrives before the return.
 				dt = this._lastping = convertFromServerString(((Hashtable)validateReply.data)["action"].ToString());
+				this._lastpingAt = Time.realtimeSinceStartup;
 			}
 			if (callback && this.serverPinged != null) {
 				this.serverPinged(validateReply.success);
@@ -88,7 +91,7 @@ public class PersistentServerbasedTimedCooldown : PersistentTimedCooldown
 	}
 
 	public override TimeSpan timeSincePing() {
-		DateTime lastPingDateTime = DateTime.Parse(lastPingTime()).ToUniversalTime();
+		DateTime lastPingDateTime = DateTime.Parse(lastPingTime(), System.Globalization.CultureInfo.InvariantCulture).ToUniversalTime();
 		// callback false keeps this check from raising serverPinged.
 		DateTime currentPingTime = serverPing(false).ToUniversalTime();
 
@@ -96,7 +99,7 @@ public class PersistentServerbasedTimedCooldown : PersistentTimedCooldown
 	}
 
 	override protected bool pingExpired(float hours) {
-		DateTime lastPingDateTime = DateTime.Parse(lastPingTime()).ToUniversalTime();
+		DateTime lastPingDateTime = DateTime.Parse(lastPingTime(), System.Globalization.CultureInfo.InvariantCulture).ToUniversalTime();
 		DateTime currentPingTime = serverPing(false).ToUniversalTime();
 
 		return currentPingTime >= lastPingDateTime.AddHours(hours);

@@ -7,6 +7,7 @@ public class TimeManager : MonoBehaviour {
 	private double				_lastServerTimeUTC;
 	private bool				_lastServerTimeValid;
 	private float				_timeRequestStart;
+	private float				_serverTimeRealtime;
 	static private TimeManager	_instance;
 
 
@@ -30,7 +31,8 @@ public class TimeManager : MonoBehaviour {
 		// Keeps this object alive across scene loads so the offset keeps counting.
 		DontDestroyOnLoad(this);
 
-		_lastServerTimeValid = PlayerPrefs.HasKey("lastServerTime");
+		// A stored server time is from an earlier session; only this session's reply makes it count.
+		_lastServerTimeValid = false;
 		_lastServerTimeUTC = Convert.ToDouble(PlayerPrefs.GetString("lastServerTime", "0.0"));
 
 		_instance = this;
@@ -42,9 +44,8 @@ public class TimeManager : MonoBehaviour {
 
 
 	void Update() {
-		// Scaled game time since the last server sync; a changed timeScale makes this drift from
-		// real time.
-		_timeOffset += Time.deltaTime;
+		// Real time since the last server sync, whatever the timeScale or frame length.
+		_timeOffset = Time.realtimeSinceStartup - _serverTimeRealtime;
 	}
 
 	/// <summary>
@@ -108,6 +109,7 @@ public class TimeManager : MonoBehaviour {
 					_lastServerTimeUTC = serverTimeUTC;
 					_lastServerTimeValid = true;
 					_timeOffset = 0;
+					_serverTimeRealtime = Time.realtimeSinceStartup;
 				
 					PlayerPrefs.SetString("lastServerTime", _lastServerTimeUTC.ToString());
 				
