@@ -223,9 +223,9 @@ public class PlayerData : ScriptableObject
 		get 
 		{ 
 			if (Persistence.HasKey ("InstallDate")) {
-				// Whole days, truncated. The date was written with the culture-dependent "G"
-				// format.
-				return (int)(System.DateTime.Now - System.Convert.ToDateTime (Persistence.GetString ("InstallDate"))).TotalDays;
+				// Whole days, truncated. The date is written and read in the "G" format of the
+				// invariant culture.
+				return (int)(System.DateTime.Now - System.Convert.ToDateTime (Persistence.GetString ("InstallDate"), System.Globalization.CultureInfo.InvariantCulture)).TotalDays;
 			} else {
 				return 0;
 			}
@@ -235,7 +235,7 @@ public class PlayerData : ScriptableObject
 	{
 		
 		if (!Persistence.HasKey ("InstallDate")) {
-			Persistence.SetString ("InstallDate", System.DateTime.Now.ToString ("G"));
+			Persistence.SetString ("InstallDate", System.DateTime.Now.ToString ("G", System.Globalization.CultureInfo.InvariantCulture));
 		}
 		
 	}

@@ -30,7 +30,7 @@ public class RemoteConfig : MonoBehaviour
                 Debug.LogWarning("Warning: Attempting to access properties from nonexistant config!");
                 return new Properties();
             }
-            return instance.Get("config");
+            return instance.Get(instance.identifier);
         }
     }
 
@@ -38,7 +38,7 @@ public class RemoteConfig : MonoBehaviour
 	{
 		get
 		{
-			Properties content = Get("config");
+			Properties content = Get(identifier);
 			if (content == null) return "nc"; // NoConfig
 			if (!content.ContainsKey("config-version")) return "nv"; // NoVersion
 			return content.GetString("config-version");
@@ -130,7 +130,7 @@ public class RemoteConfig : MonoBehaviour
     {
         // The ping time is written as RFC1123 in UTC but read back as local time, and an
         // unparsable stored value throws here.
-        DateTime lastUpdate = System.DateTime.Parse(lastPingAt());
+        DateTime lastUpdate = System.DateTime.Parse(lastPingAt(), System.Globalization.CultureInfo.InvariantCulture);
         DateTime now = System.DateTime.Now;
         return now >= lastUpdate.AddHours(days * 24);
     }

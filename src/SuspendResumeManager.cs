@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using UnityEngine;
 
 /**
@@ -65,7 +66,7 @@ public class SuspendResumeManager : MonoBehaviour
             lastExtendTime = Persistence.GetString(FBTokenExtendKey);
         }
 
-        DateTime lastExtendDateTime = DateTime.Parse(lastExtendTime);
+        DateTime lastExtendDateTime = DateTime.Parse(lastExtendTime, CultureInfo.InvariantCulture);
         DateTime currentDateTime = DateTime.Now;
 
         if (lastExtendDateTime.AddHours(hoursBetweenPrompts) < currentDateTime)

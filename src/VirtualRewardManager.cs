@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using Prime31;
 using UnityEngine;
 
@@ -38,10 +39,10 @@ public class VirtualRewardManager : MonoBehaviour
 	{
 		get
 		{
-			// Stored in long date/time text, in local time, and parsed back with the current
-			// culture.
+			// Stored in long date/time text, in local time, written and parsed back in the invariant
+			// culture so a change of the device's language or region still reads it.
 			return Persistence.HasKey( "VirtualRewardManager-LastPing" ) ?
-				DateTime.Parse( Persistence.GetString( "VirtualRewardManager-LastPing" ) ) : DateTime.MinValue;
+				DateTime.Parse( Persistence.GetString( "VirtualRewardManager-LastPing" ), CultureInfo.InvariantCulture ) : DateTime.MinValue;
 		}
 		
 		set
@@ -52,7 +53,7 @@ public class VirtualRewardManager : MonoBehaviour
 			}
 			else
 			{
-				Persistence.SetString( "VirtualRewardManager-LastPing", value.ToLongDateString() +" "+ value.ToLongTimeString() );
+				Persistence.SetString( "VirtualRewardManager-LastPing", value.ToString( "D", CultureInfo.InvariantCulture ) +" "+ value.ToString( "T", CultureInfo.InvariantCulture ) );
 			}
 		}
 	}
