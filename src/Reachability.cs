@@ -23,6 +23,7 @@ public class Reachability : MonoBehaviour
             if (_instance == null) {
                 GameObject go = new GameObject("Reachability");
                 _instance = go.AddComponent<Reachability>();
+                DontDestroyOnLoad(go);
             }
             return _instance;
         }

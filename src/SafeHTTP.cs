@@ -126,7 +126,21 @@ public class SafeHTTP : MonoBehaviour
 			break;
 		}
 		
-		// Only GET and POST create a WWW; every other method leaves www null here.
+		// Only GET and POST create a WWW; any other method fails at once through the callback.
+		if (www == null)
+		{
+			SafeHTTPResult failed = new SafeHTTPResult();
+			failed.error = "method not implemented: " + requestObj.method;
+			
+			if (requestObj.callback != null)
+			{
+				requestObj.callback(failed);
+			}
+			
+			this.CheckRequestQ();
+			yield break;
+		}
+		
 		www.threadPriority = this.defaultThreadPriority;
 		
 		this._activeRequests.Add(requestObj);
@@ -143,15 +157,15 @@ public class SafeHTTP : MonoBehaviour
 		
 		SafeHTTPResult result = new SafeHTTPResult();
 		
-		// Response fields are filled only on success; a failed or timed-out result carries null
-		// text and error.
+		// Response fields are filled only on success; a failed result carries the error, a timed-out
+		// one null text and error.
+		result.error = www.error;
 		if (www.isDone && (www.error == null || www.error.Length <= 0))
 		{
 			result.headers = www.responseHeaders;
 			result.text = www.text;
 			result.bytes = www.bytes;
 			result.url = www.url;
-			result.error = www.error;
 			
 			if (www.texture != null)
 			{
