@@ -91,7 +91,7 @@ public class UIAnalyticsSender : MonoBehaviour
 	{
 		get
 		{
-			return eventValue * queueCount;
+			return queueCount;
 		}
 	}
 
@@ -106,8 +106,7 @@ public class UIAnalyticsSender : MonoBehaviour
 				AnalyticsManager.category1 = category1;
 				AnalyticsManager.category2 = category2;
 				AnalyticsManager.category3 = category3;
-				// The queued count is multiplied by eventValue, and queueCount has already added
-				// eventValue, so the value sent is eventValue squared per event.
+				// queueCount has already added eventValue for each event.
 				AnalyticsManager.eventValue = totalEventValue;
 				AnalyticsManager.instance.logEvent(eventName);
 			}
