@@ -1,3 +1,4 @@
+using System.Globalization;
 using UnityEngine;
 using Xunit;
 
@@ -15,6 +16,29 @@ public class PlayerDataTests
 			new GameHost(game.DataPath, 1, game.Output);
 			Assert.Equal(250, PlayerData.instance.persistentProperties.GetInt("coins"));
 			Assert.Equal(2, PlayerData.instance.visitCount);
+		}
+	}
+
+	[Fact]
+	public void TheInstallDateReadsBackAfterTheRegionChanges()
+	{
+		CultureInfo culture = CultureInfo.CurrentCulture;
+		try
+		{
+			using (var game = new TestGame())
+			{
+				CultureInfo.CurrentCulture = new CultureInfo("en-US");
+				PlayerData.instance.InitInstallDate();
+				PlayerPrefs.Save();
+
+				CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+				new GameHost(game.DataPath, 1, game.Output);
+				Assert.Equal(0, PlayerData.instance.daysSinceInstall);
+			}
+		}
+		finally
+		{
+			CultureInfo.CurrentCulture = culture;
 		}
 	}
 }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -40,8 +41,11 @@ public class ServerTests
 	public void RewardsWaitingForThisDeviceAreCreditedAtStartUpOnce()
 	{
 		string state = "{ \"rewards\": [ { \"id\": 7, \"udid\": \"" + Device + "\", \"coins\": 100, \"lives\": 2 }, { \"id\": 8, \"udid\": \"other\", \"coins\": 50 } ] }";
+		CultureInfo culture = CultureInfo.CurrentCulture;
 		using (var game = Launch(state))
+		try
 		{
+			CultureInfo.CurrentCulture = new CultureInfo("de-DE");
 			PlayerPrefs.SetInt("FirstTimeCoinReward", 1);
 			PlayerData.instance.setCoinsWithoutMultiplier(1000);
 			PlayerData.instance.coinMultiplier = 3;
@@ -52,9 +56,14 @@ public class ServerTests
 			Assert.Equal(new[] { 8 }, State(game)["rewards"].AsArray().Select(r => (int)r["id"]));
 			Assert.True(Persistence.HasKey("VirtualRewardManager-LastPing"));
 
-			// asked again within pingResetMinutes: no request
+			// asked again within pingResetMinutes, after the device's region changed: no request
+			CultureInfo.CurrentCulture = new CultureInfo("en-US");
 			VirtualRewardManager.instance.ping();
 			Assert.DoesNotContain("check_currency2", game.Run("wait 3"));
+		}
+		finally
+		{
+			CultureInfo.CurrentCulture = culture;
 		}
 	}
 
@@ -69,6 +78,41 @@ public class ServerTests
 			Assert.InRange(TimeManager.instance.time, Now + 3590, Now + 3610);
 			LivesManager.instance.AddLives(1);
 			Assert.InRange(LivesManager.instance.lastLifeGivenTimeUTC, Now + 3590, Now + 3610);
+		}
+	}
+
+	[Fact]
+	public void ServerTimeCountsFromThisSessionsReplyAndRunsInRealTime()
+	{
+		// an earlier session's server time, three days old, and no reply now: the device's time
+		try
+		{
+			using (var game = Launch(null, false))
+			{
+				PlayerPrefs.SetString("lastServerTime", (Now - 3 * 86400).ToString());
+				game.Host.Start(null);
+				game.Run("wait 5");
+				Assert.InRange(TimeManager.instance.time, Now - 5, Now + 5);
+			}
+		}
+		finally
+		{
+			GameServer.Start(AppSettings.Instance.ApiHostUrl);
+		}
+
+		// the server's time and a server-based cool-down run on while the game stands still
+		using (var game = Launch("{ \"clock_offset\": 3600 }"))
+		{
+			game.Host.Start(null);
+			var cooldown = new PersistentServerbasedTimedCooldown("Test-Cooldown");
+			cooldown.resetPingTime();
+			cooldown.updatePing();
+			game.Run("wait 5");
+			double before = TimeManager.instance.time;
+			Time.timeScale = 0;
+			game.Run("wait 10");
+			Assert.InRange(TimeManager.instance.time - before, 9.9, 10.1);
+			Assert.InRange(cooldown.timeSincePing().TotalSeconds, 13, 17);
 		}
 	}
 
@@ -122,6 +166,23 @@ public class ServerTests
 			Persistence.DeleteKey("LoginManager-LastPing");
 			game.Run("pause", "resume", "wait 2");
 			Assert.Equal("push-token-1", (string)State(game)["reports"].AsArray().Last(r => (string)r["action"] == "init")["pn_token"]);
+		}
+	}
+
+	[Fact]
+	public void TheConnectionCheckerOutlivesSceneLoadsAndAnUnmadeMethodFailsThroughItsCallback()
+	{
+		using (var game = new TestGame("Preloader"))
+		{
+			Assert.True(Reachability.hasNetworkAccess);
+			Reachability checker = Reachability.instance;
+			Assert.Contains("== scene: Main Menu", game.Run("wait 3", "show"));
+			Assert.Same(checker, Reachability.instance);
+
+			SafeHTTPResult result = null;
+			SafeHTTP.instance.request(SafeHTTPMethod.PUT, AppSettings.Instance.ApiHostUrl, r => result = r);
+			game.Run("wait 2");
+			Assert.False(string.IsNullOrEmpty(result.error));
 		}
 	}
 

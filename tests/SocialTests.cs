@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
@@ -225,6 +226,22 @@ public class SocialTests
 			GameObject.Find("EtceteraBroadcaster").SendMessage("smsComposerFinished", "sent");
 			Messenger<string>.RemoveListener("EtceteraSmsComposerFinished", listener);
 			Assert.Equal("sent", result);
+		}
+	}
+
+	[Fact]
+	public void TheTokenIsExtendedADayAfterTheLastTimeInAThaiRegionToo()
+	{
+		CultureInfo culture = CultureInfo.CurrentCulture;
+		try
+		{
+			CultureInfo.CurrentCulture = new CultureInfo("th-TH");
+			using (var game = Start(Ann, () => PlayerPrefs.SetString("FBTokenExtend", DateTime.UtcNow.AddHours(-25).ToString("r"))))
+				Assert.Contains("FacebookAndroid.extendAccessToken()", game.Output.ToString());
+		}
+		finally
+		{
+			CultureInfo.CurrentCulture = culture;
 		}
 	}
 }
