@@ -24,7 +24,7 @@ public class LoginManager : MonoBehaviour
 			// Stored in RFC1123 "r" format and compared in UTC, so a change of time zone does not
 			// shift the expiry.
 			return Persistence.HasKey( "LoginManager-LastPing" ) ?
-				DateTime.Parse( Persistence.GetString( "LoginManager-LastPing" ) ).ToUniversalTime() : DateTime.MinValue;
+				DateTime.Parse( Persistence.GetString( "LoginManager-LastPing" ), System.Globalization.CultureInfo.InvariantCulture ).ToUniversalTime() : DateTime.MinValue;
 		}
 		
 		set

@@ -38,14 +38,14 @@ public class PersistentTimedCooldown
 	}
 
 	virtual protected bool pingExpired(float hours) {
-		DateTime lastPingDateTime = DateTime.Parse(lastPingTime()).ToUniversalTime();
+		DateTime lastPingDateTime = DateTime.Parse(lastPingTime(), System.Globalization.CultureInfo.InvariantCulture).ToUniversalTime();
 		DateTime currentPingTime = DateTime.Now.ToUniversalTime();
 
 		return currentPingTime >= lastPingDateTime.AddHours(hours);
 	}
 
 	virtual public TimeSpan timeSincePing() {
-		DateTime lastPingDateTime = DateTime.Parse(lastPingTime()).ToUniversalTime();
+		DateTime lastPingDateTime = DateTime.Parse(lastPingTime(), System.Globalization.CultureInfo.InvariantCulture).ToUniversalTime();
 		DateTime currentPingTime = DateTime.Now.ToUniversalTime();
 
 		return currentPingTime.Subtract (lastPingDateTime);
