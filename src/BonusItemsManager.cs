@@ -127,8 +127,7 @@ public class BonusItemsManager : MonoBehaviour
         // Destroy any random bonus item instances
         for (int i = 0; i < _clonedBonusItems.Count; ++i)
         {
-            // Destroys the component only, so the clone's GameObject stays in the scene.
-            Destroy(_clonedBonusItems[i]);
+            Destroy(_clonedBonusItems[i].gameObject);
         }
         _clonedBonusItems.Clear();
     }

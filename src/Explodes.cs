@@ -50,6 +50,8 @@ public class Explodes : MonoBehaviour
 				if (randomOffset)
 				{
 					child.localPosition += Random.insideUnitSphere * positionOffset.magnitude;
+					child.gameObject.rigidbody.AddExplosionForce(explosionForce * Random.value, xform.position, 0, 0, ForceMode.VelocityChange);
+					child.gameObject.rigidbody.AddRelativeTorque(torqueForce * Random.insideUnitSphere, ForceMode.VelocityChange);
 				}
 				else
 				{

@@ -90,7 +90,7 @@ public class GridAnalyzer
 		}
 		for(int x = 0; x < width; x++){
 			for(int y = 0; y < height; y++){
-				if(!checkedSpots[x,y])
+				if(!checkedSpots[x,y] && colors[x,y] > 0)
 				{
 					if(completesChain(colors[x,y], x, y, 1)){
 						floodFillSeed = grid.GetTileAt(new Coord(x,y));
@@ -108,11 +108,9 @@ public class GridAnalyzer
 	/// reached.
 	/// </summary>
 	private bool completesChain(int color, int x, int y, int count){
-		// White cells are not marked, so one white can be used by chains of several colours.
-		if(colors[x,y] != whiteColor)
-		{
-			checkedSpots[x,y] = true;
-		}
+		// White cells are marked only while the path through them is searched, so one white can
+		// be used by chains of several colours but is not counted twice in one chain.
+		checkedSpots[x,y] = true;
 		
 		for(int i = -1; i <= 1; i++){
 			for(int j = -1; j <= 1; j++){
@@ -143,6 +141,10 @@ public class GridAnalyzer
 			}
 		}
 		
+		if(colors[x,y] == whiteColor)
+		{
+			checkedSpots[x,y] = false;
+		}
 		return false;
 	}
 	

@@ -19,7 +19,7 @@ public class MultipleSameColorChainAchievementFamily : AchievementFamilyObject
 	/// </summary>
 	public override List<AchievementObject> reportProgress(EndOfTurnDestroyedTilesData data)
 	{
-		if (_lastType != TileType.Null)
+		if (_lastType != TileType.Null || data.hasMultipleColors())
 		{
 			if (data.hasMultipleColors() || _lastType != data.dominantColor())
 			{

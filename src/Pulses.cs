@@ -30,17 +30,17 @@ public class Pulses : MonoBehaviour
 	
 	private void Start()
 	{
-	    if (pulseOnStart)
-		{
-	        Pulse();
-		}
-
 		if (_sprite) {
 			_startingColor = _sprite.Color;
 		} else if (_spriteText) {
 			_startingColor = _spriteText.Color;
 		} else if (renderer && renderer.material) {
 			_startingColor = renderer.material.color;
+		}
+
+	    if (pulseOnStart)
+		{
+	        Pulse();
 		}
 	}
 	

@@ -56,6 +56,7 @@ public class TileChain
     }
 
     private TileType _primaryType;
+    private HashSet<KeyValuePair<TileChainObject, eTileNeighbor>> _searched;
 
     public TileType type
     {
@@ -157,12 +158,16 @@ public class TileChain
     }
 	
 	/// <summary>
-	/// Depth counts steps in one direction; reaching 3 means a link in that direction has been
-	/// followed three times in a row.
+	/// Depth counts steps in one direction; reaching 2 means a link in that direction has been
+	/// followed twice in a row, so three tiles stand in a line. Each tile is searched once per
+	/// direction.
 	/// </summary>
 	private bool matchThreeFound(TileChainObject tile, eTileNeighbor dominantDirection, int depth) {
-		if(depth >= 3) {
+		if(depth >= 2) {
 			return true;
+		}
+		if(!_searched.Add(new KeyValuePair<TileChainObject, eTileNeighbor>(tile, dominantDirection))) {
+			return false;
 		}
 		
 		// look at all the neigbors
@@ -172,7 +177,7 @@ public class TileChain
 				continue;
 			}
 			// only increase depth only check for chains in the same direction
-			bool foundMatchThree = matchThreeFound(tmp, (eTileNeighbor)i, i == (int)dominantDirection ? depth + 1 : 0);
+			bool foundMatchThree = matchThreeFound(tmp, (eTileNeighbor)i, i == (int)dominantDirection ? depth + 1 : 1);
             if (foundMatchThree)
 			{
 				return true;	
@@ -188,6 +193,7 @@ public class TileChain
 		}
 		
 		// Search starts from the first tile added, with BOTTOM_CENTER as its first direction.
+		_searched = new HashSet<KeyValuePair<TileChainObject, eTileNeighbor>>();
 		return matchThreeFound(_tiles[0], eTileNeighbor.TILE_NEIGHBOR_BOTTOM_CENTER, 0);
 	}
 

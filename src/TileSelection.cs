@@ -134,8 +134,8 @@ public class TileSelection
 			}
 			
 			// Verify proximity to the last tile
-			Tile last = _tiles[length - 1];
-			bool nearby = Mathf.Abs(tile.coord.x - last.coord.x) <= 1 && Mathf.Abs(tile.coord.y - last.coord.y) <= 1;
+			Coord last = GetCoord(length - 1);
+			bool nearby = Mathf.Abs(tile.coord.x - last.x) <= 1 && Mathf.Abs(tile.coord.y - last.y) <= 1;
 			
 			if (!nearby) {
 				return false;
@@ -234,7 +234,12 @@ public class TileSelection
 	
 	public override int GetHashCode()
 	{
-		return base.GetHashCode();
+		int hash = length;
+		for (int i = 0; i < length; i++) {
+			Tile tile = GetTile(i);
+			hash = hash * 31 + (tile == null ? 0 : tile.GetHashCode());
+		}
+		return hash;
 	}
 	
 	public ArrayList toArrayList() {

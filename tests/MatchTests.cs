@@ -320,4 +320,29 @@ public class MatchTests
 			Assert.Equal(80, new Board(game.Run("wait 2", "show")).cells.Count);
 		}
 	}
+
+	[Fact]
+	public void TheChainFindersCountOnlyRealChains()
+	{
+		using (var game = new TestGame("Match"))
+		{
+			game.Run("wait 3");
+			TileGrid grid = Spectrum.instance.grid;
+			// the hint's finder: two whites, with only empty cells around, are no chain
+			var analyzer = new GridAnalyzer();
+			analyzer.init(grid);
+			analyzer.SetColorAt(new Coord(1, 0), Color.white);
+			analyzer.SetColorAt(new Coord(1, 1), Color.white);
+			Assert.False(analyzer.hasChains());
+			Assert.Equal(0, analyzer.GetFirstChain().length);
+
+			// a chain of tiles holds a match-three only with three in a line
+			var chain = new TileChain(TileType.Red);
+			foreach (var (c, r) in new[] { (1, 0), (2, 0), (2, 1) })
+				chain.addTile(grid.GetTileAt(new Coord(c, r)));
+			Assert.False(chain.hasMatchThree());
+			chain.addTile(grid.GetTileAt(new Coord(3, 0)));
+			Assert.True(chain.hasMatchThree());
+		}
+	}
 }

@@ -101,8 +101,11 @@ public class MenuTests
 			Assert.Equal(PlayerData.instance.coins, PlayerPrefs.GetInt("Coins"));
 			Assert.Contains("text Coins Prize Text", game.Run("wait 1", "show"));
 			Assert.True(GameObject.Find("Coins Prize").transform.position.x > -5000);
+			Assert.NotNull(GameObject.Find("Coins Prize(Clone)"));
 			game.Run("press Continue Button", "wait 1.5");
 			Assert.True(GameObject.Find("Coins Prize").transform.position.x <= -5000);
+			// the prize's clones behind the other coconuts are destroyed with their objects
+			Assert.Null(GameObject.Find("Coins Prize(Clone)"));
 			game.Run("press Replay Button", "wait 1");
 			Assert.Equal("Match", EngineHost.LoadedScene);
 		}

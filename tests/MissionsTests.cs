@@ -109,6 +109,26 @@ public class MissionsTests
 	}
 
 	[Fact]
+	public void OnlySingleColourTurnsMakeASameColourStreak()
+	{
+		using (var game = new TestGame("Preloader"))
+		{
+			game.Run("wait 1");
+			AchievementFamilyObject family = AchievementSystem.instance.getLockedAchievements().First(m => m.getReferenceName() == "samecolor3").achievementFamily;
+			var mixed = new EndOfTurnDestroyedTilesData();
+			var red = new EndOfTurnDestroyedTilesData();
+			foreach (TileType type in new[] { TileType.Red, TileType.Red, TileType.Blue })
+				mixed.recordTileType(type);
+			red.recordTileType(TileType.Red);
+			// a turn of two colours starts no streak: three red turns after it make one
+			family.reportProgress(mixed);
+			family.reportProgress(red);
+			Assert.Empty(family.reportProgress(red));
+			Assert.Equal(new[] { "samecolor3" }, Names(family.reportProgress(red)));
+		}
+	}
+
+	[Fact]
 	public void CollectPaysMovesTheNextUpAndSaves()
 	{
 		using (var game = new TestGame())

@@ -156,6 +156,16 @@ public class RestTests
 			Assert.True(GameObject.Find("Advanced Tutorial Button").transform.position.x <= -5000f);
 			Assert.NotEqual(Quaternion.identity, GameObject.Find("Rainbow").transform.rotation);
 			Assert.NotEqual(Color.white, GameObject.Find("Lives Text").GetComponent<SpriteText>().Color);
+			// a pulse clamped at its end goes back to the colour it started from
+			SpriteText played = GameObject.Find("Games Played").GetComponent<SpriteText>();
+			Color colour = played.Color;
+			Pulses pulse = played.gameObject.AddComponent<Pulses>();
+			pulse.pulseOnStart = pulse.clampAtEnd = true;
+			pulse.colors = new[] { Color.red, Color.blue };
+			pulse.childrenSprites = new SpriteRoot[0];
+			pulse.childrenText = new SpriteText[0];
+			game.Run("wait 1.5");
+			Assert.Equal(colour, played.Color);
 			Assert.Contains("AudioController.Play ui_click", game.Run("press Options Button", "wait 1", "press Sound Test Button"));
 			Assert.Contains("== panel: Play Screen", game.Run("press Options Close Button", "wait 1", "show"));
 
