@@ -48,9 +48,12 @@ public class AchievementSystem : ScriptableObject
 	{
 		Debug.Log("ERROR WITH ACHIEVEMENT: " + skuId);
 		
-		AnalyticsManager.category1 = "missions";
-		AnalyticsManager.category2 = "error";
-		AnalyticsManager.instance.logEvent(skuId);
+		if (AnalyticsManager.instance)
+		{
+			AnalyticsManager.category1 = "missions";
+			AnalyticsManager.category2 = "error";
+			AnalyticsManager.instance.logEvent(skuId);
+		}
 	}
 	
 	/// <summary>

@@ -868,7 +868,7 @@ public class Spectrum : MonoBehaviour {
 
                 // End time is the exact due time, not the current frame, so the time recorded for
                 // the match ignores last-hurrah frames.
-                _matchFinishedAtExactly = _matchStartedAt + SpectrumGlobalRules.instance.matchTime + _matchTimeExtension;
+                _matchFinishedAtExactly = _matchStartedAt + _cachedMatchTime + _matchTimeExtension;
 
                 //Do the End time up thing
                 _turnState = TurnState.LastHurrah;
@@ -993,13 +993,18 @@ public class Spectrum : MonoBehaviour {
                             OnTilesSelected(_currentSelection);
                             EndTurn();
                             // If a chain in the last hurrah earned time back, play resumes. The
-                            // time-up text is reset and moved off screen.
+                            // time-up text is reset and moved off screen. Otherwise the hurrah
+                            // goes on.
                             if (matchTimeRemaining > 0) {
                                 turnState = TurnState.Selecting;
                                 _timeUpText.animation.Stop();
                                 _timeUpText.animation.Rewind();
                                 _timeUpText.transform.position = new Vector3(-1000, -1000, -5000);
                                 _lastHurrahStartTime = -1;
+                                _endHurrahTime = 0;
+                            }
+                            else {
+                                turnState = TurnState.LastHurrah;
                             }
                         }
                         else {

@@ -66,7 +66,7 @@ public class TileGrid : MonoBehaviour {
 	{
 		get
 		{
-			return Device.isTablet();
+			return debugTabletGeometry || Device.isTablet();
 		}
 	}
 

@@ -36,9 +36,9 @@ public class TutorialFrenzyDialogTurnState : TutorialDialogTurnState {
     Spectrum.instance.streakCounter = 0;
     _chainsMade = 0;
     _elapsedTime = 0;
-    // Only the local window grows here; the global streakBonusTime set in beginState stays at its
-    // starting value.
+    // The window grows, and the global streakBonusTime set in beginState grows with it.
     _tutorialSteakBonusTime += 0.125f; //this way it increases and rounds nicely
+    SpectrumGlobalRules.instance.streakBonusTime = _tutorialSteakBonusTime;
     BuildGrid();
     // Finished ends the current turn so the rebuilt grid is played from a fresh start.
     Spectrum.instance.turnState = TurnState.Finished;
