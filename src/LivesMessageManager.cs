@@ -447,17 +447,18 @@ public class LivesMessageManager : MonoBehaviour
 		case LivesMessagesMethod.Messages:
 			Debug.Log( "_method = FacebookMessagesMethod.Messages" );
 			
-			ParseMessages( obj );
-			
+			// Capture stops before the response is handled, so a delete it starts is captured anew.
 			StopCapturingGraphEvents();
+			
+			ParseMessages( obj );
 			break;
 
 		case LivesMessagesMethod.Delete:
 			Debug.Log( "_method = FacebookMessagesMethod.Delete" );
 			
-			MessageDeleted( obj );
-			
 			StopCapturingGraphEvents();
+			
+			MessageDeleted( obj );
 			break;
 
 		case LivesMessagesMethod.None:
@@ -473,9 +474,12 @@ public class LivesMessageManager : MonoBehaviour
 		switch ( _method )
 		{
 		case LivesMessagesMethod.Messages:
+			// A failed fetch is tried again at the next poll.
+			StopCapturingGraphEvents();
+			FetchMessagesAtInterval();
+			break;
 		case LivesMessagesMethod.Delete:
-			// After a failure nothing reschedules polling or retries the delete queue, except the
-			// delete timeout if it is still pending.
+			// A failed delete is retried by its pending timeout.
 			StopCapturingGraphEvents();
 			break;
 		}

@@ -27,6 +27,11 @@ public class LivesMessagesMenu : MonoBehaviour, GameScreen
 		
 		lifeAddedIcon.SetActive(false);
 	}
+
+	void OnDestroy()
+	{
+		LivesMessageManager.instance.messagesUpdated -= OnLivesMessagesUpdated;
+	}
 	
 	/// <summary>
 	/// The accepted-life icon moves in a straight line to its target over 0.5 seconds and then

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
@@ -176,6 +177,44 @@ public class LivesTests
 			shown = game.Run("key escape", "press Tournament Button", "wait 3", "press Request Life Button");
 			Assert.Contains("FacebookAndroid.showDialog(apprequests, {title: Request a life, to: [f1]", shown);
 			Assert.False(LivesMessageManager.instance.CanRequestLifeFromUser("f1"));
+		}
+	}
+
+	static string Gift(string id, string from, string name)
+	{
+		return "{\"id\":\"" + id + "\",\"from\":{\"id\":\"" + from + "\",\"name\":\"" + name + "\"},\"data\":\"lifeSent\"}";
+	}
+
+	[Fact]
+	public void EachQueuedDeleteIsHeardSoEveryGiftIsCredited()
+	{
+		using (var game = new TestGame(null))
+		{
+			// Ann's three gifts keep one (the others are deleted at once), then both gifts are accepted together.
+			Write(game, "facebook.json", "{" + Friends + ",\"requests\":[" + Gift("r1", "f1", "Ann") + "," + Gift("r2", "f1", "Ann") + ","
+				+ Gift("r3", "f1", "Ann") + "," + Gift("r4", "f2", "Bob") + "]}");
+			Persistence.SetInt("lifeCount", 3);
+			Persistence.SetDouble("lastLifeGivenTime", Now);
+			Persistence.Save();
+
+			string log = Restart(game, "wait 4", "press Lives Messages Button", "press Accept Button", "press Accept Button", "wait 8");
+			Assert.Equal(5, LivesManager.instance.lifeCount);
+			Assert.Single(Regex.Matches(log, @"graphRequest\(r2, DELETE\)"));
+		}
+	}
+
+	[Fact]
+	public void AFailedMessageFetchIsTriedAgainAtTheNextPoll()
+	{
+		using (var game = new TestGame(null))
+		{
+			Write(game, "facebook.json", "{" + Friends + "}");
+			Restart(game, "wait 4");
+			// The session is lost for the next poll (a minute on), then back with a gift.
+			Write(game, "facebook.json", "{\"session\":false," + Friends + "}");
+			Assert.Contains("OnFacebookCustomRequestFailed", game.Run("wait 62"));
+			Write(game, "facebook.json", "{" + Friends + ",\"requests\":[" + Gift("r1", "f1", "Ann") + "]}");
+			Assert.Contains("text Lives Messages Count: 1", game.Run("wait 62", "show"));
 		}
 	}
 }
