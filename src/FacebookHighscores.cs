@@ -130,6 +130,7 @@ public class FacebookHighscores : MonoBehaviour
 
 	private bool				_waiting			= false;
 	private Callback<object>	_callback;
+	private Callback<object>	_postCallback;
 
 
 	/**
@@ -273,8 +274,8 @@ public class FacebookHighscores : MonoBehaviour
 			return;
 		}
 
-		// Overwrites any earlier stored callback that was never invoked.
-		_callback = callback;
+		// Kept apart from the graph requests' callback, and invoked when the server answers.
+		_postCallback = callback;
 		postScore( score );
 	}
 
@@ -489,6 +490,13 @@ public class FacebookHighscores : MonoBehaviour
 	private void OnSafeHTTP( SafeHTTPResult result )
 	{
 		Log( result.text );
+
+		if ( _postCallback != null )
+		{
+			var func 		= _postCallback;
+			_postCallback	= null;
+			func( result );
+		}
 	}
 	
 	

@@ -159,10 +159,13 @@ public class ServerTests
 			FacebookHighscores.instance.currentUser = new Dictionary<string, object> { { "id", "u1" } };
 			FacebookHighscores.instance.postScore(500);
 			string log = game.Run("wait 2");
-			FacebookHighscores.instance.postScore(300);
+			// a post's callback is called with the server's answer
+			object posted = null;
+			FacebookHighscores.instance.postScore(300, result => posted = result);
 			log += game.Run("wait 2");
 			Assert.Matches("action=post_score.*&hash=[0-9a-f]{40}", log);
 			Assert.Equal(500, FacebookHighscores.allTimeHighScore);
+			Assert.Null(Assert.IsType<SafeHTTPResult>(posted).error);
 		}
 	}
 
