@@ -117,6 +117,8 @@ public class FacebookTournament : MonoBehaviour, GameScreen
             challengeFBButton.transform.localPosition = pos;
 		}
 		
+		// A countdown left from an earlier begin is stopped, so only one runs.
+		StopCoroutine("UpdateCountdownText");
 		StartCoroutine("UpdateCountdownText");
 	}
 
@@ -288,7 +290,7 @@ public class FacebookTournament : MonoBehaviour, GameScreen
 		get
 		{
 			// The stored reset is parsed from a long date string, so it falls at midnight local
-			// time. After that moment the result is negative.
+			// time.
 			return new TimeSpan(nextTournamentReset.Ticks - DateTime.Now.Ticks);
 		}
 	}
@@ -299,12 +301,13 @@ public class FacebookTournament : MonoBehaviour, GameScreen
 	{
 		get
 		{
-			// The result is cached for the lifetime of this component, so changes to the stored
-			// key afterward are not seen.
-			if (!_timeCached)
+			// The result is cached until that reset passes; changes to the stored key before then
+			// are not seen.
+			if (!_timeCached || _cachedResetTime <= DateTime.Now)
 			{
-				// The key is written only once, so a stored reset date that has already passed is
-				// never moved forward here.
+				// The key is written here only once. A stored reset date that has passed is left for
+				// FacebookHighscores.thisWeekHighScore to move on (with the weekly reset), and the
+				// next Monday is shown meanwhile.
 				if (!PlayerPrefs.HasKey("NextTournamentReset"))
 				{
 					// first time, just grab the datetime and format to a string for Monday 
@@ -314,6 +317,8 @@ public class FacebookTournament : MonoBehaviour, GameScreen
 				
 				// we have a key, just set the appropriate date time string
 				_cachedResetTime = DateTime.Parse(PlayerPrefs.GetString("NextTournamentReset"));
+				if (_cachedResetTime <= DateTime.Now)
+					_cachedResetTime = FacebookHighscores.NextDay(DateTime.Now, DayOfWeek.Monday);
 				_timeCached = true;
 			}
 			
@@ -372,10 +377,9 @@ public class FacebookTournament : MonoBehaviour, GameScreen
 		{
 			Debug.Log("haskey FBfriendTime");
 			DateTime then_time = DateTime.Parse(Persistence.GetString(fbFriendLast));
-			// TimeSpan.Hours is only the hours component (0 to 23), not the total. After 49 hours
-			// it is 1, but after 48 hours it is 0 again, so the test is not a plain "more than a
-			// day has passed" check.
-			int test_hours = (now_time - then_time.AddHours(24)).Hours;
+			// The hours past a day since the last report, in total; above zero once more than a day
+			// has passed.
+			double test_hours = (now_time - then_time.AddHours(24)).TotalHours;
 			Debug.Log("Now time=" +  now_time.ToString() + " Then time=" + then_time.ToString() + " Then+=" + then_time.AddHours(24).ToString());
 			if (test_hours > 0)
 			{
@@ -502,9 +506,8 @@ public class FacebookTournament : MonoBehaviour, GameScreen
 			// create our combined entry list
 			generateCombinedMultiplayerTournamentList(dataObjects);
             // Subtracts one on the assumption that the score list includes the current user, so a
-            // response with three entries counts as two friends. An empty "data" list gives -1,
-            // which findFriendRange reports as "wtf".
-            FBfriendCount = dataObjects.Count - 1;
+            // response with three entries counts as two friends. An empty "data" list gives 0.
+            FBfriendCount = Math.Max(dataObjects.Count - 1, 0);
 			sendFBanalyticsPWF();
 		}
 		else
@@ -559,6 +562,7 @@ public class FacebookTournament : MonoBehaviour, GameScreen
 
 			www.LoadImageIntoTexture(tex);	
 			assignTexture(item, tex);
+			www.Dispose();
 		}
 		else
 		{	// we timed out
@@ -709,10 +713,9 @@ public class FacebookTournament : MonoBehaviour, GameScreen
 	{
 		public int Compare(SinglePlayerTournamentUser x, SinglePlayerTournamentUser y)
 		{
-			// This comparer never returns 0, even when scores are equal or when x and y are the
-			// same item, so the order of tied scores after List.Sort is not fixed. Higher scores
-			// sort first.
-			return (x.score <= y.score) ? 1 : -1;
+			// Higher scores sort first; equal scores compare as 0, so the comparer stays consistent
+			// for List.Sort (the order of tied scores after it is not fixed).
+			return y.score.CompareTo(x.score);
 		}
 	}
 	

@@ -94,11 +94,12 @@ public class SocialTests
 	[Fact]
 	public void TournamentRanksFriendsNudgesAndOpensStats()
 	{
-		using (var game = Start(Ann + "," + Friends))
+		// The reset date kept from an earlier week has passed: the countdown runs to the next Monday.
+		using (var game = Start(Ann + "," + Friends, () => PlayerPrefs.SetString("NextTournamentReset", DateTime.Now.AddDays(-3).ToLongDateString())))
 		{
 			string screen = game.Run("press Tournament Button", "wait 1", "show");
 			Assert.Matches("Row Name: Bea S\\.\\s+text Row Score: 70,000\\s+text Row Name: Ann P\\.\\s+text Row Score: 5,000", screen);
-			Assert.Matches("Countdown Text: \\d+ days? \\d+:\\d\\d:\\d\\d", screen);
+			Assert.Matches("Countdown Text: [0-6] days? \\d+:\\d\\d:\\d\\d", screen);
 
 			game.Run("press Nudge Button", "wait 1");
 			Assert.True(PlayerPrefs.HasKey("LastNudge-200"));
