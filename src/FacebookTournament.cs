@@ -307,7 +307,7 @@ public class FacebookTournament : MonoBehaviour, GameScreen
 			{
 				// The key is written here only once. A stored reset date that has passed is left for
 				// FacebookHighscores.thisWeekHighScore to move on (with the weekly reset), and the
-				// next Monday is shown meanwhile.
+				// next Monday at midnight is shown meanwhile.
 				if (!PlayerPrefs.HasKey("NextTournamentReset"))
 				{
 					// first time, just grab the datetime and format to a string for Monday 
@@ -318,7 +318,7 @@ public class FacebookTournament : MonoBehaviour, GameScreen
 				// we have a key, just set the appropriate date time string
 				_cachedResetTime = DateTime.Parse(PlayerPrefs.GetString("NextTournamentReset"));
 				if (_cachedResetTime <= DateTime.Now)
-					_cachedResetTime = FacebookHighscores.NextDay(DateTime.Now, DayOfWeek.Monday);
+					_cachedResetTime = FacebookHighscores.NextDay(DateTime.Now, DayOfWeek.Monday).Date;
 				_timeCached = true;
 			}
 			
