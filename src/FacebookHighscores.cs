@@ -78,9 +78,9 @@ public class FacebookHighscores : MonoBehaviour
 					Debug.Log( "NextTournamentReset key = " + Persistence.GetString( "NextTournamentReset" ) );
 				}
 				
-				// The stored value comes from ToLongDateString, so it holds no time; the reset
+				// The stored value is a long date ("D", invariant culture), so it holds no time; the reset
 				// fires from midnight of the reset day, in local time.
-				var nextReset		= DateTime.Parse( Persistence.GetString( "NextTournamentReset" ) );
+				var nextReset		= DateTime.Parse( Persistence.GetString( "NextTournamentReset" ), System.Globalization.CultureInfo.InvariantCulture );
 				var resetDelta		= DateTime.Compare( DateTime.Now, nextReset );
 				
 				// A delta of zero counts as reached, so the reset happens exactly at the boundary
@@ -92,7 +92,7 @@ public class FacebookHighscores : MonoBehaviour
 						Debug.Log( "Resetting weekly score, the time has passed!" );
 					}
 					Persistence.SetInt( "ThisWeekHighScore", 0 );
-					Persistence.SetString( "LastTournamentReset", DateTime.Now.ToLongDateString() );
+					Persistence.SetString( "LastTournamentReset", DateTime.Now.ToString( "D", System.Globalization.CultureInfo.InvariantCulture ) );
 					
 					if ( AnalyticsManager.instance )
 					{
@@ -113,7 +113,7 @@ public class FacebookHighscores : MonoBehaviour
 			// Example: read on a Monday with resetDay Monday, and the next reset becomes the
 			// following Monday.
 			DateTime	nextTournament = FacebookHighscores.NextDay( DateTime.Now, resetDay );
-			Persistence.SetString( "NextTournamentReset", nextTournament.ToLongDateString() );
+			Persistence.SetString( "NextTournamentReset", nextTournament.ToString( "D", System.Globalization.CultureInfo.InvariantCulture ) );
 			
 			var value = Persistence.HasKey( "ThisWeekHighScore" ) ?
 					Persistence.GetInt( "ThisWeekHighScore" )

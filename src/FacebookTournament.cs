@@ -312,11 +312,11 @@ public class FacebookTournament : MonoBehaviour, GameScreen
 				{
 					// first time, just grab the datetime and format to a string for Monday 
 					DateTime nextReset = FacebookHighscores.NextDay(DateTime.Now, DayOfWeek.Monday);
-					PlayerPrefs.SetString("NextTournamentReset", nextReset.ToLongDateString());
+					PlayerPrefs.SetString("NextTournamentReset", nextReset.ToString("D", System.Globalization.CultureInfo.InvariantCulture));
 				}
 				
 				// we have a key, just set the appropriate date time string
-				_cachedResetTime = DateTime.Parse(PlayerPrefs.GetString("NextTournamentReset"));
+				_cachedResetTime = DateTime.Parse(PlayerPrefs.GetString("NextTournamentReset"), System.Globalization.CultureInfo.InvariantCulture);
 				if (_cachedResetTime <= DateTime.Now)
 					_cachedResetTime = FacebookHighscores.NextDay(DateTime.Now, DayOfWeek.Monday).Date;
 				_timeCached = true;
@@ -376,7 +376,7 @@ public class FacebookTournament : MonoBehaviour, GameScreen
 		if (PlayerPrefs.HasKey(fbFriendTime))
 		{
 			Debug.Log("haskey FBfriendTime");
-			DateTime then_time = DateTime.Parse(Persistence.GetString(fbFriendLast));
+			DateTime then_time = DateTime.Parse(Persistence.GetString(fbFriendLast), System.Globalization.CultureInfo.InvariantCulture);
 			// The hours past a day since the last report, in total; above zero once more than a day
 			// has passed.
 			double test_hours = (now_time - then_time.AddHours(24)).TotalHours;
@@ -392,7 +392,7 @@ public class FacebookTournament : MonoBehaviour, GameScreen
 
 					Debug.Log("repeat FBfriendCount=" + FBfriendCount.ToString() + " hours=" + test_hours + " totalgrowth=" + totalgrowth.ToString() + " daily=" + daily.ToString() + " days_since_connect=" + days_since_connect);
 					PlayerPrefs.SetInt(fbFriendNow, FBfriendCount);
-					PlayerPrefs.SetString(fbFriendLast, now_time.ToString());
+					PlayerPrefs.SetString(fbFriendLast, now_time.ToString(System.Globalization.CultureInfo.InvariantCulture));
 					// FB_Connect:Friends_Connected:DAU_Update:<number_of_friends>:<friend_ranges>
 					AnalyticsManager.instance.send(fbConnect, fbFriends, fbDAUupdate, FBfriendCount, findFriendRange());
 					// FB_Connect:Friends_Connected:Social_Graph_Growth:<number>:total_growth 
@@ -413,7 +413,7 @@ public class FacebookTournament : MonoBehaviour, GameScreen
 			// key doesn't exist, save time
 			Debug.Log("first time FBfriendTime= " + FBfriendCount.ToString());
 			PlayerPrefs.SetString(fbFriendTime, now_time.ToString());
-			PlayerPrefs.SetString(fbFriendLast, now_time.ToString());
+			PlayerPrefs.SetString(fbFriendLast, now_time.ToString(System.Globalization.CultureInfo.InvariantCulture));
 			PlayerPrefs.SetInt(fbFriendOrig, FBfriendCount);
 			PlayerPrefs.SetInt(fbFriendNow, FBfriendCount);
 			if (AnalyticsManager.instance)
@@ -736,7 +736,7 @@ public class FacebookTournament : MonoBehaviour, GameScreen
 
 		if (playerID != null && PlayerPrefs.HasKey("LastNudge-" + playerID))
 		{
-			DateTime lastNudge = DateTime.Parse(PlayerPrefs.GetString("LastNudge-" + playerID));
+			DateTime lastNudge = DateTime.Parse(PlayerPrefs.GetString("LastNudge-" + playerID), System.Globalization.CultureInfo.InvariantCulture);
 			DateTime now = DateTime.Now;
 			
 			// A nudge time in the future does not block a new nudge. Only a nudge within the past

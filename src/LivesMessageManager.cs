@@ -119,13 +119,13 @@ public class LivesMessageManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// The timestamp is stored with the "G" format, which depends on the current culture. Parsing
-	/// it back with Convert.ToDateTime assumes the culture has not changed in between.
+	/// The timestamp is stored with the "G" format of the invariant culture and parsed back in it,
+	/// so a change of the device's culture in between still reads it.
 	/// </summary>
 	public bool CanRequestLifeFromUser( string userId )
 	{
 		string key = RequestedLifePersistenceKey( userId );
-		return !Persistence.HasKey( key ) || ( DateTime.Now - Convert.ToDateTime( Persistence.GetString( key )) ).TotalHours >= 24;
+		return !Persistence.HasKey( key ) || ( DateTime.Now - Convert.ToDateTime( Persistence.GetString( key ), System.Globalization.CultureInfo.InvariantCulture ) ).TotalHours >= 24;
 	}
 
 	public void RequestLifeFromUser( string userId )
@@ -147,7 +147,7 @@ public class LivesMessageManager : MonoBehaviour
 	/// </summary>
 	public void LifeRequestedFromUser( string userId )
 	{
-		Persistence.SetString( RequestedLifePersistenceKey( userId ), DateTime.Now.ToString( "G" ) );
+		Persistence.SetString( RequestedLifePersistenceKey( userId ), DateTime.Now.ToString( "G", System.Globalization.CultureInfo.InvariantCulture ) );
 	}
 
 
@@ -282,7 +282,7 @@ public class LivesMessageManager : MonoBehaviour
 
 				// Recorded when the dialog is shown, so the 24-hour limit applies even if the send
 				// is cancelled in the dialog.
-				Persistence.SetString( SentLifePersistenceKey( _messages[index].senderId ), DateTime.Now.ToString( "G" ) );
+				Persistence.SetString( SentLifePersistenceKey( _messages[index].senderId ), DateTime.Now.ToString( "G", System.Globalization.CultureInfo.InvariantCulture ) );
 				_messages[index].accepted = true;
 				DeleteMessage( index );
 			}
@@ -309,7 +309,7 @@ public class LivesMessageManager : MonoBehaviour
 	private bool HasRecentlySentLifeToUser( string user )
 	{
 		string key = SentLifePersistenceKey( user );
-		return Persistence.HasKey( key ) && ( DateTime.Now - Convert.ToDateTime( Persistence.GetString( key )) ).TotalHours < 24;
+		return Persistence.HasKey( key ) && ( DateTime.Now - Convert.ToDateTime( Persistence.GetString( key ), System.Globalization.CultureInfo.InvariantCulture ) ).TotalHours < 24;
 	}
 
 	/// <summary>
