@@ -96,7 +96,7 @@ public class SocialTests
 	public void TournamentRanksFriendsNudgesAndOpensStats()
 	{
 		// The reset date kept from an earlier week has passed: the countdown runs to the next Monday.
-		using (var game = Start(Ann + "," + Friends, () => PlayerPrefs.SetString("NextTournamentReset", DateTime.Now.AddDays(-3).ToLongDateString())))
+		using (var game = Start(Ann + "," + Friends, () => PlayerPrefs.SetString("NextTournamentReset", DateTime.Now.AddDays(-3).ToString("D", CultureInfo.InvariantCulture))))
 		{
 			string screen = game.Run("press Tournament Button", "wait 1", "show");
 			Assert.Matches("Row Name: Bea S\\.\\s+text Row Score: 70,000\\s+text Row Name: Ann P\\.\\s+text Row Score: 5,000", screen);
