@@ -36,8 +36,7 @@ public class MenuTests
 	[Fact]
 	public void DatesStoredInOneRegionAreReadBackInAnother()
 	{
-		CultureInfo region = CultureInfo.CurrentCulture;
-		try
+		TestGame.KeepingCulture(() =>
 		{
 			using (var game = new TestGame())
 			{
@@ -57,11 +56,7 @@ public class MenuTests
 				Assert.DoesNotContain("(in AskForReview.Start)", output.ToString());
 				Assert.Equal(FlowManagerFlows.ReturnUser, FlowManager.instance.currentFlow);
 			}
-		}
-		finally
-		{
-			CultureInfo.CurrentCulture = region;
-		}
+		});
 	}
 
 	[Fact]

@@ -22,8 +22,7 @@ public class PlayerDataTests
 	[Fact]
 	public void TheInstallDateReadsBackAfterTheRegionChanges()
 	{
-		CultureInfo culture = CultureInfo.CurrentCulture;
-		try
+		TestGame.KeepingCulture(() =>
 		{
 			using (var game = new TestGame())
 			{
@@ -35,10 +34,6 @@ public class PlayerDataTests
 				new GameHost(game.DataPath, 1, game.Output);
 				Assert.Equal(0, PlayerData.instance.daysSinceInstall);
 			}
-		}
-		finally
-		{
-			CultureInfo.CurrentCulture = culture;
-		}
+		});
 	}
 }

@@ -41,9 +41,8 @@ public class ServerTests
 	public void RewardsWaitingForThisDeviceAreCreditedAtStartUpOnce()
 	{
 		string state = "{ \"rewards\": [ { \"id\": 7, \"udid\": \"" + Device + "\", \"coins\": 100, \"lives\": 2 }, { \"id\": 8, \"udid\": \"other\", \"coins\": 50 } ] }";
-		CultureInfo culture = CultureInfo.CurrentCulture;
 		using (var game = Launch(state))
-		try
+		TestGame.KeepingCulture(() =>
 		{
 			CultureInfo.CurrentCulture = new CultureInfo("de-DE");
 			PlayerPrefs.SetInt("FirstTimeCoinReward", 1);
@@ -60,11 +59,7 @@ public class ServerTests
 			CultureInfo.CurrentCulture = new CultureInfo("en-US");
 			VirtualRewardManager.instance.ping();
 			Assert.DoesNotContain("check_currency2", game.Run("wait 3"));
-		}
-		finally
-		{
-			CultureInfo.CurrentCulture = culture;
-		}
+		});
 	}
 
 	[Fact]

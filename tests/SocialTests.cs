@@ -233,16 +233,11 @@ public class SocialTests
 	[Fact]
 	public void TheTokenIsExtendedADayAfterTheLastTimeInAThaiRegionToo()
 	{
-		CultureInfo culture = CultureInfo.CurrentCulture;
-		try
+		TestGame.KeepingCulture(() =>
 		{
 			CultureInfo.CurrentCulture = new CultureInfo("th-TH");
 			using (var game = Start(Ann, () => PlayerPrefs.SetString("FBTokenExtend", DateTime.UtcNow.AddHours(-25).ToString("r"))))
 				Assert.Contains("FacebookAndroid.extendAccessToken()", game.Output.ToString());
-		}
-		finally
-		{
-			CultureInfo.CurrentCulture = culture;
-		}
+		});
 	}
 }

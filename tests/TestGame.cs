@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using Xunit;
 
@@ -18,6 +19,20 @@ public sealed class TestGame : IDisposable
 		Host = new GameHost(DataPath, seed, Output);
 		if (scene != null)
 			Host.Start(scene);
+	}
+
+	/// <summary>Runs the body, then gives the thread back the culture it had, whatever regions the body set.</summary>
+	public static void KeepingCulture(Action body)
+	{
+		CultureInfo culture = CultureInfo.CurrentCulture;
+		try
+		{
+			body();
+		}
+		finally
+		{
+			CultureInfo.CurrentCulture = culture;
+		}
 	}
 
 	/// <summary>Runs the commands and returns what they printed.</summary>
