@@ -35,8 +35,8 @@ public static class TellAFriend
 			return;
 		}
 		
-		Dictionary<string, object> dictionary;
-		Dictionary<string, string> dictionary2;
+		Dictionary<string, object> shareParameters;
+		Dictionary<string, string> requestParameters;
 
 		switch( method )
 		{
@@ -52,38 +52,38 @@ public static class TellAFriend
 			break;
 
 		case TellAFriendMethods.SMS:
-			string body2 = (message.body != null) ? message.body : String.Empty;
+			string smsBody = (message.body != null) ? message.body : String.Empty;
 
-			EtceteraAndroid.showSMSComposer( body2 );
+			EtceteraAndroid.showSMSComposer( smsBody );
 			break;
 
 		case TellAFriendMethods.FacebookPost:
-			dictionary = new Dictionary<string, object>();
-			dictionary.Add( "link", (message.link != null) ? message.link : String.Empty );
-			dictionary.Add( "name", (message.linkName != null) ? message.linkName : String.Empty );
-			dictionary.Add( "picture", (message.linkToImage != null) ? message.linkToImage : String.Empty );
-			dictionary.Add( "caption", (message.caption != null) ? message.caption : String.Empty );
-			FacebookAndroid.showFacebookShareDialog( dictionary );
+			shareParameters = new Dictionary<string, object>();
+			shareParameters.Add( "link", (message.link != null) ? message.link : String.Empty );
+			shareParameters.Add( "name", (message.linkName != null) ? message.linkName : String.Empty );
+			shareParameters.Add( "picture", (message.linkToImage != null) ? message.linkToImage : String.Empty );
+			shareParameters.Add( "caption", (message.caption != null) ? message.caption : String.Empty );
+			FacebookAndroid.showFacebookShareDialog( shareParameters );
 			break;
 
 		case TellAFriendMethods.FacebookMessage:
-			dictionary2 = new Dictionary<string, string>();
+			requestParameters = new Dictionary<string, string>();
 
 			if ( message.to != null )
-				dictionary2.Add( "to", message.to );
+				requestParameters.Add( "to", message.to );
 			if ( message.body != null )
-				dictionary2.Add( "message", message.body );
+				requestParameters.Add( "message", message.body );
 			if ( message.frictionless.HasValue )
-				dictionary2.Add( "frictionless", message.frictionless.ToString() );
+				requestParameters.Add( "frictionless", message.frictionless.ToString() );
 
 			// Extra options are added last; a key that repeats "to", "message" or "frictionless"
 			// throws on Add.
 			foreach( KeyValuePair<string, string> pair in message.options )
 			{
-				dictionary2.Add( pair.Key, pair.Value );
+				requestParameters.Add( pair.Key, pair.Value );
 			}
 
-			FacebookAndroid.showDialog( "apprequests", dictionary2 );
+			FacebookAndroid.showDialog( "apprequests", requestParameters );
 			break;
 		}
 	}
