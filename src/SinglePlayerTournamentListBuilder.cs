@@ -40,12 +40,12 @@ public class SinglePlayerTournamentListBuilder : MonoBehaviour {
 			string name = prop.GetString("name");
 			int score = prop.GetInt("score");
 			string image = prop.GetString("image");
-			SinglePlayerTournamentUser userr = new SinglePlayerTournamentUser();
-			userr.name = name;
-			userr.score = score;
+			SinglePlayerTournamentUser user = new SinglePlayerTournamentUser();
+			user.name = name;
+			user.score = score;
 			// Throws KeyNotFoundException if an entry names an image other than face_1 to face_8.
-			userr.texture = _images[image];
-			_users.Add(userr);
+			user.texture = _images[image];
+			_users.Add(user);
 		}
 		
 		_users.Sort(delegate(SinglePlayerTournamentUser i1, SinglePlayerTournamentUser i2) { 
