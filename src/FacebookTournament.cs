@@ -607,8 +607,8 @@ public class FacebookTournament : MonoBehaviour, GameScreen
 			Dictionary<string, object> userData = dataEntry["user"] as Dictionary<string, object>;
 			if (userData.ContainsKey("name"))
 			{
-				string city = userData["name"] as string;
-				friendUser.name = abbreviateLastInitialOfFacebookName(city); 
+				string fullName = userData["name"] as string;
+				friendUser.name = abbreviateLastInitialOfFacebookName(fullName); 
 			}
 			
 			// only want one entry for self, so it has to be set here.
@@ -652,8 +652,7 @@ public class FacebookTournament : MonoBehaviour, GameScreen
 		// this is controlled by the setting in playerdata
 		if (PlayerData.instance.alwaysShowFakeTournamentUsers == true)
 		{
-			List<SinglePlayerTournamentUser> pureFakerSpList = singleTournamentBuilder.users;
-			theCombinedTournamentList.AddRange(pureFakerSpList);
+			theCombinedTournamentList.AddRange(singleTournamentBuilder.users);
 		}
 		theCombinedTournamentList.Sort(new TournamentCellSorter());
 		
