@@ -23,12 +23,12 @@ public class LivesIAPOfferDialog : MonoBehaviour
    {
       // This is the time remaining, not the time elapsed: the last grant plus the interval, minus
       // now.
-      double timeSinceLastLivesGiven = LivesManager.instance.lastLifeGivenTimeUTC + LivesManager.instance.timeBetweenFreeLives - TimeManager.instance.time;
+      double timeUntilNextLife = LivesManager.instance.lastLifeGivenTimeUTC + LivesManager.instance.timeBetweenFreeLives - TimeManager.instance.time;
       
-      int minutes = (int)(timeSinceLastLivesGiven / 60.0);
-      int seconds = (int)timeSinceLastLivesGiven % 60;
+      int minutes = (int)(timeUntilNextLife / 60.0);
+      int seconds = (int)timeUntilNextLife % 60;
 
-      livesTimerText.Text = timeSinceLastLivesGiven <= 0 ? "Full" : (minutes<10?"0":"")+minutes+":"+(seconds<10?"0":"")+seconds;
+      livesTimerText.Text = timeUntilNextLife <= 0 ? "Full" : (minutes<10?"0":"")+minutes+":"+(seconds<10?"0":"")+seconds;
    }
    
    /// <summary>
