@@ -71,7 +71,7 @@ public class ChatManager : MonoBehaviour {
     
     // A blank alias is replaced with "RandomName" plus 1 to 998, since Random.Range excludes its
     // int upper bound.
-    if( _playerAlias.ToString() == string.Empty ) {
+    if( _playerAlias == string.Empty ) {
       _playerAlias = "RandomName" + Random.Range(1,999);
     }
     
@@ -116,8 +116,7 @@ public class ChatManager : MonoBehaviour {
     if( message.command == "ChatMessage" ) {
       // Chat payloads are JSON carried in the message's string data; a payload that is not a JSON
       // object fails this cast.
-      object json = MiniJSON.jsonDecode(message.dataString);
-      Hashtable data = (Hashtable)json;
+      Hashtable data = (Hashtable)MiniJSON.jsonDecode(message.dataString);
       
       ChatEntry entry = new ChatEntry();
       entry.user = new ChatUser();
@@ -156,7 +155,7 @@ public class ChatManager : MonoBehaviour {
     Hashtable data = new Hashtable();
     data.Add("playerId", _playerId);
     data.Add("playerAlias", _playerAlias);
-    data.Add("chatText", (_chatInput as AutoSpriteControlBase).text);
+    data.Add("chatText", _chatInput.text);
     // Broadcast includes the sender, so the local player's own line arrives through
     // OnMultiplayerMessageReceived like everyone else's.
     MultiplayerMessage.BroadcastMessageToAllPeers( "ChatMessage", MiniJSON.jsonEncode(data) );
