@@ -154,8 +154,8 @@ public struct MultiplayerMessage
     byte[] cmdBytes = System.Text.Encoding.UTF8.GetBytes(command);
     // Three single-byte headers: id length, command length, data type. Example: 4-byte id, 8-byte
     // command and 5 data bytes give 20 bytes.
-    int cmdCount = idBytes.Length + cmdBytes.Length + dataSize + 3; //includes byte to mark length of strings
-    byte[] bytes = new byte[cmdCount];
+    int byteCount = idBytes.Length + cmdBytes.Length + dataSize + 3; //includes byte to mark length of strings
+    byte[] bytes = new byte[byteCount];
     int offset = 0;
     // The pre-increment skips the header byte before each section.
     System.Buffer.BlockCopy(idBytes, 0, bytes, ++offset, idBytes.Length);
@@ -186,7 +186,7 @@ public struct MultiplayerMessage
     
     MultiplayerMessage message = new MultiplayerMessage();
     //read the Game Center player id (to identify the sender)
-    int idCount = (int)bytes[0];
+    int idCount = bytes[0];
     // Each check runs before its read, so a short or lying header throws ArgumentException instead
     // of reading out of bounds.
     if( idCount + 3 > bytes.Length ) {
@@ -201,7 +201,7 @@ public struct MultiplayerMessage
     
     //read the command name
     int offset = idCount + 1;
-    int cmdCount = (int)bytes[offset];
+    int cmdCount = bytes[offset];
     int dataCount = bytes.Length - idCount - cmdCount - 3;
     if( dataCount < 0 ) {
       throw new System.ArgumentException("Command length exceeds message size.", "bytes");
