@@ -159,10 +159,10 @@ public class Translations : MonoBehaviour {
 			Dictionary<string, string> dictionary = new Dictionary<string, string>();
 			for (int i=1; i<node.Attributes.Count; i++) {
 				// get per-language translations
-				string lang = node.Attributes[i].Value;
-				string xlat = node.Attributes[i].Name;
+				string xlat = node.Attributes[i].Value;
+				string lang = node.Attributes[i].Name;
 				// A duplicate language attribute is rejected by the XML parser before this point.
-				dictionary.Add(xlat, lang);
+				dictionary.Add(lang, xlat);
 			}
 			try {
 				// A duplicate message name throws here and is skipped, so the first entry wins.
