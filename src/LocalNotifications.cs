@@ -57,7 +57,7 @@ public static class LocalNotifications
 	{
 
 		Properties	config = RemoteConfig.instance.Get("config");
-		Properties	notifications = (Properties)config.GetProperties("notifications");
+		Properties	notifications = config.GetProperties("notifications");
 		
 		// When the section is missing, an empty Properties is returned so callers can read from it
 		// without a null check.
@@ -69,7 +69,7 @@ public static class LocalNotifications
 
 		// This can still return null when the slot key is absent, so message and action lookups
 		// would then fail on null.
-		return (Properties)notifications.GetProperties(notificationKey);
+		return notifications.GetProperties(notificationKey);
 		
 
 	}

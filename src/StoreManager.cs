@@ -164,9 +164,9 @@ public class StoreManager : StoreManagerBase
         }
         PlayerData.instance.Save();
         // dollarValue stays 0 for the multiplier and for unknown SKUs, so those report -0.01 here.
-        if ((bool)NetworkManager.Instance)
+        if (NetworkManager.Instance)
             NetworkManager.Instance.SendPurchase(dollarValue - .01f, false, productIdentifier, happyHour);
-        if ((bool)AdController.instance)
+        if (AdController.instance)
             AdController.instance.NotifyPurchaseAmount(dollarValue);
         UnlockScreen();
     }

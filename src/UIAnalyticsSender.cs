@@ -101,7 +101,7 @@ public class UIAnalyticsSender : MonoBehaviour
 		// goes out with the next allowed send.
 		if (!(Time.realtimeSinceStartup < lastTrigger + reTriggerDelay))
 		{
-			if ((bool)AnalyticsManager.instance)
+			if (AnalyticsManager.instance)
 			{
 				AnalyticsManager.category1 = category1;
 				AnalyticsManager.category2 = category2;
