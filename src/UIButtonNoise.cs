@@ -15,7 +15,7 @@ public class UIButtonNoise : MonoBehaviour
 		AudioManager.Play("ui_hover");
 		if (compressEffect)
 		{
-			base.transform.localScale = Vector3.one * 0.95f;
+			transform.localScale = Vector3.one * 0.95f;
 		}
 	}
 
@@ -28,7 +28,7 @@ public class UIButtonNoise : MonoBehaviour
 	{
 		if (compressEffect)
 		{
-			base.transform.localScale = Vector3.one;
+			transform.localScale = Vector3.one;
 		}
 	}
 
@@ -38,7 +38,7 @@ public class UIButtonNoise : MonoBehaviour
 		AudioManager.Play("ui_click");
 		if (particlesEffect)
 		{
-			base.particleSystem.Emit(5);
+			particleSystem.Emit(5);
 		}
 	}
 }
