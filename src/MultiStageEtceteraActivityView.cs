@@ -19,22 +19,21 @@ public class MultiStageEtceteraActivityView
 	private List<_tEtceteraActivityViewStage> _stages;
 
 	/// <summary>
-	/// The persists argument sets fire-and-forget, so when true the stages are cleared once the
-	/// last one fires.
+	/// With fireAndForget true the stages are cleared once the last one fires.
 	/// </summary>
-	public MultiStageEtceteraActivityView(bool persists)
+	public MultiStageEtceteraActivityView(bool fireAndForget)
 	{
-		_fireAndForget = persists;
+		_fireAndForget = fireAndForget;
 		reset();
 		_stages = new List<_tEtceteraActivityViewStage>();
 	}
 
 	public void addActivityViewStage(string message, float startTime)
 	{
-		_tEtceteraActivityViewStage tEtceteraActivityViewStage = default(_tEtceteraActivityViewStage);
-		tEtceteraActivityViewStage._message = message;
-		tEtceteraActivityViewStage._timeElapsedTrigger = startTime;
-		_stages.Add(tEtceteraActivityViewStage);
+		_tEtceteraActivityViewStage stage = default(_tEtceteraActivityViewStage);
+		stage._message = message;
+		stage._timeElapsedTrigger = startTime;
+		_stages.Add(stage);
 		// Stages are kept sorted by trigger time, so update only ever needs to check the next one.
 		_stages.Sort((_tEtceteraActivityViewStage i1, _tEtceteraActivityViewStage i2) => i1._timeElapsedTrigger.CompareTo(i2._timeElapsedTrigger));
 	}
@@ -51,11 +50,11 @@ public class MultiStageEtceteraActivityView
 		{
 			return;
 		}
-		_tEtceteraActivityViewStage tEtceteraActivityViewStage = _stages[_currentIndex];
+		_tEtceteraActivityViewStage stage = _stages[_currentIndex];
 		// Time only accumulates while stages remain, and elapsed time is not reset between stages,
 		// so triggers are measured from reset.
 		_elapsedTime += dt;
-		if (!(tEtceteraActivityViewStage._timeElapsedTrigger <= _elapsedTime))
+		if (!(stage._timeElapsedTrigger <= _elapsedTime))
 		{
 			return;
 		}
@@ -68,7 +67,7 @@ public class MultiStageEtceteraActivityView
 			}
 			return;
 		}
-		_tEtceteraActivityViewStage tEtceteraActivityViewStage2 = _stages[_currentIndex];
-		Debug.Log("UPDATING ALERT: " + tEtceteraActivityViewStage2._message);
+		_tEtceteraActivityViewStage nextStage = _stages[_currentIndex];
+		Debug.Log("UPDATING ALERT: " + nextStage._message);
 	}
 }
