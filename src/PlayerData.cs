@@ -135,8 +135,7 @@ public class PlayerData : ScriptableObject
 		{
 			// This is the fifth root of playCount, truncated. For example, 31 plays give 1, 32
 			// give 2, 243 give 3, and 0 gives 0.
-			int checkVal = (int) Mathf.Pow( PlayerData.instance.playCount, 0.2f );
-			return Mathf.FloorToInt(checkVal);
+			return (int) Mathf.Pow( PlayerData.instance.playCount, 0.2f );
 		}
 	}
 

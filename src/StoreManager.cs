@@ -287,8 +287,7 @@ public class StoreManager : StoreManagerBase
 			
 			// Product data is fetched synchronously here and passed on at once.
 			_queryingInventory = true;
-			List<StoreKitProduct> theProducts = GetProducts();
-			OnProductListReceived(theProducts);
+			OnProductListReceived(GetProducts());
         }
     }
 	

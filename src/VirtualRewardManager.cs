@@ -300,7 +300,6 @@ public class VirtualRewardManager : MonoBehaviour
 	
 	private static VirtualRewardManager FindInstance()
 	{
-		var instance = (VirtualRewardManager) FindObjectOfType( typeof( VirtualRewardManager ) );
-		return instance;
+		return (VirtualRewardManager) FindObjectOfType( typeof( VirtualRewardManager ) );
 	}
 }
