@@ -244,8 +244,8 @@ public class VirtualRewardManager : MonoBehaviour
 						// add_revert is required to be present but is not applied here.
 						PlayerData.instance.addCoins( System.Convert.ToInt32(coins) );
 
-						coins = (double)response[ "lives_delta" ];
-						LivesManager.instance.AddLives( System.Convert.ToInt32(coins) );
+						double lives = (double)response[ "lives_delta" ];
+						LivesManager.instance.AddLives( System.Convert.ToInt32(lives) );
 					}
 				}
 				
