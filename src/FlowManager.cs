@@ -77,7 +77,7 @@ public class FlowManager : MonoBehaviour
    public GameObject rainbow;
    public float rainbowDelay = 0.5f;
 	
-   static string         _flowName;
+   static string         _panelName;
    static FlowManagerFlows  _currentFlow;
    
    GameObject[] _newUserGameObjects = null;
@@ -267,13 +267,13 @@ public class FlowManager : MonoBehaviour
          {
             // An unknown saved name becomes NULL_VALUE. panelFromEnum then returns null, so a null
             // entry would sit on top of the stack.
-            FlowManagerPanels defaultPanel = FlowManager.PanelEnumFromString(PlayerPrefs.GetString("FlowManager-DefaultPanel"));
+            FlowManagerPanels savedPanel = FlowManager.PanelEnumFromString(PlayerPrefs.GetString("FlowManager-DefaultPanel"));
             PlayerPrefs.DeleteKey("FlowManager-DefaultPanel");
             
             _panelList.Add(playScreenPanel);
             playScreenPanel.transform.localPosition = new Vector3(-375.0f, 0.0f, 0.0f);
             
-            _panelList.Add(panelFromEnum(defaultPanel));
+            _panelList.Add(panelFromEnum(savedPanel));
             _panelList[_panelList.Count-1].transform.localPosition = new Vector3(0.0f, 0.0f, 0.0f);
          }
          else
@@ -458,7 +458,7 @@ public class FlowManager : MonoBehaviour
 	
    public string getPanelName()
    {
-      return _flowName;
+      return _panelName;
    }
 
    /// <summary>
@@ -471,73 +471,73 @@ public class FlowManager : MonoBehaviour
       {
             case FlowManagerPanels.CompletionScreen:
             {
-                _flowName = "CompletionScreen";
+                _panelName = "CompletionScreen";
                 break;
             }
             case FlowManagerPanels.IAPScreen:
             {
-                _flowName = "IAPScreen";
+                _panelName = "IAPScreen";
                 break;
             }
             case FlowManagerPanels.OptionsScreen:
             {
-                _flowName = "OptionsScreen";
+                _panelName = "OptionsScreen";
                 break;
             }
             case FlowManagerPanels.LanguageScreen:
             {
-                _flowName = "LanguageScreen";
+                _panelName = "LanguageScreen";
                 break;
             }
             case FlowManagerPanels.SupportScreen:
             {
-                _flowName = "SupportScreen";
+                _panelName = "SupportScreen";
                 break;
             }
             case FlowManagerPanels.PlayScreen:
             {
-                _flowName = "PlayScreen";
+                _panelName = "PlayScreen";
                 break;
             }
             case FlowManagerPanels.EquipScreen:
             {
-                _flowName = "EquipScreen";
+                _panelName = "EquipScreen";
                 break;
             }
             case FlowManagerPanels.TournamentScreen:
             {
-                _flowName = "TournamentScreen";
+                _panelName = "TournamentScreen";
                 break;
             }
             case FlowManagerPanels.FacebegScreen:
             {
-                _flowName = "FacebegScreen";
+                _panelName = "FacebegScreen";
                 break;
             }
             case FlowManagerPanels.MissionScreen:
             {
-                _flowName = "MissionScreen";
+                _panelName = "MissionScreen";
                 break;
             }
             case FlowManagerPanels.StatsScreen:
             {
-                _flowName = "StatsScreen";
+                _panelName = "StatsScreen";
                 break;
             }
             
             case FlowManagerPanels.LivesCountdownScreen:
             {
-                _flowName = "LivesCountdownScreen";
+                _panelName = "LivesCountdownScreen";
                 break;
             }
             case FlowManagerPanels.LivesPurchaseScreen:
             {
-                _flowName = "LivesPurchaseScreen";
+                _panelName = "LivesPurchaseScreen";
                 break;
             }
             case FlowManagerPanels.LivesMessagesScreen:
             {
-                _flowName = "LivesMessagesScreen";
+                _panelName = "LivesMessagesScreen";
                 break;
             }
       }
