@@ -143,7 +143,7 @@ public static partial class Scenes
 		options.musicSlider.Value = options.fxSlider.Value = 0.9f;
 		options.tournamentButton = Add<UIStateToggleBtn>("Tournament Toggle", t);
 		options.remindersButton = Add<UIStateToggleBtn>("Reminders Toggle", t);
-		options.soloTournamentUsersBottom = Add<UIStateToggleBtn>("Solo Users Toggle", t);
+		options.soloTournamentUsersButton = Add<UIStateToggleBtn>("Solo Users Toggle", t);
 		options.facebookButton = Button("Logout Button", t, options, "logoutFacebook").gameObject;
 		options.languageButton = Button("Language Button", t, flow, "pushLanguageScreen").gameObject;
 		options.supportButton = Button("Support Button", t, flow, "pushSupportScreen").gameObject;

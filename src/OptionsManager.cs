@@ -9,7 +9,7 @@ public class OptionsManager : MonoBehaviour, GameScreen {
 	public UISlider fxSlider;
 	public UIStateToggleBtn tournamentButton;
 	public UIStateToggleBtn remindersButton;
-	public UIStateToggleBtn soloTournamentUsersBottom;
+	public UIStateToggleBtn soloTournamentUsersButton;
 	public UIPanel optionsPanel;
 	public GameObject facebookButton;
 	public GameObject languageButton;
@@ -49,7 +49,7 @@ public class OptionsManager : MonoBehaviour, GameScreen {
 		
 		remindersButton.SetValueChangedDelegate( this.OnReminderNotificationsValueChanged );
 		
-		soloTournamentUsersBottom.SetValueChangedDelegate(OnAlwaysShowSoloTournamentUsersValueChanged);
+		soloTournamentUsersButton.SetValueChangedDelegate(OnAlwaysShowSoloTournamentUsersValueChanged);
 		
 		// Temporary transition delegates fire once, so the handler re-adds itself after each
 		// transition.
@@ -65,7 +65,7 @@ public class OptionsManager : MonoBehaviour, GameScreen {
 		fxSlider.RemoveInputDelegate(OnFxSliderInput);
 		tournamentButton.RemoveValueChangedDelegate( this.OnTournamentNotificationsValueChanged );
 		remindersButton.RemoveValueChangedDelegate( this.OnReminderNotificationsValueChanged );
-		soloTournamentUsersBottom.RemoveValueChangedDelegate(OnAlwaysShowSoloTournamentUsersValueChanged);
+		soloTournamentUsersButton.RemoveValueChangedDelegate(OnAlwaysShowSoloTournamentUsersValueChanged);
 	}
 	
 	void refreshTransitionDelegate() {
@@ -103,7 +103,7 @@ public class OptionsManager : MonoBehaviour, GameScreen {
 				LocalNotifications.disable();
 			}
 		}
-		soloTournamentUsersBottom.SetToggleState(PlayerData.instance.alwaysShowFakeTournamentUsers ? "On" : "Off");
+		soloTournamentUsersButton.SetToggleState(PlayerData.instance.alwaysShowFakeTournamentUsers ? "On" : "Off");
 		
 		// Audio is applied from the slider values whether or not a stored key was found.
 		AudioManager.SetMusicVolume(musicSlider.Value);
@@ -120,7 +120,7 @@ public class OptionsManager : MonoBehaviour, GameScreen {
 		Persistence.SetFloat("FxVolume", fxSlider.Value);
 		Persistence.SetBool("TournamentNotifications", tournamentButton.StateName == "On");
 		Persistence.SetBool("ReminderNotifications", remindersButton.StateName == "On");
-		PlayerData.instance.alwaysShowFakeTournamentUsers = soloTournamentUsersBottom.StateName == "On";
+		PlayerData.instance.alwaysShowFakeTournamentUsers = soloTournamentUsersButton.StateName == "On";
 	}
 	
 	void OnTournamentNotificationsValueChanged( IUIObject obj )
@@ -134,7 +134,7 @@ public class OptionsManager : MonoBehaviour, GameScreen {
 	}
 		
 	void OnAlwaysShowSoloTournamentUsersValueChanged(IUIObject obj) {
-		PlayerData.instance.alwaysShowFakeTournamentUsers = soloTournamentUsersBottom.StateName == "On";
+		PlayerData.instance.alwaysShowFakeTournamentUsers = soloTournamentUsersButton.StateName == "On";
 	}
 	
 	
