@@ -238,7 +238,7 @@ public class CompletionMenu : MonoBehaviour, GameScreen
 		
 		if (percentageDone <= 1.0f)
 		{
-			int score = (int)Mathf.Lerp(0.0f, (float)_score, percentageDone);
+			int score = (int)Mathf.Lerp(0.0f, _score, percentageDone);
 			SetScore(score);
 			if (Time.time > _nextTickSound && _score > 0)
 			{

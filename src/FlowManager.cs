@@ -758,17 +758,17 @@ public class FlowManager : MonoBehaviour
       
       foreach(GameObject go in _newUserGameObjects)
       {
-         go.SetActive(flow == FlowManagerFlows.NewUser ? true : false);
+         go.SetActive(flow == FlowManagerFlows.NewUser);
       }
       
       foreach(GameObject go in _returnUserGameObjects)
       {
-         go.SetActive(flow == FlowManagerFlows.ReturnUser ? true : false);
+         go.SetActive(flow == FlowManagerFlows.ReturnUser);
       }
       
       foreach(GameObject go in _facebookUserGameObjects)
       {
-         go.SetActive(flow == FlowManagerFlows.FacebookUser ? true : false);
+         go.SetActive(flow == FlowManagerFlows.FacebookUser);
       }
       
       // Resets y to 0 for the flow's tagged objects, except children of a special-panel parent. x

@@ -49,8 +49,7 @@ public class LoadingUpdater : MonoBehaviour
 	{
 		get 
 		{ 
-			float result = 1.0f;
-			result = PlayerPrefs.HasKey(loadTimeKey) ?
+			float result = PlayerPrefs.HasKey(loadTimeKey) ?
 				PlayerPrefs.GetFloat(loadTimeKey) :
 				defaultLoadTime;
 			// A stored time under 0.1 seconds or over 30 seconds is replaced by fastLoadTime and

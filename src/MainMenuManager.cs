@@ -172,9 +172,9 @@ public class MainMenuManager : MonoBehaviour
 			mainMenuPanelManager = FindObjectOfType(typeof(UIPanelManager)) as UIPanelManager;
 		}
 		
-		MessengerButton.AddListener(new Callback<AutoSpriteControlBase>(OnButtonPressed));
+		MessengerButton.AddListener(OnButtonPressed);
 		FacebookManager.sessionOpenedEvent += OnFacebookLogin;
-		Messenger<string>.AddListener("EtceteraAlertButtonClicked", new Callback<string>(OnAlertButtonClicked));
+		Messenger<string>.AddListener("EtceteraAlertButtonClicked", OnAlertButtonClicked);
 		
 		// Flow must be set before the survey check, which skips new users.
 		DetermineFlow();
@@ -197,9 +197,9 @@ public class MainMenuManager : MonoBehaviour
 	
 	void OnDestroy()
 	{
-		MessengerButton.RemoveListener(new Callback<AutoSpriteControlBase>(OnButtonPressed));
+		MessengerButton.RemoveListener(OnButtonPressed);
 		FacebookManager.sessionOpenedEvent -= OnFacebookLogin;
-		Messenger<string>.RemoveListener("EtceteraAlertButtonClicked", new Callback<string>(OnAlertButtonClicked));
+		Messenger<string>.RemoveListener("EtceteraAlertButtonClicked", OnAlertButtonClicked);
 	}
 	
 	/// <summary>

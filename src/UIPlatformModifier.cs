@@ -12,9 +12,7 @@ public class UIPlatformModifier : MonoBehaviour
 
 	private void Start()
 	{
-		// The flag is always false here, so only a matching platform applies the change.
-		bool flag = false;
-		if (Device.platform == targetPlatform || flag)
+		if (Device.platform == targetPlatform)
 		{
 			if (hide)
 			{

@@ -27,11 +27,11 @@ public class UIScreenSize : MonoBehaviour
 		{
 			if (stretchWidth)
 			{
-				sprite.width = autoWidth * (float)Screen.width / Rendering.adjustedScale;
+				sprite.width = autoWidth * Screen.width / Rendering.adjustedScale;
 			}
 			if (stretchHeight)
 			{
-				sprite.height = autoHeight * (float)Screen.height / Rendering.adjustedScale;
+				sprite.height = autoHeight * Screen.height / Rendering.adjustedScale;
 			}
 			sprite.UpdateCamera();
 		}
