@@ -26,10 +26,6 @@ public class MainMenuManager : MonoBehaviour
 	bool _startPressed;
 	static MainMenuManager _instance;
 	
-	/// <summary>
-	/// A visit counts as new when no date is stored or more than 24 hours have passed, e.g. 25
-	/// hours since the last visit.
-	/// </summary>
 	public int coinsOverride;
 	
 	DailyCoinRewardsSystem dailycoins;
@@ -69,6 +65,10 @@ public class MainMenuManager : MonoBehaviour
 		get { return _startPressed; }
 	}
 	
+	/// <summary>
+	/// A visit counts as new when no date is stored or more than 24 hours have passed, e.g. 25
+	/// hours since the last visit.
+	/// </summary>
 	void DetermineFlow()
 	{
 		PlayerData.instance.InitInstallDate();

@@ -1,10 +1,9 @@
-/// <summary>
-/// Translates player statistics to JSON.
-/// </summary>
-
 using System;
 using System.Collections;
 
+/// <summary>
+/// Translates player statistics to JSON.
+/// </summary>
 public class PlayerStatisticsBuilder
 {
 	
