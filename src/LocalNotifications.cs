@@ -67,8 +67,8 @@ public static class LocalNotifications
 
 		if (notificationKey == null){ return new Properties(); }
 
-		// This can still return null when the slot key is absent, so message and action lookups
-		// would then fail on null.
+		// An absent slot key gives an empty Properties too (with a warning), so message and action
+		// read as empty strings.
 		return notifications.GetProperties(notificationKey);
 		
 
