@@ -10,28 +10,28 @@ public class AchievementSerializer
 	public void serializeAchievements(List<AchievementObject> completed, List<AchievementObject> achievements, List<AchievementObject> unclaimed)
 	{
 		Hashtable hashtable = new Hashtable();
-		ArrayList arrayList = new ArrayList();
-		foreach (AchievementObject item in completed)
+		ArrayList completedNames = new ArrayList();
+		foreach (AchievementObject achievement in completed)
 		{
-			arrayList.Add(item.getReferenceName());
+			completedNames.Add(achievement.getReferenceName());
 		}
-		ArrayList arrayList2 = new ArrayList();
-		foreach (AchievementObject item2 in unclaimed)
+		ArrayList unclaimedNames = new ArrayList();
+		foreach (AchievementObject achievement in unclaimed)
 		{
-			arrayList2.Add(item2.getReferenceName());
+			unclaimedNames.Add(achievement.getReferenceName());
 		}
-		ArrayList arrayList3 = new ArrayList();
+		ArrayList orderedNames = new ArrayList();
 		foreach (AchievementObject achievement in achievements)
 		{
-			arrayList3.Add(achievement.getReferenceName());
+			orderedNames.Add(achievement.getReferenceName());
 		}
-		foreach (AchievementObject achievement2 in achievements)
+		foreach (AchievementObject achievement in achievements)
 		{
-			hashtable["rounds_" + achievement2.getReferenceName()] = achievement2.roundsAttempted;
+			hashtable["rounds_" + achievement.getReferenceName()] = achievement.roundsAttempted;
 		}
-		hashtable["completed"] = arrayList;
-		hashtable["unclaimed"] = arrayList2;
-		hashtable["ordered"] = arrayList3;
+		hashtable["completed"] = completedNames;
+		hashtable["unclaimed"] = unclaimedNames;
+		hashtable["ordered"] = orderedNames;
 		PlayerData.instance.achievementData = hashtable;
 	}
 }
