@@ -23,8 +23,7 @@ public class AchievementManager
 		{
 			return false;
 		}
-		AchievementFamilyObject achievementFamilyObject = _achievements[type][0];
-		return achievementFamilyObject.isRealTime();
+		return _achievements[type][0].isRealTime();
 	}
 
 	/// <summary>
@@ -38,11 +37,9 @@ public class AchievementManager
 			return new List<AchievementObject>();
 		}
 		List<AchievementObject> list = new List<AchievementObject>();
-		List<AchievementFamilyObject> list2 = _achievements[type];
-		foreach (AchievementFamilyObject item in list2)
+		foreach (AchievementFamilyObject family in _achievements[type])
 		{
-			List<AchievementObject> collection = item.reportProgress(amount);
-			list.AddRange(collection);
+			list.AddRange(family.reportProgress(amount));
 		}
 		reportAchievements(list);
 		return list;
@@ -55,11 +52,9 @@ public class AchievementManager
 			return new List<AchievementObject>();
 		}
 		List<AchievementObject> list = new List<AchievementObject>();
-		List<AchievementFamilyObject> list2 = _achievements[type];
-		foreach (AchievementFamilyObject item in list2)
+		foreach (AchievementFamilyObject family in _achievements[type])
 		{
-			List<AchievementObject> collection = item.reportProgress(data);
-			list.AddRange(collection);
+			list.AddRange(family.reportProgress(data));
 		}
 		reportAchievements(list);
 		return list;
@@ -72,11 +67,9 @@ public class AchievementManager
 			return new List<AchievementObject>();
 		}
 		List<AchievementObject> list = new List<AchievementObject>();
-		List<AchievementFamilyObject> list2 = _achievements[type];
-		foreach (AchievementFamilyObject item in list2)
+		foreach (AchievementFamilyObject family in _achievements[type])
 		{
-			List<AchievementObject> collection = item.reportProgress(data);
-			list.AddRange(collection);
+			list.AddRange(family.reportProgress(data));
 		}
 		reportAchievements(list);
 		return list;
@@ -89,12 +82,11 @@ public class AchievementManager
 	public List<AchievementObject> broadcastProgress(EndOfRoundData data)
 	{
 		List<AchievementObject> list = new List<AchievementObject>();
-		foreach (List<AchievementFamilyObject> value in _achievements.Values)
+		foreach (List<AchievementFamilyObject> families in _achievements.Values)
 		{
-			foreach (AchievementFamilyObject item in value)
+			foreach (AchievementFamilyObject family in families)
 			{
-				List<AchievementObject> collection = item.reportProgress(data);
-				list.AddRange(collection);
+				list.AddRange(family.reportProgress(data));
 			}
 		}
 		return list;
@@ -103,12 +95,11 @@ public class AchievementManager
 	public List<AchievementObject> broadcastProgress(EndOfTurnDestroyedTilesData data)
 	{
 		List<AchievementObject> list = new List<AchievementObject>();
-		foreach (List<AchievementFamilyObject> value in _achievements.Values)
+		foreach (List<AchievementFamilyObject> families in _achievements.Values)
 		{
-			foreach (AchievementFamilyObject item in value)
+			foreach (AchievementFamilyObject family in families)
 			{
-				List<AchievementObject> collection = item.reportProgress(data);
-				list.AddRange(collection);
+				list.AddRange(family.reportProgress(data));
 			}
 		}
 		return list;
@@ -128,8 +119,7 @@ public class AchievementManager
 	/// </summary>
 	public void removeAchievement(AchievementObject achievement)
 	{
-		AchievementFamilyObject achievementFamilyObject = achievement.achievementFamily;
-		achievementFamilyObject.removeAchievement(achievement);
+		achievement.achievementFamily.removeAchievement(achievement);
 		_completedAchievements.Add(achievement);
 	}
 
@@ -139,13 +129,13 @@ public class AchievementManager
 	/// </summary>
 	private AchievementFamilyObject getFamilyByReferenceId(string refId)
 	{
-		foreach (List<AchievementFamilyObject> value in _achievements.Values)
+		foreach (List<AchievementFamilyObject> families in _achievements.Values)
 		{
-			foreach (AchievementFamilyObject item in value)
+			foreach (AchievementFamilyObject family in families)
 			{
-				if (item.getAchievementById(refId) != null)
+				if (family.getAchievementById(refId) != null)
 				{
-					return item;
+					return family;
 				}
 			}
 		}
@@ -157,21 +147,21 @@ public class AchievementManager
 	/// </summary>
 	public void removeAchievementByReferenceId(string refId)
 	{
-		AchievementFamilyObject familyByReferenceId = getFamilyByReferenceId(refId);
-		if (familyByReferenceId != null)
+		AchievementFamilyObject family = getFamilyByReferenceId(refId);
+		if (family != null)
 		{
-			familyByReferenceId.removeAchievement(familyByReferenceId.getAchievementById(refId));
+			family.removeAchievement(family.getAchievementById(refId));
 		}
 	}
 
 	public AchievementObject getAchievementById(string refId)
 	{
-		AchievementFamilyObject familyByReferenceId = getFamilyByReferenceId(refId);
-		if (familyByReferenceId == null)
+		AchievementFamilyObject family = getFamilyByReferenceId(refId);
+		if (family == null)
 		{
 			return null;
 		}
-		return familyByReferenceId.getAchievementById(refId);
+		return family.getAchievementById(refId);
 	}
 
 	public List<AchievementObject> getCompletedAchievements()
@@ -181,11 +171,11 @@ public class AchievementManager
 
 	public void printDebugInfo()
 	{
-		foreach (List<AchievementFamilyObject> value in _achievements.Values)
+		foreach (List<AchievementFamilyObject> families in _achievements.Values)
 		{
-			foreach (AchievementFamilyObject item in value)
+			foreach (AchievementFamilyObject family in families)
 			{
-				item.printDebugInfo();
+				family.printDebugInfo();
 			}
 		}
 	}
@@ -193,14 +183,13 @@ public class AchievementManager
 	public List<AchievementObject> getNextUnorderedActiveRoundAchievementList()
 	{
 		List<AchievementObject> list = new List<AchievementObject>();
-		foreach (List<AchievementFamilyObject> value in _achievements.Values)
+		foreach (List<AchievementFamilyObject> families in _achievements.Values)
 		{
-			foreach (AchievementFamilyObject item in value)
+			foreach (AchievementFamilyObject family in families)
 			{
-				if (item.isRealTime())
+				if (family.isRealTime())
 				{
-					List<AchievementObject> achievements = item.getAchievements();
-					list.AddRange(achievements);
+					list.AddRange(family.getAchievements());
 				}
 			}
 		}
@@ -212,8 +201,8 @@ public class AchievementManager
 	/// </summary>
 	public List<AchievementObject> getNextOrderedActiveRoundAchievementList()
 	{
-		List<AchievementObject> nextUnorderedActiveRoundAchievementList = getNextUnorderedActiveRoundAchievementList();
-		nextUnorderedActiveRoundAchievementList.Sort((AchievementObject i1, AchievementObject i2) => i1.order().CompareTo(i2.order()));
-		return nextUnorderedActiveRoundAchievementList;
+		List<AchievementObject> list = getNextUnorderedActiveRoundAchievementList();
+		list.Sort((i1, i2) => i1.order().CompareTo(i2.order()));
+		return list;
 	}
 }
