@@ -40,7 +40,7 @@ public class AchievementObject
 
 	public void sendAnalyticsData()
 	{
-		if ((bool)AnalyticsManager.instance)
+		if (AnalyticsManager.instance)
 		{
 			AnalyticsManager.category1 = "missions";
 			AnalyticsManager.category2 = "completed";

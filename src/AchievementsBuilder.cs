@@ -80,9 +80,9 @@ public class AchievementsBuilder
 		string description = config.GetString("description");
 		// The description is translated once at load; later language changes do not update it.
 		string translatedDescription = Translations.Xlat(description);
-		float numericalValue = (float)config.GetFloat("value");
-		int order = (int)config.GetInt("order");
-		int coins = (int)config.GetInt("coins");
+		float numericalValue = config.GetFloat("value");
+		int order = config.GetInt("order");
+		int coins = config.GetInt("coins");
 		
 		obj.initialize(id, numericalValue, translatedDescription, order, coins, config);
 		obj.type = type;

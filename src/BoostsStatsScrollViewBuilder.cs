@@ -35,7 +35,7 @@ public class BoostsStatsScrollViewBuilder
  			
 			cell.icon.renderer.material.mainTexture = _statsScreen.boostsStatshelper.getTextureForBoostType( boostType );
 			
-			list.AddItem((IUIListObject)item);
+			list.AddItem(item);
 		}
 	}
 }
