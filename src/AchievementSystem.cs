@@ -44,15 +44,15 @@ public class AchievementSystem : ScriptableObject
 		}
 	}
 	
-	private void logAchievementError(string skuId)
+	private void logAchievementError(string achievementId)
 	{
-		Debug.Log("ERROR WITH ACHIEVEMENT: " + skuId);
+		Debug.Log("ERROR WITH ACHIEVEMENT: " + achievementId);
 		
 		if (AnalyticsManager.instance)
 		{
 			AnalyticsManager.category1 = "missions";
 			AnalyticsManager.category2 = "error";
-			AnalyticsManager.instance.logEvent(skuId);
+			AnalyticsManager.instance.logEvent(achievementId);
 		}
 	}
 	

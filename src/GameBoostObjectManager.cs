@@ -154,11 +154,11 @@ public class GameBoostObjectManager
 	/// </summary>
 	public AssemblyCSharp.SpectrumGameCommand getCommandByType(BoostTypes type)
 	{
-		foreach(GameBoostObject busterObject in _boostObjects)
+		foreach(GameBoostObject boostObject in _boostObjects)
 		{
-			if(busterObject.getType () == type)
+			if(boostObject.getType () == type)
 			{
-				return busterObject.getCommand ();
+				return boostObject.getCommand ();
 			}
 		}
 
