@@ -16,7 +16,7 @@ public class PooledPreloader : MonoBehaviour
                 // Preloading first means the later Instantiate draws from a pool that already
                 // holds this prefab.
                 ObjectPoolController.Preload(go);
-                GameObject initializeGO = ObjectPoolController.Instantiate(go, this.transform.position, Quaternion.identity) as GameObject;
+                GameObject initializeGO = ObjectPoolController.Instantiate(go, this.transform.position, Quaternion.identity);
                 // The instance is returned to the pool at end of frame, so it runs its first frame
                 // once before sitting idle.
                 StartCoroutine(DelayedDestroy(initializeGO));

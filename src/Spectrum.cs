@@ -1231,7 +1231,7 @@ public class Spectrum : MonoBehaviour {
     }
 
     bool ProcessTouch(Vector3 touchedAt) {
-        Coord coord = _grid.GetCoordForScreenPosition((Vector2)touchedAt);
+        Coord coord = _grid.GetCoordForScreenPosition(touchedAt);
         Tile tile = _grid.GetTileAt(coord);
         return ProcessTileTouch(tile);
     }
@@ -1436,7 +1436,7 @@ public class Spectrum : MonoBehaviour {
     }
 
     public void AddCoins(int amount) {
-        Messenger<string, float>.Broadcast("AddTurnCount", "Coins", (float)amount);
+        Messenger<string, float>.Broadcast("AddTurnCount", "Coins", amount);
     }
 
     void OnTilesSelected(TileSelection selection) {
@@ -1646,7 +1646,7 @@ public class Spectrum : MonoBehaviour {
 
     void CreateScoreTextPrefab() {
 
-		_currentBonusText = (GameObject)ObjectPoolController.Instantiate(SpectrumGlobalRules.instance.scoreTextPrefab);
+		_currentBonusText = ObjectPoolController.Instantiate(SpectrumGlobalRules.instance.scoreTextPrefab);
 
         _currentBonusText.transform.parent = _scoreTextContainer.transform;
 

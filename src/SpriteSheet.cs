@@ -146,7 +146,7 @@ public class SpriteSheet : MonoBehaviour
 		currentAnimation = index;
 		// A framesPerSecond of zero gives an infinite frame time, which freezes the animation on
 		// its first frame.
-		secondsPerFrame = 1f / (float)animations[index].framesPerSecond;
+		secondsPerFrame = 1f / animations[index].framesPerSecond;
 		currentStartFrame = animations[index].startFrame;
 		currentEndFrame = animations[index].endFrame;
 		currentFrameChange = animations[index].frameChange;
@@ -202,19 +202,19 @@ public class SpriteSheet : MonoBehaviour
 		// higher indexes fall back to the grid.
 		if (currentFrame < frames.Length)
 		{
-			float num = (float)frames[currentFrame].texHeight / texturePixelHeight;
+			float num = frames[currentFrame].texHeight / texturePixelHeight;
 			// Texture y runs bottom-up, so a top-down texY becomes 1 - height - y; a 64px frame at
 			// texY 0 on a 256px texture gives 0.75.
-			material.mainTextureOffset = new Vector2((float)frames[currentFrame].texX / texturePixelWidth, 1f - num - (float)frames[currentFrame].texY / texturePixelHeight);
-			material.mainTextureScale = new Vector2((float)frames[currentFrame].texWidth / texturePixelWidth, num);
+			material.mainTextureOffset = new Vector2(frames[currentFrame].texX / texturePixelWidth, 1f - num - frames[currentFrame].texY / texturePixelHeight);
+			material.mainTextureScale = new Vector2(frames[currentFrame].texWidth / texturePixelWidth, num);
 			base.transform.localPosition = originalPosition + frames[currentFrame].offset;
-			base.transform.localScale = new Vector3(originalScale.x * (float)frames[currentFrame].texWidth / framePixelWidth, originalScale.y, originalScale.z * (float)frames[currentFrame].texHeight / framePixelHeight);
+			base.transform.localScale = new Vector3(originalScale.x * frames[currentFrame].texWidth / framePixelWidth, originalScale.y, originalScale.z * frames[currentFrame].texHeight / framePixelHeight);
 		}
 		else
 		{
 			// Grid cells are numbered left to right, top to bottom; with 4 per row and
 			// quarter-size cells, frame 5 gives offset (0.25, 0.5).
-			material.mainTextureOffset = new Vector2((float)(currentFrame % framesPerRow) * frameWidth, 1f - ((float)(currentFrame / framesPerRow) + 1f) * frameHeight);
+			material.mainTextureOffset = new Vector2((currentFrame % framesPerRow) * frameWidth, 1f - (currentFrame / framesPerRow + 1f) * frameHeight);
 			material.mainTextureScale = new Vector2(frameWidth, frameHeight);
 			base.transform.localPosition = originalPosition;
 			base.transform.localScale = originalScale;
@@ -222,7 +222,7 @@ public class SpriteSheet : MonoBehaviour
 		if (debug)
 		{
 			Debug.Log(string.Concat("Frame ", currentFrame, " ", Time.time, " (", material.mainTextureOffset.x, ",", material.mainTextureOffset.y, ") (", material.mainTextureScale.x, ",", material.mainTextureScale.y, ")"));
-			Debug.Log(string.Concat("Frame Height ", currentFrame / framesPerRow, " ", frameHeight, " ", ((float)(currentFrame / framesPerRow) + 1f) * frameHeight));
+			Debug.Log(string.Concat("Frame Height ", currentFrame / framesPerRow, " ", frameHeight, " ", (currentFrame / framesPerRow + 1f) * frameHeight));
 		}
 	}
 

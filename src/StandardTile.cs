@@ -64,6 +64,6 @@ public class StandardTile : BehaviorTile {
 		}
 		
 		// Each destroyed standard tile adds tileScore to this turn's "Score" counter.
-		Messenger<string, float>.Broadcast("AddTurnCount", "Score", (float)SpectrumGlobalRules.instance.tileScore);
+		Messenger<string, float>.Broadcast("AddTurnCount", "Score", SpectrumGlobalRules.instance.tileScore);
 	}
 }

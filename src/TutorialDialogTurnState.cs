@@ -34,7 +34,7 @@ public class TutorialDialogTurnState : CustomTurnState {
         
         Tile tile = gridTemplate.GetTileAt(x, y);
         if( tile != null ) {
-          tileInGrid = Spectrum.instance.CreateTile( (tile as MonoBehaviour).gameObject );
+          tileInGrid = Spectrum.instance.CreateTile( tile.gameObject );
           // Template tiles are highlighted and stay selectable, while filler tiles are made
           // unselectable so the player can only chain the taught pattern.
           tileInGrid.tutorialHighlight = true;
