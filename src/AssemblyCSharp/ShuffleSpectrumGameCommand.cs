@@ -45,11 +45,11 @@ namespace AssemblyCSharp
 			TileType backupTileType = TileType.Null;
 
 			// Walking from the end records the highest index of each normal type group; types
-			// above 16 are pulled out as ubers.
+			// after BOMB_ALL_VERTICAL are pulled out as ubers.
 			for( int i = tilesCount - 1; i >= 0; i-- )
 			{
 				Tile t = tilesList[i];
-				if( (int)t.type > 16 )
+				if( t.type > TileType.BOMB_ALL_VERTICAL )
 				{
 					ubers.Add( t );
 					continue;
