@@ -13,7 +13,7 @@ public class TutorialFrenzyDialogTurnState : TutorialDialogTurnState {
   /// Allowed seconds between chains; on each failed attempt it grows by 0.125 (2.33, 2.455,
   /// 2.58...).
   /// </summary>
-  private float _tutorialSteakBonusTime = 2.33f; //this way it increases and rounds nicely
+  private float _tutorialStreakBonusTime = 2.33f; //this way it increases and rounds nicely
   public SpriteText _tutorialText;
   
   void Start() {
@@ -27,7 +27,7 @@ public class TutorialFrenzyDialogTurnState : TutorialDialogTurnState {
     
     // The timer only applies once a chain has been made, so the player can take as long as needed
     // to start.
-    if( _chainsMade > 0 && _elapsedTime > _tutorialSteakBonusTime ) {
+    if( _chainsMade > 0 && _elapsedTime > _tutorialStreakBonusTime ) {
       reset();
     }
   }
@@ -37,8 +37,8 @@ public class TutorialFrenzyDialogTurnState : TutorialDialogTurnState {
     _chainsMade = 0;
     _elapsedTime = 0;
     // The window grows, and the global streakBonusTime set in beginState grows with it.
-    _tutorialSteakBonusTime += 0.125f; //this way it increases and rounds nicely
-    SpectrumGlobalRules.instance.streakBonusTime = _tutorialSteakBonusTime;
+    _tutorialStreakBonusTime += 0.125f; //this way it increases and rounds nicely
+    SpectrumGlobalRules.instance.streakBonusTime = _tutorialStreakBonusTime;
     BuildGrid();
     // Finished ends the current turn so the rebuilt grid is played from a fresh start.
     Spectrum.instance.turnState = TurnState.Finished;
@@ -66,12 +66,12 @@ public class TutorialFrenzyDialogTurnState : TutorialDialogTurnState {
   
   public override void beginState() {
     base.beginState();
-    _tutorialSteakBonusTime = 2.33f; //this way it increases and rounds nicely
+    _tutorialStreakBonusTime = 2.33f; //this way it increases and rounds nicely
     _chainsMade = 0;
     _elapsedTime = 0;
     Spectrum.instance.streakCounter = 0;
     // The real value is saved first so it can be restored when the challenge is passed.
     _oldStreakBonusTime = SpectrumGlobalRules.instance.streakBonusTime;
-    SpectrumGlobalRules.instance.streakBonusTime = _tutorialSteakBonusTime;
+    SpectrumGlobalRules.instance.streakBonusTime = _tutorialStreakBonusTime;
   }
 }
