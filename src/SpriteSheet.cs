@@ -202,11 +202,11 @@ public class SpriteSheet : MonoBehaviour
 		// higher indexes fall back to the grid.
 		if (currentFrame < frames.Length)
 		{
-			float num = frames[currentFrame].texHeight / texturePixelHeight;
+			float frameScaleY = frames[currentFrame].texHeight / texturePixelHeight;
 			// Texture y runs bottom-up, so a top-down texY becomes 1 - height - y; a 64px frame at
 			// texY 0 on a 256px texture gives 0.75.
-			material.mainTextureOffset = new Vector2(frames[currentFrame].texX / texturePixelWidth, 1f - num - frames[currentFrame].texY / texturePixelHeight);
-			material.mainTextureScale = new Vector2(frames[currentFrame].texWidth / texturePixelWidth, num);
+			material.mainTextureOffset = new Vector2(frames[currentFrame].texX / texturePixelWidth, 1f - frameScaleY - frames[currentFrame].texY / texturePixelHeight);
+			material.mainTextureScale = new Vector2(frames[currentFrame].texWidth / texturePixelWidth, frameScaleY);
 			base.transform.localPosition = originalPosition + frames[currentFrame].offset;
 			base.transform.localScale = new Vector3(originalScale.x * frames[currentFrame].texWidth / framePixelWidth, originalScale.y, originalScale.z * frames[currentFrame].texHeight / framePixelHeight);
 		}

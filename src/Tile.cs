@@ -47,8 +47,8 @@ public class Tile : MonoBehaviour
     {
         get
         {
-            Vector2 vector2 = Camera.main.WorldToScreenPoint(_cachedTransform.position);
-            return new Vector3(vector2.x, vector2.y, 0);
+            Vector2 screenPoint = Camera.main.WorldToScreenPoint(_cachedTransform.position);
+            return new Vector3(screenPoint.x, screenPoint.y, 0);
         }
     }
 

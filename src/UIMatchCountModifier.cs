@@ -48,11 +48,11 @@ public class UIMatchCountModifier : MonoBehaviour
 
 	public void ApplyChanges()
 	{
-		bool flag = PlayerData.instance.playCount >= playCountTrigger;
+		bool triggered = PlayerData.instance.playCount >= playCountTrigger;
 		switch (onTriggerAction)
 		{
 		case Action.Show:
-			if (flag)
+			if (triggered)
 			{
 				Show();
 			}
@@ -62,7 +62,7 @@ public class UIMatchCountModifier : MonoBehaviour
 			}
 			break;
 		case Action.Hide:
-			if (flag)
+			if (triggered)
 			{
 				Hide();
 			}
