@@ -27,8 +27,7 @@ public class BonusItem : MonoBehaviour
 
     void Awake()
     {
-        Properties bonus;
-        bonus = RemoteConfig.config.GetProperties("bonus").GetProperties("bonus_" + bonusName);
+        Properties bonus = RemoteConfig.config.GetProperties("bonus").GetProperties("bonus_" + bonusName);
 
         // These remote values replace whatever was set in the inspector.
         frequency = bonus.GetFloat("frequency");

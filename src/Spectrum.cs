@@ -412,8 +412,7 @@ public class Spectrum : MonoBehaviour {
 
         //get the mode for the game from player data, this is just in case we lose the mode in levels.dat
         if (PlayerData.instance.hasGameMode) {
-            SpectrumMode newMode = PlayerData.instance.GetGameMode();
-            mode = newMode;
+            mode = PlayerData.instance.GetGameMode();
         }
 
         _grid = GetComponent<TileGrid>();

@@ -33,8 +33,7 @@ public class SteppedSlowTimeSpectrumGameCommand : AssemblyCSharp.SpectrumGameCom
 		addSlowTimeCommand (0.6f, 0.2f);
 		addSlowTimeCommand (0.45f, 1.6f);
 
-		AssemblyCSharp.SpectrumGameCommand command = _commands[0];
-		command.begin ();
+		_commands[0].begin();
 	}
 	
 	public override void execute ()
