@@ -85,11 +85,10 @@ public class FadesOut : MonoBehaviour
 				FadeOut();
 			}
 		} else if (_fading) {
-			// This local shadows the field; this.duration is the configured length. Example:
-			// length 2, elapsed 0.5 gives progress 0.25 and alpha 0.75.
-			float duration = Time.time - _startedAt;
-	        float progress = duration / this.duration;
-	        if (duration >= this.duration) {
+			// Example: duration 2, elapsed 0.5 gives progress 0.25 and alpha 0.75.
+			float elapsed = Time.time - _startedAt;
+	        float progress = elapsed / this.duration;
+	        if (elapsed >= this.duration) {
 				_fading = false;
 				if (destroys) {
 					if (destructionEventReceiver) {

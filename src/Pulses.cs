@@ -122,8 +122,8 @@ public class Pulses : MonoBehaviour
 		{
 			// Example: duration 1 and elapsed 1.3 give iteration 1, which runs backward at
 			// progress 0.7. Without destroyAtEnd or clampAtEnd it keeps going back and forth.
-			float duration = Time.realtimeSinceStartup - _startedAt;
-	        float progress = duration / this.duration;
+			float elapsed = Time.realtimeSinceStartup - _startedAt;
+	        float progress = elapsed / this.duration;
 	        if (progress >= 1) 
 			{
 				// destroyAtEnd takes precedence over clampAtEnd.

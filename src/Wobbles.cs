@@ -70,31 +70,31 @@ public class Wobbles : MonoBehaviour
 	private void Update()
 	{
 		if (_wobbling) {
-			float duration = Time.time - _startedAt;
-	        if (this.duration > 0 && duration >= this.duration) {
+			float elapsed = Time.time - _startedAt;
+	        if (this.duration > 0 && elapsed >= this.duration) {
 				_wobbling = false;
 				ResetTransform();
 	        } else {
 	            // Position
 	            if (_hasTranslation) {
-	            	float translationSin = Mathf.Sin(duration * translationFrequency);
+	            	float translationSin = Mathf.Sin(elapsed * translationFrequency);
 	            	// Damping is e^(-4t/duration). Example: duration 4 and t = 1 give about 0.37;
 	            	// at the end about 0.018 remains.
-	            	float translationProgress = (this.duration > 0) ? (1 / Mathf.Exp(duration / this.duration * DECAY_VALUE)) * translationSin : translationSin;
+	            	float translationProgress = (this.duration > 0) ? (1 / Mathf.Exp(elapsed / this.duration * DECAY_VALUE)) * translationSin : translationSin;
 	            	_cachedTransform.localPosition = _translationOrigin + translation * translationProgress;
 	            }
 				// Rotation
 				if (_hasRotation) {
-	            	float rotationSin = Mathf.Sin(duration * rotationFrequency);
-	            	float rotationProgress = (this.duration > 0) ? (1 / Mathf.Exp(duration / this.duration * DECAY_VALUE)) * rotationSin : rotationSin;
+	            	float rotationSin = Mathf.Sin(elapsed * rotationFrequency);
+	            	float rotationProgress = (this.duration > 0) ? (1 / Mathf.Exp(elapsed / this.duration * DECAY_VALUE)) * rotationSin : rotationSin;
 	            	// Quaternion.Slerp clamps t to 0..1, so the swing only moves toward rotation
 	            	// and never past the origin.
 	            	_cachedTransform.localRotation = Quaternion.Slerp(_rotationOrigin, _rotationOrigin * rotation, rotationProgress);
 	            }
 				// Scale
 				if (_hasScale) {
-					float scaleSin = Mathf.Sin(duration * scaleFrequency);
-	            	float scaleMult = (this.duration > 0) ? (1 / Mathf.Exp(duration / this.duration * DECAY_VALUE)) : 1;
+					float scaleSin = Mathf.Sin(elapsed * scaleFrequency);
+	            	float scaleMult = (this.duration > 0) ? (1 / Mathf.Exp(elapsed / this.duration * DECAY_VALUE)) : 1;
 	            	// scale raised to sin alternates between scale and its inverse; a value of 2
 	            	// swings between 2x and 0.5x. Components must be positive.
 	            	float scaleX = (Mathf.Pow(scale.x, scaleSin) - 1) * scaleMult + 1;
