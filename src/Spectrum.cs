@@ -412,8 +412,7 @@ public class Spectrum : MonoBehaviour {
 
         //get the mode for the game from player data, this is just in case we lose the mode in levels.dat
         if (PlayerData.instance.hasGameMode) {
-            SpectrumMode newMode = PlayerData.instance.GetGameMode();
-            mode = newMode;
+            mode = PlayerData.instance.GetGameMode();
         }
 
         _grid = GetComponent<TileGrid>();
@@ -1231,7 +1230,7 @@ public class Spectrum : MonoBehaviour {
     }
 
     bool ProcessTouch(Vector3 touchedAt) {
-        Coord coord = _grid.GetCoordForScreenPosition((Vector2)touchedAt);
+        Coord coord = _grid.GetCoordForScreenPosition(touchedAt);
         Tile tile = _grid.GetTileAt(coord);
         return ProcessTileTouch(tile);
     }
@@ -1436,7 +1435,7 @@ public class Spectrum : MonoBehaviour {
     }
 
     public void AddCoins(int amount) {
-        Messenger<string, float>.Broadcast("AddTurnCount", "Coins", (float)amount);
+        Messenger<string, float>.Broadcast("AddTurnCount", "Coins", amount);
     }
 
     void OnTilesSelected(TileSelection selection) {
@@ -1646,7 +1645,7 @@ public class Spectrum : MonoBehaviour {
 
     void CreateScoreTextPrefab() {
 
-		_currentBonusText = (GameObject)ObjectPoolController.Instantiate(SpectrumGlobalRules.instance.scoreTextPrefab);
+		_currentBonusText = ObjectPoolController.Instantiate(SpectrumGlobalRules.instance.scoreTextPrefab);
 
         _currentBonusText.transform.parent = _scoreTextContainer.transform;
 
