@@ -11,7 +11,7 @@ using Xunit;
 public sealed class TestGame : IDisposable
 {
 	public readonly string DataPath = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
-	public readonly StringWriter Output = new StringWriter();
+	public readonly StringWriter Output = new SharedWriter();
 	public readonly GameHost Host;
 
 	public TestGame(string scene = null, int seed = 1)
@@ -50,5 +50,15 @@ public sealed class TestGame : IDisposable
 		GameServer.Stop();
 		if (Directory.Exists(DataPath))
 			Directory.Delete(DataPath, true);
+	}
+
+	/// <summary>What the game prints: the server stand-in logs from its own thread while a test reads.</summary>
+	sealed class SharedWriter : StringWriter
+	{
+		public override void Write(char value) { lock (this) base.Write(value); }
+		public override void Write(string value) { lock (this) base.Write(value); }
+		public override void Write(char[] buffer, int index, int count) { lock (this) base.Write(buffer, index, count); }
+		public override void WriteLine(string value) { lock (this) base.WriteLine(value); }
+		public override string ToString() { lock (this) return base.ToString(); }
 	}
 }
