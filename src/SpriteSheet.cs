@@ -100,7 +100,7 @@ public class SpriteSheet : MonoBehaviour
 	{
 		get
 		{
-			return base.renderer.material;
+			return renderer.material;
 		}
 	}
 
@@ -112,8 +112,8 @@ public class SpriteSheet : MonoBehaviour
 		frameWidth = framePixelWidth / texturePixelWidth;
 		frameHeight = framePixelHeight / texturePixelHeight;
 		material.mainTextureScale = new Vector2(frameWidth, frameHeight);
-		originalPosition = base.transform.localPosition;
-		originalScale = base.transform.localScale;
+		originalPosition = transform.localPosition;
+		originalScale = transform.localScale;
 		initialized = true;
 	}
 
@@ -207,8 +207,8 @@ public class SpriteSheet : MonoBehaviour
 			// texY 0 on a 256px texture gives 0.75.
 			material.mainTextureOffset = new Vector2(frames[currentFrame].texX / texturePixelWidth, 1f - frameScaleY - frames[currentFrame].texY / texturePixelHeight);
 			material.mainTextureScale = new Vector2(frames[currentFrame].texWidth / texturePixelWidth, frameScaleY);
-			base.transform.localPosition = originalPosition + frames[currentFrame].offset;
-			base.transform.localScale = new Vector3(originalScale.x * frames[currentFrame].texWidth / framePixelWidth, originalScale.y, originalScale.z * frames[currentFrame].texHeight / framePixelHeight);
+			transform.localPosition = originalPosition + frames[currentFrame].offset;
+			transform.localScale = new Vector3(originalScale.x * frames[currentFrame].texWidth / framePixelWidth, originalScale.y, originalScale.z * frames[currentFrame].texHeight / framePixelHeight);
 		}
 		else
 		{
@@ -216,8 +216,8 @@ public class SpriteSheet : MonoBehaviour
 			// quarter-size cells, frame 5 gives offset (0.25, 0.5).
 			material.mainTextureOffset = new Vector2((currentFrame % framesPerRow) * frameWidth, 1f - (currentFrame / framesPerRow + 1f) * frameHeight);
 			material.mainTextureScale = new Vector2(frameWidth, frameHeight);
-			base.transform.localPosition = originalPosition;
-			base.transform.localScale = originalScale;
+			transform.localPosition = originalPosition;
+			transform.localScale = originalScale;
 		}
 		if (debug)
 		{

@@ -81,7 +81,7 @@ public class UIMatchCountModifier : MonoBehaviour
 	{
 		if (!_isShowing)
 		{
-			Rendering.ShowObject(base.transform);
+			Rendering.ShowObject(transform);
 		}
 		_isShowing = true;
 	}
@@ -90,7 +90,7 @@ public class UIMatchCountModifier : MonoBehaviour
 	{
 		if (_isShowing)
 		{
-			Rendering.HideObject(base.transform);
+			Rendering.HideObject(transform);
 		}
 		_isShowing = false;
 	}
