@@ -14,9 +14,9 @@ public class ConfirmationDialog : MonoBehaviour
 
 	private void setZ(float z)
 	{
-		Vector3 localPosition = base.transform.localPosition;
+		Vector3 localPosition = transform.localPosition;
 		localPosition.z = z;
-		base.transform.localPosition = localPosition;
+		transform.localPosition = localPosition;
 	}
 
 	public void userPressedOK()
@@ -30,7 +30,7 @@ public class ConfirmationDialog : MonoBehaviour
 
 	public bool isVisible()
 	{
-		return base.transform.localPosition.z == visibleZ;
+		return transform.localPosition.z == visibleZ;
 	}
 
 	public void show()

@@ -16,11 +16,11 @@ public class UIPlatformModifier : MonoBehaviour
 		{
 			if (hide)
 			{
-				Rendering.HideObject(base.gameObject);
+				Rendering.HideObject(gameObject);
 			}
 			else
 			{
-				base.transform.localPosition += offset;
+				transform.localPosition += offset;
 			}
 		}
 	}
