@@ -123,7 +123,7 @@ public class AchievementFamilyObject
 	/// </summary>
 	public AchievementObject getNextAchievement()
 	{
-		int num = 0;
+		int nextIndex = 0;
 		if (_achievements.Count == 0)
 		{
 			return null;
@@ -132,12 +132,12 @@ public class AchievementFamilyObject
 		{
 			for (int i = 1; i < _achievements.Count; i++)
 			{
-				if (_achievements[i].order() < _achievements[num].order())
+				if (_achievements[i].order() < _achievements[nextIndex].order())
 				{
-					num = i;
+					nextIndex = i;
 				}
 			}
 		}
-		return _achievements[num];
+		return _achievements[nextIndex];
 	}
 }

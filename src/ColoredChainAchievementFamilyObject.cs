@@ -19,12 +19,12 @@ public class ColoredChainAchievementFamilyObject : AchievementFamilyObject
 	
 	public override List<AchievementObject> reportProgress(EndOfTurnDestroyedTilesData data)
 	{
-		float num = 0.0f;
+		float progress = 0.0f;
 		Dictionary<TileType, int> dict = data.getTilesDestroyed();
 		if (dict.ContainsKey(_type))
 		{
-			num = dict[_type];
+			progress = dict[_type];
 		}
-		return reportProgress(num);
+		return reportProgress(progress);
 	}
 }

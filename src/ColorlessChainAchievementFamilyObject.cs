@@ -10,17 +10,17 @@ public class ColorlessChainAchievementFamilyObject : AchievementFamilyObject
 	/// </summary>
 	public override List<AchievementObject> reportProgress(EndOfTurnDestroyedTilesData data)
 	{
-		float num = 0.0f;
+		float progress = 0.0f;
 		
 		if (data.colorLess())
 		{
 			Dictionary<TileType, int> dict = data.getTilesDestroyed();
 			foreach (int i in dict.Values)
 			{
-				num += i;
+				progress += i;
 			}
 		}
 		
-		return reportProgress(num);
+		return reportProgress(progress);
 	}
 }

@@ -11,7 +11,7 @@ public class MultiColoredChainAchievementFamily : AchievementFamilyObject
 	/// </summary>
 	public override List<AchievementObject> reportProgress(EndOfTurnDestroyedTilesData data)
 	{
-		float num = 0.0f;
+		float progress = 0.0f;
 		
 		Dictionary<TileType, int> dict = data.getTilesDestroyed();
 		
@@ -19,10 +19,10 @@ public class MultiColoredChainAchievementFamily : AchievementFamilyObject
 		{
 			if (dict.ContainsKey(i) && dict[i] > 0)
 			{
-				num++;
+				progress++;
 			}
 		}
 		
-		return reportProgress(num);
+		return reportProgress(progress);
 	}
 }

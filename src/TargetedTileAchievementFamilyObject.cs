@@ -12,15 +12,15 @@ public class TargetedTileAchievementFamilyObject : CachedNumberAchievementFamily
 	/// </summary>
 	public override List<AchievementObject> reportProgress(EndOfTurnDestroyedTilesData data)
 	{
-		float num = 0.0f;
+		float progress = 0.0f;
 		
 		Dictionary<TileType, int> dict = data.getTilesDestroyed();
 		if (dict.ContainsKey(_tileType))
 		{
-			num += dict[_tileType];
+			progress += dict[_tileType];
 		}
 		
-		return base.reportProgress(num);
+		return base.reportProgress(progress);
 	}
 	
 	public void setTileType(TileType type)
