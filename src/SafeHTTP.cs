@@ -174,7 +174,7 @@ public class SafeHTTP : MonoBehaviour
 		}
 		
 		// Timeout means the WWW had not finished by the deadline, whatever the error state.
-		result.timeout = (www.isDone == false) ? true : false;
+		result.timeout = www.isDone == false;
 		
 		// The request leaves the active list before the callback, so a request made from inside
 		// the callback counts one fewer active.

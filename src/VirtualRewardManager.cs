@@ -274,7 +274,7 @@ public class VirtualRewardManager : MonoBehaviour
 	
 	private bool IsEmpty( string variable )
 	{
-		return variable == null || variable == String.Empty ? true : false;
+		return variable == null || variable == String.Empty;
 	}
 	
 	private void Log( string text )
