@@ -207,7 +207,7 @@ public class RemoteConfig : MonoBehaviour
             isDownloading = true;
 
             Debug.Log("**********Starting download of " + localPath + " from " + url + "..." + SafeHTTP.instance);
-            SafeHTTP.instance.request(SafeHTTPMethod.GET, url, 10f, new Callback<SafeHTTPResult>(OnConfigLoaded));
+            SafeHTTP.instance.request(SafeHTTPMethod.GET, url, 10f, OnConfigLoaded);
         }
     }
 
