@@ -32,7 +32,7 @@ public class BonusBoostsManager : MonoBehaviour
 		}
 		
 		// Centres n slots on x 0: with 3 slots and width 95 they sit at -95, 0 and 95.
-		float startX = -(((float)index - 1.0f) * 0.5f * slotWidth);
+		float startX = -((index - 1.0f) * 0.5f * slotWidth);
 		
 		for (int i = 0; i < slots.Length; i++)
 		{

@@ -16,7 +16,7 @@ public class IntegerValue : Value
     {
         get
         {
-            return this.value == 0 ? false : true;
+            return this.value != 0;
         }
     }
 

@@ -17,7 +17,7 @@ public class ObjectValue : Value
 
     public override bool boolValue
     {
-        get { return this.value == null ? false : true; }
+        get { return this.value != null; }
     }
 
     public override String stringValue
